@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BoolEvent : UnityEngine.Events.UnityEvent<bool>
+{
+    // Intentionally blank
+}

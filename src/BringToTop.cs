@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BringToTop : MonoBehaviour
+{
+    void OnEnable()
+    {
+        transform.SetAsLastSibling();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Checkpoint : MonoBehaviour
+{
+
+	public bool isTriggered;
+
+	void OnTriggerEnter(Collider other)
+	{
+        if (other.gameObject.tag == "Player")
+        {
+            isTriggered = true;
+            gameObject.SetActive(false);
+            transform.parent.SendMessage("CheckpointTriggered");
+        }
+	}
+}

@@ -1,0 +1,765 @@
+using Analytics;
+using EVP;
+using OG;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
+
+public class GameController3 : MonoBehaviour
+{
+	private const int TEMP_UNDEFINED = -1;
+
+	private const string SPAWN_POSITION_TAG = "spawn_pos";
+
+	private const string SPAWN_ROTATION_TAG = "spawn_rotation";
+
+	public GameObject[] interactiveCars = new GameObject[0];
+
+	[Space]
+	public GarageController garageController;
+
+	[Space]
+	public FPSController fpsPlayer;
+
+	public VehicleCameraController cameraController;
+
+	public NavigationTransform navigator;
+
+	public GPSNavigator mapController;
+
+	public InputManager3 inputManager;
+
+	public bool CarDamageEnabled
+	{
+		get;
+		internal set;
+	}
+
+	public Gasoline gasoline
+	{
+		get;
+		internal set;
+	}
+
+	[Space]
+	public bool enableGasoline;
+
+	[Space]
+	public bool dynamicMass;
+
+	[Space]
+	public UnityEvent onRewardVideoWatched;
+
+	[Space]
+	public DayTimeCycle dayTimeCycle;
+
+	public UnityEvent onBecameDay;
+
+	public UnityEvent onBecameNight;
+
+	public Quest[] quests = new Quest[0];
+
+	public float resetCarDelaySeconds = 2f;
+
+	public float massValue = 1500f;
+
+	[Range(0f, 60f)]
+	[Space]
+	public float helpDuration = 5f;
+
+	private bool isPause;
+
+	private GuiController3 guiCtrl;
+
+	private PlayerMoney money;
+
+	private VehicleController vehicleController;
+
+	private CarBehaviour carBehaviour;
+
+	private PickupHolder pickupHolder;
+
+	private Transform car;
+
+	public bool playerInCar
+	{
+		get;
+		internal set;
+	}
+
+	private int tempCost = -1;
+
+	private int tempRefuelValue = -1;
+
+	private float lastResetTime;
+
+	private SalonCarController tempSalonCar;
+
+	private CarBehaviour tempBehaviour;
+
+	private void Start()
+	{
+		playerInCar = true;
+		Time.timeScale = 1f;
+		guiCtrl = GetComponent<GuiController3>();
+		inputManager = GetComponent<InputManager3>();
+		Vector3 startPosition = SceneTransaction.Instance.Pop("spawn_pos", Vector3.zero);
+		Quaternion spawnRotation = SceneTransaction.Instance.Pop("spawn_rotation", Quaternion.Euler(Vector3.zero));
+		GameObject[] array = interactiveCars;
+		foreach (GameObject gameObject in array)
+		{
+			CarBehaviour behaviour = gameObject.GetComponent<CarBehaviour>();
+			behaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
+			gameObject.GetComponent<VehicleStandardInput>().enabled = false;
+		}
+		int currentCarID = PlayerInfo.CurrentCarID;
+		for (int i = 0; i < interactiveCars.Length; i++)
+		{
+			GameObject carGameObject = interactiveCars[i];
+			GarageHolder garageHolder = carGameObject.GetComponent<GarageHolder>();
+			CarDataHolder carDataHolder = carGameObject.GetComponent<CarDataHolder>();
+			if (garageHolder.Position != -1 && garageHolder.Position != garageHolder.targetPosition)
+			{
+				garageHolder.ApplyTargetPosition();
+			}
+			garageController.PlaceCarIntoGarage(garageHolder);
+			if (currentCarID == carDataHolder.ID)
+			{
+				if (garageHolder.Position != -1)
+				{
+					SetPlayerCar(carGameObject);
+				}
+				else
+				{
+					SetPlayerCar(interactiveCars[0]);
+				}
+				SetCarControlsActive(true);
+			}
+			if ((bool)carGameObject.GetComponent<PhotonView>())
+			{
+				carGameObject.GetComponent<PhotonView>().enabled = false;
+				carGameObject.GetComponent<NetworkCar>().enabled = false;
+			}
+		}
+		Mission[] array3 = Object.FindObjectsOfType<Mission>();
+		foreach (Mission mission in array3)
+		{
+			mission.SetPlayer(car);
+		}
+		if ((bool)dayTimeCycle)
+		{
+			dayTimeCycle.onDayStateChanged += DayTimeCycle_onDayStateChanged;
+		}
+		money = GetComponent<PlayerMoney>();
+		if ((bool)AdsManager.Instance)
+		{
+			AdsManager.Instance.OnPlayerReward += OnPlayerWatchedVideo;
+		}
+		if ((bool)fpsPlayer)
+		{
+			fpsPlayer.onFPSEvent += FpsPlayer_onFPSEvent;
+		}
+		quests = Object.FindObjectsOfType<Quest>();
+		QuestPart[] array4 = Object.FindObjectsOfType<QuestPart>();
+		foreach (QuestPart questPart in array4)
+		{
+			Debug.Log(questPart.gameObject.name);
+			questPart.onQuestPartComplete += Qp_onQuestPartComplete;
+		}
+	}
+
+	private void FpsPlayer_onFPSEvent(FPSController.FPSEvent e, FPSController controller)
+	{
+		Debug.Log("FPSEvent : " + controller.gameObject.name + " : " + e);
+	}
+
+	private void DayTimeCycle_onDayStateChanged(DayTimeCycle.DayState state)
+	{
+		switch (state)
+		{
+		case DayTimeCycle.DayState.DAY:
+			onBecameDay.Invoke();
+			break;
+		case DayTimeCycle.DayState.NIGHT:
+			onBecameNight.Invoke();
+			break;
+		}
+	}
+
+	private void Qp_onQuestPartComplete(int id, int partId)
+	{
+		Quest[] array = quests;
+		foreach (Quest quest in array)
+		{
+			if (quest.questId == id)
+			{
+				quest.OnQuestStageComplete(partId);
+				break;
+			}
+		}
+	}
+
+	public void UpdatePlayerInput()
+	{
+		VehicleStandardInput component = car.GetComponent<VehicleStandardInput>();
+		component.enabled = true;
+		component.continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		AnalyticsEventTracker.Track(FlurryEvent.CONTROL_TYPE_SELECTED, new KeyValuePair<string, string>("name", inputManager.ControlType.ToString()));
+	}
+
+	public void SetPlayerCar(GameObject newCar, bool isMultiplayer = false)
+	{
+		pickupHolder = (car ? car.GetComponent<PickupHolder>() : null);
+		if ((bool)pickupHolder)
+		{
+			pickupHolder.onItemPickup -= OnItemPickedUp;
+			pickupHolder.onWeaponPickup -= OnWeaponPickedUp;
+		}
+		if ((bool)car)
+		{
+			car.GetComponent<VehicleStandardInput>().enabled = false;
+			car.GetComponent<Gasoline>().enabled = false;
+		}
+		car = newCar.transform;
+		if (dynamicMass)
+		{
+			car.GetComponent<Rigidbody>().mass = massValue;
+		}
+		car.GetComponent<VehicleDamage>().enabled = CarDamageEnabled;
+		vehicleController = car.GetComponent<VehicleController>();
+		carBehaviour = car.GetComponent<CarBehaviour>();
+		gasoline = car.GetComponent<Gasoline>();
+		gasoline.enabled = enableGasoline;
+		if ((bool)car.GetComponent<PhotonView>())
+		{
+			car.GetComponent<PhotonView>().enabled = isMultiplayer;
+			car.GetComponent<NetworkCar>().enabled = isMultiplayer;
+		}
+		cameraController.target = car;
+		cameraController.SetViewConfig(car.GetComponent<VehicleViewConfig>());
+		navigator.selfTransform = car;
+		mapController.target = car;
+		carBehaviour.onBehaviourEvent -= CarBehaviour_onBehaviourEvent;
+		carBehaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
+		pickupHolder = car.GetComponent<PickupHolder>();
+		if ((bool)pickupHolder)
+		{
+			pickupHolder.onItemPickup += OnItemPickedUp;
+			pickupHolder.onWeaponPickup += OnWeaponPickedUp;
+		}
+		CarDataHolder component = car.GetComponent<CarDataHolder>();
+		if ((bool)component)
+		{
+			PlayerInfo.CurrentCarID = component.ID;
+		}
+	}
+
+	private void OnWeaponPickedUp(int id)
+	{
+		if ((bool)fpsPlayer)
+		{
+			fpsPlayer.SelectWeapon(id);
+		}
+		if ((bool)pickupHolder)
+		{
+			for (int i = 0; i < pickupHolder.weapons.Length; i++)
+			{
+				pickupHolder.weapons[i].SetActive(i != id);
+			}
+		}
+	}
+
+	private void OnItemPickedUp(int id)
+	{
+	}
+
+	public void OnWeaponThrown()
+	{
+		if ((bool)fpsPlayer)
+		{
+			fpsPlayer.OnWeaponThrown();
+		}
+		if ((bool)pickupHolder)
+		{
+			GameObject[] weapons = pickupHolder.weapons;
+			foreach (GameObject gameObject in weapons)
+			{
+				gameObject.SetActive(true);
+			}
+		}
+	}
+
+	public void OnPlayerEnterWeaponZone()
+	{
+		pickupHolder.SetWeaponsPickable(true);
+	}
+
+	public void OnPlayerExitWeaponZone()
+	{
+		pickupHolder.SetWeaponsPickable(false);
+	}
+
+	public void DisablePlayerCar()
+	{
+		gasoline.enabled = false;
+		car.GetComponent<VehicleStandardInput>().enabled = false;
+	}
+
+	private void OnPlayerWatchedVideo()
+	{
+		onRewardVideoWatched.Invoke();
+		if (tempCost != -1)
+		{
+			AnalyticsEventTracker.Track(FlurryEvent.COIN_REWARD_WATCHED);
+			money.AddMoney(tempCost);
+		}
+		if (tempRefuelValue != -1 && gasoline != null && gasoline.enabled)
+		{
+			AnalyticsEventTracker.Track(FlurryEvent.REFILL_REWARD_WATCHED);
+			gasoline.RefuelBy(tempRefuelValue);
+		}
+		if (tempSalonCar != null)
+		{
+			AnalyticsEventTracker.Track(FlurryEvent.SKIP_DELIVERY_REWARD_WATCHED);
+			tempSalonCar.OnCarDelivered();
+		}
+		tempSalonCar = null;
+		tempRefuelValue = -1;
+		tempCost = -1;
+	}
+
+	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour c)
+	{
+		switch (e)
+		{
+		case BehaviourEvent.DRIVER_DOOR:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.exitCarGUI.SetActive(true);
+				guiCtrl.controlsGUI.SetActive(false);
+			}
+			break;
+		case BehaviourEvent.DRIVER_DOOR_CLOSE:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.exitCarGUI.SetActive(false);
+				guiCtrl.controlsGUI.SetActive(true);
+			}
+			break;
+		case BehaviourEvent.CAN_ENTER:
+			if ((bool)guiCtrl && !playerInCar)
+			{
+				guiCtrl.enterCarGUI.SetActive(true);
+				tempBehaviour = c;
+			}
+			break;
+		case BehaviourEvent.CANNOT_ENTER:
+			if ((bool)guiCtrl && !playerInCar)
+			{
+				guiCtrl.enterCarGUI.SetActive(false);
+				tempBehaviour = null;
+			}
+			break;
+		case BehaviourEvent.LEFT_BLINKER:
+		case BehaviourEvent.LEFT_BLINKER_OFF:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
+			}
+			break;
+		case BehaviourEvent.RIGHT_BLINKER:
+		case BehaviourEvent.RIGHT_BLINKER_OFF:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
+			}
+			break;
+		case BehaviourEvent.EMERGENCY:
+		case BehaviourEvent.EMERGENCY_OFF:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
+			}
+			break;
+		case BehaviourEvent.FRONT_LIGHT:
+		case BehaviourEvent.FRONT_LIGHT_OFF:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
+			}
+			break;
+		case BehaviourEvent.CAR_DOORS_LOCKED:
+		case BehaviourEvent.CAR_DOORS_UNLOCKED:
+			if ((bool)guiCtrl && playerInCar)
+			{
+				guiCtrl.SetLockButtonActive(carBehaviour.CarDoorsLocked);
+			}
+			break;
+		}
+	}
+
+	public void OnPurchaseComplete(Product product)
+	{
+	}
+
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason e)
+	{
+	}
+
+	public void SetPlayerInCar(bool value)
+	{
+		if (tempBehaviour != null && value)
+		{
+			DisablePlayerCar();
+			SetPlayerCar(tempBehaviour.gameObject);
+		}
+		playerInCar = value;
+		SetFPSActive(!playerInCar);
+		SetCarControlsActive(playerInCar);
+		mapController.target = (value ? GetPlayerCar() : fpsPlayer.FPSmain.transform);
+	}
+
+	private void SetFPSActive(bool value)
+	{
+		fpsPlayer.gameObject.SetActive(value);
+		if (value)
+		{
+			SpawnPlacesHolder component = car.GetComponent<SpawnPlacesHolder>();
+			fpsPlayer.transform.position = component.playerFPSPlace.position;
+			Vector3 eulerAngles = component.playerFPSPlace.eulerAngles;
+			eulerAngles.x = (eulerAngles.z = 0f);
+			fpsPlayer.transform.eulerAngles = eulerAngles;
+		}
+	}
+
+	private void SetCarControlsActive(bool value)
+	{
+		cameraController.gameObject.SetActive(value);
+		inputManager.enabled = value;
+		car.GetComponent<VehicleStandardInput>().enabled = value;
+		car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		guiCtrl.carControlsGUI.SetActive(value);
+		guiCtrl.mainControlsGUI.SetActive(value);
+		if (value)
+		{
+			guiCtrl.exitCarGUI.SetActive(true);
+		}
+		car.GetComponent<Gasoline>().enabled = (value && enableGasoline);
+		guiCtrl.refuelByVideoButton.interactable = car.GetComponent<Gasoline>().CanRefuelByVideo;
+		guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
+		guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
+		guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
+		guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
+		guiCtrl.SetLockButtonActive(carBehaviour.CarDoorsLocked);
+	}
+
+	private void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape) && guiCtrl.mainCanvas.activeSelf)
+		{
+			SetTimePaused(!isPause);
+		}
+		if (Input.GetKeyUp(KeyCode.E) && guiCtrl.enterCarGUI.activeSelf)
+		{
+			guiCtrl.enterCarGUI.SetActive(false);
+			SetPlayerInCar(true);
+		}
+		if (Input.GetKeyUp(KeyCode.Q) && guiCtrl.exitCarGUI.activeSelf)
+		{
+			guiCtrl.exitCarGUI.SetActive(false);
+			SetPlayerInCar(false);
+		}
+		if (Input.GetKeyUp(KeyCode.C) && guiCtrl.enterServiceButton.gameObject.activeSelf)
+		{
+			guiCtrl.enterServiceButton.onClick.Invoke();
+		}
+		float num = ((vehicleController != null) ? vehicleController.speed : 0f);
+		guiCtrl.resetBtn.SetActive(num < 1f);
+		guiCtrl.gearUpButton.interactable = num < 1f;
+		guiCtrl.gearDownButton.interactable = num < 1f;
+		if (gasoline != null && gasoline.enabled)
+		{
+			Vector3 localScale = guiCtrl.gasIndicator.localScale;
+			localScale.x = gasoline.gasoline / 100f;
+			guiCtrl.gasIndicator.localScale = localScale;
+			Color color = guiCtrl.gasolineColor.Evaluate(gasoline.gasoline / 100f);
+			guiCtrl.gasLevelIndicator.color = color;
+			guiCtrl.gasLevel.color = color;
+		}
+	}
+
+	private void FixedUpdate()
+	{
+		if ((bool)cameraController && (bool)vehicleController && vehicleController.speed > 0f)
+		{
+			cameraController.OnCarMoved();
+		}
+		GameObject[] array = interactiveCars;
+		foreach (GameObject gameObject in array)
+		{
+			gameObject.SetActive((StaticCamera.Position - gameObject.transform.position).magnitude < 200f);
+		}
+	}
+
+	public void SetTimePaused(bool paused)
+	{
+		isPause = paused;
+		if (PhotonNetwork.connected || PhotonNetwork.connectedAndReady || PhotonNetwork.connecting)
+		{
+			Time.timeScale = 1f;
+			AudioListener.pause = false;
+		}
+		else
+		{
+			Time.timeScale = ((!paused) ? 1 : 0);
+			AudioListener.pause = paused;
+		}
+		guiCtrl.Pause(paused);
+	}
+
+	public void WatchRewardVideo(int cost)
+	{
+		tempCost = cost;
+		WatchRewardVideo();
+	}
+
+	public void WatchVideoAndRefuel(int value)
+	{
+		tempRefuelValue = value;
+		WatchRewardVideo();
+	}
+
+	public void WatchRewardVideo(SalonCarController salonCar)
+	{
+		tempSalonCar = salonCar;
+		WatchRewardVideo();
+	}
+
+	private void WatchRewardVideo()
+	{
+		if ((bool)AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
+		{
+			StartCoroutine(CheckInternetConnection());
+		}
+	}
+
+	public void OnPlayerStopped()
+	{
+		inputManager.enabled = false;
+		car.GetComponent<VehicleStandardInput>().enabled = false;
+		vehicleController.throttleInput = 0f;
+		vehicleController.brakeInput = 1f;
+		vehicleController.steerInput = 0f;
+	}
+
+	public void ReleaseByVideo()
+	{
+		OnPlayerReleased();
+	}
+
+	public void OnPlayerReleased()
+	{
+		inputManager.enabled = true;
+		car.GetComponent<VehicleStandardInput>().enabled = true;
+		vehicleController.throttleInput = 0f;
+		vehicleController.brakeInput = 0f;
+		vehicleController.steerInput = 0f;
+	}
+
+	public void ReleaseByMoney()
+	{
+		OnPlayerReleased();
+	}
+
+	public void OnBtnHelp()
+	{
+		guiCtrl.helpMat.enabled = true;
+		guiCtrl.helpBtn.SetActive(false);
+		StartCoroutine(DisableHelp(helpDuration));
+	}
+
+	private IEnumerator DisableHelp(float duration)
+	{
+		yield return new WaitForSeconds(duration);
+		guiCtrl.helpMat.enabled = false;
+		guiCtrl.helpBtn.SetActive(true);
+	}
+
+	public void OnBtnRestart()
+	{
+		SetTimePaused(false);
+		AnalyticsEventTracker.Track(FlurryEvent.RESTART_PRESSED);
+		if ((bool)AdsManager.Instance)
+		{
+			AdsManager.Instance.ShowAds(Location.Pause);
+		}
+		if (PhotonNetwork.connected || PhotonNetwork.connectedAndReady || PhotonNetwork.connecting)
+		{
+			PhotonNetwork.Disconnect();
+		}
+		SceneLoader.LoadScene(OGScene.LEVEL_1, true, true);
+	}
+
+	public void OnBtnGarage()
+	{
+		SetTimePaused(false);
+		SceneLoader.LoadScene(OGScene.MENU, true, true);
+	}
+
+	public void OnBtnMenu()
+	{
+		SetTimePaused(false);
+		if (PhotonNetwork.connected || PhotonNetwork.connectedAndReady || PhotonNetwork.connecting)
+		{
+			PhotonNetwork.Disconnect();
+		}
+		AnalyticsEventTracker.Track(FlurryEvent.RETURN_TO_MENU);
+		SceneLoader.LoadScene(OGScene.MENU, true, true);
+	}
+
+	public void OnBtnContinue()
+	{
+		SetTimePaused(false);
+	}
+
+	public void SetCarDamage(bool damage)
+	{
+		CarDamageEnabled = damage;
+		if ((bool)car)
+		{
+			car.GetComponent<VehicleDamage>().enabled = CarDamageEnabled;
+		}
+	}
+
+	public void SetManualTransmission(bool manualTransmission)
+	{
+		inputManager.ManualTransmission = manualTransmission;
+	}
+
+	public void SetControlType(int controlType)
+	{
+		inputManager.ControlType = controlType;
+	}
+
+	public void OnBtnResetCar()
+	{
+		if ((double)(lastResetTime + resetCarDelaySeconds) < (double)Time.realtimeSinceStartup)
+		{
+			car.GetComponent<VehicleStandardInput>().ResetCar();
+			lastResetTime = Time.realtimeSinceStartup;
+		}
+	}
+
+	public void OnBtnChangeCam()
+	{
+		cameraController.NextCameraMode();
+	}
+
+	public void OnBtnEmergency()
+	{
+		carBehaviour.Emergency();
+		guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
+	}
+
+	public void OnBtnLeftLight()
+	{
+		carBehaviour.LeftLight();
+		guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
+	}
+
+	public void OnBtnRightLight()
+	{
+		carBehaviour.RightLight();
+		guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
+	}
+
+	public void OnBtnFrontLight()
+	{
+		carBehaviour.FrontLight();
+		guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
+	}
+
+	public void OnBtnLock()
+	{
+		carBehaviour.CarDoorsLock();
+		guiCtrl.SetLockButtonActive(carBehaviour.CarDoorsLocked);
+	}
+
+	public void OnBtnHorn()
+	{
+		carBehaviour.Horn();
+	}
+
+	public void OnBtnHornUp()
+	{
+		carBehaviour.HornStop();
+	}
+
+	public void OnBtnSirene()
+	{
+		carBehaviour.Siren();
+	}
+
+	public void OnRaceStartButtonClick()
+	{
+	}
+
+	private IEnumerator CheckInternetConnection()
+	{
+		WWW www = new WWW("http://google.com");
+		yield return www;
+		guiCtrl.freeCoinsDialog.SetActive(false);
+		if (www.error != null)
+		{
+			guiCtrl.noConnectionDialog.SetActive(true);
+		}
+		else
+		{
+			guiCtrl.noVideoDialog.SetActive(true);
+		}
+	}
+
+	public void RefuelCar()
+	{
+		if ((bool)car)
+		{
+			Gasoline component = car.GetComponent<Gasoline>();
+			if ((bool)component)
+			{
+				component.SetGasolineFull();
+			}
+		}
+	}
+
+	public void OnBtnRefuel()
+	{
+		car.GetComponent<Gasoline>().OnBtnRefuel();
+	}
+
+	public void RefuelWithCans()
+	{
+		car.GetComponent<Gasoline>().RefuelWithCans();
+	}
+
+	public void OnFreightMissionComplete()
+	{
+		car.GetComponent<Gasoline>().SetGasolineFull();
+	}
+
+	public void SirenTaked(float time = 0f)
+	{
+		guiCtrl.sirenBtn.SetActive(true);
+		carBehaviour.SetPoliceHorn(time);
+		if ((bool)carBehaviour.sirenGO)
+		{
+			carBehaviour.sirenGO.SetActive(true);
+		}
+	}
+
+	public Transform GetPlayerCar()
+	{
+		return car;
+	}
+}

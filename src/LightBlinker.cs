@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+[RequireComponent(typeof(Light))]
+public class LightBlinker : MonoBehaviour
+{
+    private Light target;
+
+    public float duration = 0.5f;
+
+    private void Awake()
+    {
+        target = GetComponent<Light>();
+    }
+
+    private void OnEnable()
+    {
+        if (target)
+        {
+            target.enabled = false;
+            StartCoroutine(UpdateStage());
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (target)
+        {
+            target.enabled = false;
+            StopAllCoroutines();
+        }
+    }
+
+    private IEnumerator UpdateStage()
+    {
+        yield return new WaitForSeconds(duration);
+
+        if (target)
+        {
+            target.enabled = !target.enabled;
+        }
+
+        StartCoroutine(UpdateStage());
+    }
+}

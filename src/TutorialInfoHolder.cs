@@ -1,0 +1,19 @@
+/*
+ * Holds the tutorial panel's image, localized text and button for TutorialQuest to fill in.
+ */
+using UnityEngine;
+
+
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+using OG.Locale;
+
+public class TutorialInfoHolder : MonoBehaviour
+{
+    public Image image;
+
+    public LocalizedText localizedText;
+
+    public Button button;
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class svetofor : MonoBehaviour
+{
+    private bool triggered;
+
+    void Start()
+    {
+
+    }
+
+    void OnCollisionEnter(Collision other)
+    {
+        if (other.gameObject.tag == "Player" && !triggered)
+        {
+            triggered = true;
+            this.gameObject.AddComponent<Rigidbody>();
+        }
+    }
+}
