@@ -85,7 +85,7 @@ public class CarBehaviour : MonoBehaviour {
     void SetCarDoorsLocked(bool value) {
         CarDoorsLocked = value;
         if (onBehaviourEvent != null)
-            onBehaviourEvent(CarDoorsLocked ? BehaviourEvent.DOORS_LOCKED : BehaviourEvent.DOORS_UNLOCKED, this);
+            onBehaviourEvent(CarDoorsLocked ? BehaviourEvent.CAR_DOORS_LOCKED : BehaviourEvent.CAR_DOORS_UNLOCKED, this);
         carLockEvent.Invoke(!CarDoorsLocked);
     }
 
@@ -107,7 +107,7 @@ public class CarBehaviour : MonoBehaviour {
         rightLight.SetActive(EmergencyActive);
 
         if (onBehaviourEvent != null)
-            onBehaviourEvent(EmergencyActive ? BehaviourEvent.EMERGENCY_ON : BehaviourEvent.EMERGENCY_OF, this);
+            onBehaviourEvent(EmergencyActive ? BehaviourEvent.EMERGENCY : BehaviourEvent.EMERGENCY_OFF, this);
         emergencyEvent.Invoke(EmergencyActive);
     }
 
@@ -129,7 +129,7 @@ public class CarBehaviour : MonoBehaviour {
         leftLight.SetActive(LeftLightActive);
 
         if (onBehaviourEvent != null)
-            onBehaviourEvent(LeftLightActive ? BehaviourEvent.LEFT_LIGHT_ON : BehaviourEvent.LEFT_LIGHT_OFF, this);
+            onBehaviourEvent(LeftLightActive ? BehaviourEvent.LEFT_BLINKER : BehaviourEvent.LEFT_BLINKER_OFF, this);
     }
 
     public void RightLight() {
@@ -150,13 +150,13 @@ public class CarBehaviour : MonoBehaviour {
         rightLight.SetActive(RightLightActive);
 
         if (onBehaviourEvent != null)
-            onBehaviourEvent(RightLightActive ? BehaviourEvent.RIGHT_LIGHT_ON : BehaviourEvent.RIGHT_LIGHT_OFF, this);
+            onBehaviourEvent(RightLightActive ? BehaviourEvent.RIGHT_BLINKER : BehaviourEvent.RIGHT_BLINKER_OFF, this);
     }
 
     public void FrontLight() {
         FrontLight(!FrontLightActive);
         if (onBehaviourEvent != null)
-            onBehaviourEvent(FrontLightActive ? BehaviourEvent.FRONT_LIGHT_ON : BehaviourEvent.FRONT_LIGHT_OFF, this);
+            onBehaviourEvent(FrontLightActive ? BehaviourEvent.FRONT_LIGHT : BehaviourEvent.FRONT_LIGHT_OFF, this);
     }
 
     public void FrontLight(bool value) {

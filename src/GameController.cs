@@ -4,6 +4,9 @@ using System.Collections;
 using EVP;
 using System.Collections.Generic;
 using OG;
+using OGResources = OG.OGResources;
+using AIRandomType = RaceController.AIRandomType;
+using GameState = RaceController.GameState;
 
 public class GameController : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using OG;
+using OGResources = OG.OGResources;
 using Analytics;
 using System;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ public class MainMenuController : MonoBehaviour
     {
         if (AdsManager.Instance)
         {
-            if (AdsManager.Instance.market == AdsManager.MarketType.PLAY_MARKET)
+            if (AdsManager.Instance.market == Market.GooglePlay)
             {
                 btnTryOurGames.SetActive(true);
             }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Collections;
 using Analytics;
 using OG;
-using OG.Utility;
+using OGResources = OG.OGResources;
 
 public class RaceController : PhotonMatchmakerBehaviour {
 

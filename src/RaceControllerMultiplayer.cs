@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using EVP;
-using GameAnalyticsSDK;
 using Analytics;
 using UnityEngine.UI;
 

@@ -2,16 +2,14 @@ using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
-using EasyMobile.Example;
-using EasyMobile;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using PathologicalGames;
 
 using OG.OGResources;
 using Analytics;
 using OG;
+using EVP;
 
 public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 {

@@ -5,7 +5,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-using MovementEffects;
 
 public class TutorialShower : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 
-public class Utilities
+public static class Utilities
 {
     public static string moneyVerifyField = "2sQtVhi5L4";
     public static string carListStrVerifyField = "lX6Me0eLTV";
@@ -33,7 +33,7 @@ public class Utilities
         return hashString.PadLeft(32, '0');
     }
 
-    public static bool IsMaskContainsLayer(LayerMask mask, int layer)
+    public static bool IsMaskContainsLayer(this LayerMask mask, int layer)
     {
         return (mask.value & (1 << layer)) == (1 << layer);
     }

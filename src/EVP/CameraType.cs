@@ -1,0 +1,9 @@
+namespace EVP
+{
+    public enum CameraType
+    {
+        FIRST_PERSON,
+        HOOD,
+        SELOON
+    }
+}

@@ -1,0 +1,9 @@
+public enum Location
+{
+    MainMenu,
+    Garage,
+    Loading,
+    Pause,
+    MissionEnd,
+    InGame
+}

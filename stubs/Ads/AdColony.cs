@@ -1,0 +1,39 @@
+// Stand-in for the AdColony SDK (static class AdColony): zones become available once configured; a shown video completes at once.
+using System.Collections.Generic;
+
+public static class AdColony
+{
+    public delegate void V4VCResultDelegate(bool success, string name, int amount);
+
+    public static V4VCResultDelegate OnV4VCResult;
+    public static string rewardName = "Coins";
+    public static int rewardAmount = 1;
+
+    static readonly HashSet<string> s_zones = new HashSet<string>();
+
+    public static void Configure(string appVersion, string appId, params string[] zoneIds)
+    {
+        foreach (string zone in zoneIds)
+            s_zones.Add(zone);
+    }
+
+    public static bool IsVideoAvailable(string zoneId)
+    {
+        return AdsStandIn.available && zoneId != null && s_zones.Contains(zoneId);
+    }
+
+    public static bool IsV4VCAvailable(string zoneId)
+    {
+        return IsVideoAvailable(zoneId);
+    }
+
+    public static void ShowVideoAd(string zoneId)
+    {
+    }
+
+    public static void OfferV4VC(bool postPopup, string zoneId)
+    {
+        bool shown = IsV4VCAvailable(zoneId);
+        OnV4VCResult?.Invoke(shown, rewardName, shown ? rewardAmount : 0);
+    }
+}

@@ -1,0 +1,114 @@
+// Stand-in for Simple Waypoint System (SWS.PathManager, SWS.splineMove): moves its object along a path of waypoints at a speed, on the player loop.
+using UnityEngine;
+
+namespace SWS
+{
+    public class PathManager : MonoBehaviour
+    {
+        public Transform[] waypoints = new Transform[0];
+    }
+
+    public class splineMove : MonoBehaviour
+    {
+        public enum LoopType { none, loop }
+
+        public PathManager pathContainer;
+        public bool onStart = true;
+        public float speed = 5f;
+        public LoopType loopType = LoopType.loop;
+        public bool orientToPath = true;
+        public string animationTag = "Speed";
+        public int currentPoint;
+
+        public bool Paused { get; private set; }
+
+        Vector3[] m_points = new Vector3[0];
+        bool m_moving;
+        float m_resumeTime;
+
+        protected virtual void Start()
+        {
+            if (onStart)
+                StartMove();
+        }
+
+        public void StartMove()
+        {
+            if (pathContainer == null || pathContainer.waypoints.Length < 2)
+                return;
+            currentPoint = 0;
+            Paused = false;
+            CreateTween();
+            transform.position = m_points[0];
+            m_moving = true;
+        }
+
+        protected virtual void CreateTween()
+        {
+            Transform[] wps = pathContainer.waypoints;
+            m_points = new Vector3[wps.Length];
+            for (int i = 0; i < wps.Length; i++)
+                m_points[i] = wps[i].position;
+        }
+
+        public void Pause(float seconds = 0f)
+        {
+            Paused = true;
+            m_resumeTime = seconds > 0f ? Time.time + seconds : 0f;
+        }
+
+        public void Resume()
+        {
+            Paused = false;
+        }
+
+        public void Stop()
+        {
+            m_moving = false;
+            Paused = false;
+            currentPoint = 0;
+        }
+
+        void Update()
+        {
+            if (!m_moving)
+                return;
+            if (Paused)
+            {
+                if (m_resumeTime <= 0f || Time.time < m_resumeTime)
+                    return;
+                Paused = false;
+            }
+
+            float step = speed * Time.deltaTime;
+            Vector3 pos = transform.position;
+            for (int n = 0; step > 0f && n <= m_points.Length; n++)
+            {
+                int next = currentPoint + 1;
+                if (next >= m_points.Length)
+                {
+                    if (loopType == LoopType.none)
+                    {
+                        m_moving = false;
+                        break;
+                    }
+                    next = 0;
+                }
+                Vector3 to = m_points[next];
+                float dist = Vector3.Distance(pos, to);
+                if (dist > step)
+                {
+                    Vector3 dir = (to - pos) / dist;
+                    pos += dir * step;
+                    if (orientToPath)
+                        transform.rotation = Quaternion.LookRotation(dir);
+                    break;
+                }
+                pos = to;
+                step -= dist;
+                currentPoint = next;
+            }
+            transform.position = pos;
+        }
+    }
+}

@@ -1,0 +1,94 @@
+// Stand-in for the Unity engine API (UnityEngine.Input, Touch, KeyCode): not Unity, only what the game's scripts call; the host sets the state.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId, tapCount;
+        public Vector2 position, deltaPosition;
+        public float deltaTime;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
+        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9, KeypadEnter = 271,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<string> held = new HashSet<string>(), prev = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static Touch[] touchList = new Touch[0];
+        static Vector3 mouse, accel;
+
+        internal static void ResetState()
+        {
+            held.Clear(); prev.Clear(); down.Clear(); up.Clear(); axes.Clear();
+            touchList = new Touch[0];
+            mouse = accel = Vector3.zero;
+        }
+
+        internal static void NextFrame()
+        {
+            down.Clear(); up.Clear();
+            foreach (string k in held) if (!prev.Contains(k)) down.Add(k);
+            foreach (string k in prev) if (!held.Contains(k)) up.Add(k);
+            prev.Clear();
+            prev.UnionWith(held);
+        }
+
+        static void Set(string k, bool on) { if (on) held.Add(k); else held.Remove(k); }
+        public static void SetKey(KeyCode key, bool pressed) { Set("k" + (int)key, pressed); }
+        public static void SetButton(string buttonName, bool pressed) { Set("b" + buttonName, pressed); }
+        public static void SetMouseButton(int button, bool pressed) { Set("m" + button, pressed); }
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+        public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
+        public static void SetMousePosition(Vector3 position) { mouse = position; }
+        public static void SetAcceleration(Vector3 value) { accel = value; }
+
+        static KeyCode Code(string name)
+        {
+            string n = name.ToLowerInvariant();
+            if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return KeyCode.A + (n[0] - 'a');
+            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
+            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
+            n = n.Replace("ctrl", "control").Replace(" ", "");
+            return Enum.TryParse(n, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        public static bool GetKey(KeyCode key) { return held.Contains("k" + (int)key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains("k" + (int)key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains("k" + (int)key); }
+        public static bool GetKey(string name) { return GetKey(Code(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(Code(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(Code(name)); }
+        public static bool GetButton(string buttonName) { return held.Contains("b" + buttonName); }
+        public static bool GetButtonDown(string buttonName) { return down.Contains("b" + buttonName); }
+        public static bool GetButtonUp(string buttonName) { return up.Contains("b" + buttonName); }
+        public static bool GetMouseButton(int button) { return held.Contains("m" + button); }
+        public static bool GetMouseButtonDown(int button) { return down.Contains("m" + button); }
+        public static bool GetMouseButtonUp(int button) { return up.Contains("m" + button); }
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+        public static bool anyKey { get { return held.Count > 0; } }
+        public static bool anyKeyDown { get { return down.Count > 0; } }
+        public static Vector3 mousePosition { get { return mouse; } }
+        public static Vector3 acceleration { get { return accel; } }
+        public static int touchCount { get { return touchList.Length; } }
+        public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
+        public static Touch GetTouch(int index) { return touchList[index]; }
+        public static bool multiTouchEnabled = true;
+    }
+}

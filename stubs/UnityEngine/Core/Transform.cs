@@ -1,0 +1,201 @@
+// Stand-in for the Unity engine API (UnityEngine.Transform, RectTransform): not Unity, only what the game's scripts call.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform par;
+        internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 lp, ls = Vector3.one;
+        internal Quaternion lr = Quaternion.identity;
+
+        internal void Collect(List<GameObject> list, bool inactive)
+        {
+            if (!inactive && !go.activeInHierarchy) return;
+            list.Add(go);
+            foreach (Transform c in children) c.Collect(list, inactive);
+        }
+
+        public Vector3 localPosition { get { return lp; } set { lp = value; } }
+        public Quaternion localRotation { get { return lr; } set { lr = value; } }
+        public Vector3 localScale { get { return ls; } set { ls = value; } }
+        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return par is null ? lp : par.TransformPoint(lp); }
+            set { lp = par is null ? value : par.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return par is null ? lr : par.rotation * lr; }
+            set { lr = par is null ? value : Quaternion.Inverse(par.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return par is null ? ls : Vector3.Scale(par.lossyScale, ls); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Matrix4x4 localToWorldMatrix { get { return (par is null ? Matrix4x4.identity : par.localToWorldMatrix) * Matrix4x4.TRS(lp, lr, ls); } }
+
+        public Transform parent { get { return par; } set { SetParent(value, true); } }
+        public Transform root { get { Transform t = this; while (!(t.par is null)) t = t.par; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (ReferenceEquals(p, par)) return;
+            Vector3 wp = position, sc = lossyScale;
+            Quaternion wr = rotation;
+            go.Activation(() =>
+            {
+                if (!(par is null)) UnityHost.Drop(par.children, this);
+                par = p;
+                if (!(p is null)) p.children.Add(this);
+            });
+            if (!worldPositionStays) return;
+            position = wp;
+            rotation = wr;
+            Vector3 ps = par is null ? Vector3.one : par.lossyScale;
+            ls = new Vector3(Div(sc.x, ps.x), Div(sc.y, ps.y), Div(sc.z, ps.z));
+        }
+
+        static float Div(float a, float b) { return b == 0f ? a : a / b; }
+
+        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; !(t is null); t = t.par) if (ReferenceEquals(t, p)) return true;
+            return false;
+        }
+        public Transform FindChild(string n) { return Find(n); }
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t is null) return null;
+            }
+            return t;
+        }
+        public int GetSiblingIndex() { return par is null ? 0 : par.children.IndexOf(this); }
+        public void SetSiblingIndex(int i)
+        {
+            if (par is null) return;
+            UnityHost.Drop(par.children, this);
+            par.children.Insert(Mathf.Clamp(i, 0, par.children.Count), this);
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = lp + lr * Vector3.Scale(ls, p);
+            return par is null ? v : par.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 v = Quaternion.Inverse(lr) * ((par is null ? p : par.InverseTransformPoint(p)) - lp);
+            return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
+        }
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
+        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
+        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
+
+        public void Translate(Vector3 t) { Translate(t, Space.Self); }
+        public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : TransformDirection(t); }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Translate(Vector3 t, Transform relativeTo) { position += relativeTo is null ? t : relativeTo.TransformDirection(t); }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+        public void Rotate(Vector3 eulers, Space relativeTo) { Apply(Quaternion.Euler(eulers), relativeTo); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) { Apply(Quaternion.AngleAxis(angle, axis), relativeTo); }
+        void Apply(Quaternion q, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) lr = lr * q;
+            else rotation = q * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+
+        public Rect rect
+        {
+            get
+            {
+                RectTransform p = par as RectTransform;
+                Vector2 s = sizeDelta;
+                if (!(p is null)) s += Vector2.Scale(p.rect.size, anchorMax - anchorMin);
+                return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+            set
+            {
+                Vector2 d = value - offsetMin;
+                sizeDelta -= d;
+                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            set
+            {
+                Vector2 d = value - offsetMax;
+                sizeDelta += d;
+                anchoredPosition += Vector2.Scale(d, pivot);
+            }
+        }
+
+        public enum Axis { Horizontal, Vertical }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            RectTransform p = par as RectTransform;
+            float ps = p is null ? 0f : p.rect.size[(int)axis] * (anchorMax[(int)axis] - anchorMin[(int)axis]);
+            Vector2 s = sizeDelta;
+            s[(int)axis] = size - ps;
+            sizeDelta = s;
+        }
+    }
+}

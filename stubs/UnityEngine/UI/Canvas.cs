@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine API (UnityEngine.Canvas, CanvasGroup): not Unity, only what the game's scripts call; nothing is drawn.
+namespace UnityEngine
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Canvas : Behaviour
+    {
+        public float scaleFactor = 1f;
+        public Camera worldCamera;
+        public int sortingOrder;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+    }
+}
