@@ -27,6 +27,7 @@ public static class AdColony
         return IsVideoAvailable(zoneId);
     }
 
+    // A plain (unrewarded) video plays and ends at once; the game listens to no callback for it.
     public static void ShowVideoAd(string zoneId)
     {
     }

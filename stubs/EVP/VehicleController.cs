@@ -125,8 +125,11 @@ namespace EVP
                 v -= Mathf.Sign(v) * decel * dt;
             speed = Mathf.Clamp(v, -maxSpeedReverse, maxSpeedForward);
 
+            // Turning is limited by the tires: the lateral acceleration speed * yawRate stays within the grip.
             float yawRate = speed * Mathf.Tan(steerAngle * Mathf.Deg2Rad) / wheelBase;
-            float lateralSlip = Mathf.Max(0f, Mathf.Abs(speed * yawRate) - grip);
+            float maxYawRate = grip / Mathf.Max(Mathf.Abs(speed), 0.1f);
+            float lateralSlip = Mathf.Max(0f, Mathf.Abs(yawRate) - maxYawRate) * Mathf.Abs(speed);
+            yawRate = Mathf.Clamp(yawRate, -maxYawRate, maxYawRate);
             cachedTransform.rotation = Quaternion.Euler(0f, yawRate * Mathf.Rad2Deg * dt, 0f) * cachedTransform.rotation;
             Vector3 velocity = cachedTransform.forward * speed;
             cachedTransform.position += velocity * dt;

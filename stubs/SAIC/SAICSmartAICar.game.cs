@@ -16,7 +16,7 @@ public class SAICSmartAICar : MonoBehaviour
     public Navigator navigator = new Navigator();
     public float maximumSpeed = 20f;
     public float maxSteerAngle = 35f;
-    public float cornerSlowdown = 0.6f;
+    public float cornerGrip = 8f;
 
     public float motorInput;
     public float steerInput;
@@ -87,7 +87,10 @@ public class SAICSmartAICar : MonoBehaviour
         Vector3 local = transform.InverseTransformPoint(navigator.destination);
         float angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
         steerInput = Mathf.Clamp(angle / maxSteerAngle, -1f, 1f);
-        float targetSpeed = maximumSpeed * (1f - cornerSlowdown * Mathf.Abs(steerInput));
+        // The speed at which the arc through the destination can be driven: radius = distance / (2 sin angle), v = sqrt(grip * radius).
+        float sin = Mathf.Abs(Mathf.Sin(angle * Mathf.Deg2Rad));
+        float radius = local.magnitude / Mathf.Max(2f * sin, 0.001f);
+        float targetSpeed = Mathf.Min(maximumSpeed, Mathf.Sqrt(cornerGrip * radius));
         motorInput = Mathf.Clamp01((targetSpeed - speed) / 5f);
         brakeInput = Mathf.Clamp01((speed - targetSpeed - 2f) / 5f);
     }
