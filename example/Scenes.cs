@@ -12,14 +12,27 @@ using Object = UnityEngine.Object;
 // Art is a blank placeholder.
 public static class Scenes
 {
-    public static void RegisterAll()
+    // Registers the two car prefabs and the four scenes; onLoad (if any) hears each scene's name as it loads.
+    public static void RegisterAll(Action<string> onLoad = null)
     {
         Car(0, "Sedan");
         Car(1, "Pickup");
-        UnityHost.RegisterScene((int)OGScene.MENU, Constants.MENU_SCENE, () => Menu());
-        UnityHost.RegisterScene((int)OGScene.GARAGE, "Garage", () => Garage());
-        UnityHost.RegisterScene((int)OGScene.PRELOADER, Constants.LOAD_SCENE, Preloader);
-        UnityHost.RegisterScene((int)OGScene.LEVEL_1, "Level1", () => Level1());
+        Register(OGScene.MENU, Constants.MENU_SCENE, () => Menu(), onLoad);
+        Register(OGScene.GARAGE, "Garage", () => Garage(), onLoad);
+        Register(OGScene.PRELOADER, Constants.LOAD_SCENE, Preloader, onLoad);
+        Register(OGScene.LEVEL_1, "Level1", () => Level1(), onLoad);
+    }
+
+    static void Register(OGScene index, string name, Action build, Action<string> onLoad)
+    {
+        UnityHost.RegisterScene((int)index, name, () =>
+        {
+            if (onLoad != null)
+            {
+                onLoad(name);
+            }
+            build();
+        });
     }
 
     // A car prefab registered as "Cars/<name>".
