@@ -1,3 +1,5 @@
+using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +15,13 @@ namespace Game.Tests
             UnityHost.Reset();
             PhotonStandIn.Reset();
             SceneTransaction.Instance.Clear();
+            UnityHost.ResourcesRoot = Shipped();
+        }
+
+        // The data the game ships, in Assets/Resources of this repository.
+        static string Shipped([CallerFilePath] string file = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "Assets", "Resources"));
         }
 
         protected static void NoExceptions()

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,7 +12,6 @@ namespace Game.Tests
         [Fact]
         public void TheCarChosenInTheGarageIsThePlayersCarInLevel1AndInTheNextRun()
         {
-            UnityHost.ResourcesRoot = Shipped();
             TextWriter console = Console.Out;
             StringWriter log = new StringWriter();
             Console.SetOut(log);
@@ -32,11 +30,6 @@ namespace Game.Tests
             Assert.Contains("Scene loaded: Menu\nScene loaded: Preview\nScene loaded: Garage\nScene loaded: Level1\n", log.ToString().Replace("\r", ""));
             Assert.Contains("Unknown: NoSuch.Method\nUnknown: GameController3.NoSuchMethod\n", log.ToString().Replace("\r", ""));
             NoExceptions();
-        }
-
-        static string Shipped([CallerFilePath] string file = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "Assets", "Resources"));
         }
 
         static Transform PlayersCar()
