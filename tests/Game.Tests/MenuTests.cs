@@ -1,5 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Xml;
+using ChartboostSDK;
+using OG;
+using OG.Locale;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -27,6 +37,226 @@ namespace Game.Tests
             Assert.Equal(new[] { "PLAYER", "PLAYER", "PLAYER" }, PlayerInfo.CarNumbers);
             Assert.InRange(PlayerInfo.FirstLaunchDate, DateTime.Now.AddMinutes(-1).Ticks, DateTime.Now.Ticks);
             NoExceptions();
+        }
+
+        // An inactive object gets its component and fields before Awake, as a scene loads it.
+        internal static T Make<T>(Action<T> setup = null, GameObject go = null) where T : Component
+        {
+            go = go ?? new GameObject(typeof(T).Name);
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            T c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(active);
+            return c;
+        }
+
+        internal static string Logged(Action act)
+        {
+            TextWriter old = Console.Out;
+            StringWriter w = new StringWriter();
+            Console.SetOut(w);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return w.ToString();
+        }
+
+        static MainMenuController Menu(string vk = "https://vk.com/group", string fb = "https://fb.com/group")
+        {
+            return Make<MainMenuController>(m =>
+            {
+                m.playLevel = m.freeRideLevel = OGScene.LEVEL_1;
+                m.garageLevel = OGScene.GARAGE;
+                m.btnTryOurGames = new GameObject("TryOurGames");
+                m.vkLink = vk;
+                m.fbLink = fb;
+            });
+        }
+
+        static void Scenes()
+        {
+            UnityHost.RegisterScene(1, "Menu", () => Menu());
+            UnityHost.RegisterScene(2, "Garage", () => new GameObject("Garage"));
+            UnityHost.RegisterScene(3, "Preview", () => new GameObject("Preloader").AddComponent<SceneLoader>());
+            UnityHost.RegisterScene(4, "Level", () => new GameObject("Level"));
+        }
+
+        [Theory]
+        [InlineData("OnBtnPlay", 4)]
+        [InlineData("OnBtnFreeRide", 4)]
+        [InlineData("OnBtnGarage", 2)]
+        public void MenuButtonsLoadTheirSceneThroughThePreloader(string button, int scene)
+        {
+            Scenes();
+            SceneManager.LoadScene(1);
+            UnityHost.Frame();
+            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
+            UnityHost.Frames(3);
+
+            Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+            UnityHost.RegisterScene(3, "Preview", () => new GameObject("Preloader"));
+            SceneManager.LoadScene(1);
+            UnityHost.Frame();
+            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
+            UnityHost.Frames(3);
+            Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void MenuLinksFollowTheMarket()
+        {
+            AdsManager ads = Make<AdsManager>(a =>
+            {
+                a.market = Market.Amazon;
+                a.amazonUrl = "amzn://apps/android?p=game";
+                a.profileAmazonUrl = "amzn://apps/android?s=developer";
+            });
+            GameObject googleOnly = new GameObject("RateOnGooglePlay");
+            googleOnly.AddComponent<MarketObject>();
+            MarketObject amazon = Make<MarketObject>(m => m.markets = new List<Market> { Market.Amazon });
+            MainMenuController menu = Menu(fb: "");
+            UnityHost.Frame();
+
+            Assert.False(menu.btnTryOurGames.activeSelf);
+            Assert.False(googleOnly.activeSelf);
+            Assert.True(amazon.gameObject.activeSelf);
+            menu.OnBtnRate();
+            Assert.Equal(ads.amazonUrl, Application.lastOpenedURL);
+            menu.OnBtnMore();
+            Assert.Equal(ads.profileAmazonUrl, Application.lastOpenedURL);
+            menu.OnBtnVk();
+            Assert.Equal("https://vk.com/group", Application.lastOpenedURL);
+            Application.lastOpenedURL = null;
+            Assert.Contains("Social Group Link not defined", Logged(menu.OnBtnFb));
+            Assert.Null(Application.lastOpenedURL);
+            menu.OnBtnExit();
+            Assert.True(Application.quitRequested);
+            NoExceptions();
+        }
+
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void SceneLoaderLoadsWithAndWithoutThePreloader(bool preloader, bool async)
+        {
+            Scenes();
+            SceneLoader.LoadScene(OGScene.LEVEL_1, preloader, async);
+            UnityHost.Frame();
+
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LoadingScreenWaitsWhileAnInterstitialIsShown()
+        {
+            Scenes();
+            AdsManager ads = new GameObject("Ads").AddComponent<AdsManager>();
+            PlayerPrefs.SetString(Constants.SCENE_TO_LOAD_PREF, "Level");
+            Make<LevelLoader>(l => l.minSeconds = 1f);
+            UnityHost.Frame();
+            ads.SendMessage("didDisplayInterstitial", CBLocation.Default);
+            UnityHost.Frames(120);
+
+            Assert.Equal(-1, SceneManager.GetActiveScene().buildIndex);
+            ads.SendMessage("didCloseInterstitial", CBLocation.Default);
+            UnityHost.Frames(2);
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        internal static void UseShippedResources([CallerFilePath] string file = "")
+        {
+            UnityHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "Assets", "Resources"));
+        }
+
+        [Fact]
+        public void MenuTextFollowsTheChosenLanguage()
+        {
+            UseShippedResources();
+            LangManager lang = new GameObject("Lang").AddComponent<LangManager>();
+            LocalizedText play = Make<LocalizedText>(t => t.id = "play");
+            Dropdown dropdown = new GameObject("Language").AddComponent<Dropdown>();
+            dropdown.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("English"), new Dropdown.OptionData("Русский") };
+            Make<LanguageDropDown>(d => d.langManager = lang, dropdown.gameObject);
+            UnityHost.Frame();
+
+            Assert.Equal("Play", play.text);
+            dropdown.value = 1;
+            Assert.Equal("Играть", play.text);
+            Assert.Equal((int)SystemLanguage.Russian, PlayerPrefs.GetInt("language"));
+            Assert.Equal(SystemLanguage.Russian, LangManager.CurrentLanguage);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LanguageStartsFromTheSystemsWhenSupported()
+        {
+            UseShippedResources();
+            LangManager lang = new GameObject("Lang").AddComponent<LangManager>();
+            try
+            {
+                Application.systemLanguage = SystemLanguage.German;
+                Assert.Equal(SystemLanguage.English, LangManager.CurrentLanguage);
+                Application.systemLanguage = SystemLanguage.Russian;
+                Assert.Equal(SystemLanguage.Russian, LangManager.CurrentLanguage);
+            }
+            finally
+            {
+                Application.systemLanguage = SystemLanguage.English;
+            }
+            Assert.Equal("Garage", lang.Get("garage", SystemLanguage.German));
+            Assert.Null(lang.Get("no_such_id", SystemLanguage.Russian));
+        }
+
+        static object Util(string method, params object[] args)
+        {
+            Type t = typeof(LangManager).Assembly.GetType("OG.Locale.LangDocumentUtil");
+            return method == null ? t.GetProperty("DefaultXml").GetValue(null) : t.GetMethod(method).Invoke(null, args);
+        }
+
+        static Dictionary<SystemLanguage, string> Texts(string english, string russian)
+        {
+            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, english } };
+            if (russian != null)
+            {
+                d[SystemLanguage.Russian] = russian;
+            }
+            return d;
+        }
+
+        [Fact]
+        public void LangDocumentReadsWritesDeletesAndChecksValues()
+        {
+            UseShippedResources();
+            XmlDocument shipped = new XmlDocument();
+            shipped.LoadXml(Resources.Load<TextAsset>("Lang/Strings").text);
+            Assert.Empty((string[])Util("GetConflictValues", shipped));
+            Assert.Subset(new HashSet<string>((string[])Util("GetAllValues", shipped)), new HashSet<string> { "play", "garage", "free_ride", "settings", "exit" });
+
+            XmlDocument doc = (XmlDocument)Util(null);
+            Util("WriteValue", doc, "play", Texts("Play", "Играть"));
+            Util("WriteValue", doc, "exit", Texts("Exit", ""));
+            Assert.Equal("Играть", Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
+            Assert.Equal(new[] { "exit", "play", "hello_world" }, Util("GetAllValues", doc));
+            Assert.Equal(new[] { "hello_world" }, Util("GetNonLocalizedValues", doc));
+            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetConflictValues", doc));
+
+            Util("WriteValue", doc, "play", Texts("Start", null));
+            Assert.Equal("Start", Util("GetValueFrom", doc, "play", SystemLanguage.English));
+            Assert.Null(Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
+            Assert.True((bool)Util("DeleteValue", doc, "play"));
+            Assert.False((bool)Util("DeleteValue", doc, "play"));
+            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetAllValues", doc));
         }
     }
 }
