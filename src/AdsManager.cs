@@ -385,7 +385,7 @@ public class AdsManager : MonoBehaviour
         if (OnPlayerReward != null)
             OnPlayerReward();
 
-        if (GameObject.FindGameObjectWithTag(Constants.MAIN_TAG).GetComponent<GameController3>())
+        if (FindObjectOfType<GameController3>())
         {
             FindObjectOfType<Gasoline>().FuelReward();
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.MenuTests;
@@ -30,7 +31,9 @@ namespace Game.Tests
             }, main);
             main.AddComponent<InputManager3>();
             main.AddComponent<PlayerMoney>();
-            return main.AddComponent<GameController3>();
+            GameController3 game = main.AddComponent<GameController3>();
+            game.onRewardVideoWatched = new UnityEvent();
+            return game;
         }
 
         [Fact]

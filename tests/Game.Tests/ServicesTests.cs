@@ -1,0 +1,315 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using ChartboostSDK;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.MenuTests;
+
+namespace Game.Tests
+{
+    public class ServicesTests : HostTest, IDisposable
+    {
+        int interstitials;
+
+        public ServicesTests()
+        {
+            Chartboost.didDisplayInterstitial += Count;
+        }
+
+        public void Dispose()
+        {
+            Chartboost.didDisplayInterstitial -= Count;
+            AdsStandIn.available = true;
+            WWW.urlOverride = null;
+        }
+
+        void Count(CBLocation location)
+        {
+            interstitials++;
+        }
+
+        static AdsManager Ads()
+        {
+            return Make<AdsManager>(a =>
+            {
+                a.unityadsGameId_GP = "1234";
+                a.unityadsZoneV4VC_GP = "rewardedVideo";
+                a.adcolonyAppId_GP = "app";
+                a.adcolonyZone_GP = "video";
+                a.adcolonyZoneV4VC_GP = "v4vc";
+                a.adsInLoading = a.adsInGame = true;
+                a.delayBetweenAds = 20f;
+            });
+        }
+
+        static void Seconds(float s)
+        {
+            UnityHost.Frames(Mathf.RoundToInt(s * 60f));
+        }
+
+        [Fact]
+        public void InterstitialShowsInGameAfterItsDelay()
+        {
+            Ads();
+            Make<AdsPeriodically>(p =>
+            {
+                p.loc = Location.InGame;
+                p.timeToShowAds = 10f;
+            });
+            Seconds(6f);
+            Assert.Equal(0, interstitials);
+            Seconds(10f);
+            Assert.Equal(1, interstitials);
+            Seconds(10f);
+            Assert.Equal(1, interstitials);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void InterstitialOnlyWhereSwitchedOnAndAdsEnabled()
+        {
+            Ads();
+            UnityHost.Frame();
+            Action<Location> runAtStart = loc =>
+            {
+                Make<AdsRunAtStart>(r => r.loc = loc);
+                UnityHost.Frame();
+            };
+            runAtStart(Location.Loading);
+            Assert.Equal(0, interstitials);
+            Seconds(13f);
+            runAtStart(Location.Pause);
+            AdsManager.AdsEnabled = false;
+            runAtStart(Location.Loading);
+            Assert.Equal(0, interstitials);
+            AdsManager.AdsEnabled = true;
+            runAtStart(Location.Loading);
+            Assert.Equal(1, interstitials);
+            runAtStart(Location.Loading);
+            Assert.Equal(1, interstitials);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RewardedVideosComeFromEachProviderInTurnAndPay()
+        {
+            AdsManager ads = Ads();
+            GameController3 game = SettingsTests.Level();
+            Gasoline gas = Make<Gasoline>(g =>
+            {
+                g.speedOfUse = 0f;
+                g.gasoline = 10f;
+            });
+            int rewards = 0;
+            ads.OnPlayerReward += () => rewards++;
+            UnityHost.Frame();
+            string log = Logged(() =>
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    game.WatchRewardVideo(100);
+                }
+            });
+
+            Assert.Equal(3, rewards);
+            Assert.Equal(300, game.GetComponent<PlayerMoney>().Money);
+            Assert.Equal(70f, gas.gasoline);
+            Assert.Equal(2, log.Split("The ad was successfully shown.").Length);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RewardedVideoOutsideALevelStillRewards()
+        {
+            AdsManager ads = Ads();
+            int rewards = 0;
+            ads.OnPlayerReward += () => rewards++;
+            UnityHost.Frame();
+
+            Assert.True(ads.ShowAdsReward());
+            Assert.Equal(1, rewards);
+            NoExceptions();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WithoutVideoTheCallersDialogOpens(bool connected)
+        {
+            AdsStandIn.available = false;
+            Ads();
+            GameController3 game = SettingsTests.Level();
+            GuiController3 gui = game.GetComponent<GuiController3>();
+            UnityHost.Frame();
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            WWW.urlOverride = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            using HttpListener http = new HttpListener();
+            if (connected)
+            {
+                http.Prefixes.Add(WWW.urlOverride);
+                http.Start();
+                http.BeginGetContext(r => http.EndGetContext(r).Response.Close(), null);
+            }
+            game.WatchRewardVideo(100);
+            for (int i = 0; i < 300 && !gui.noVideoDialog.activeSelf && !gui.noConnectionDialog.activeSelf; i++)
+            {
+                UnityHost.Frame();
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal(connected, gui.noVideoDialog.activeSelf);
+            Assert.Equal(!connected, gui.noConnectionDialog.activeSelf);
+            Assert.False(gui.freeCoinsDialog.activeSelf);
+            Assert.Equal(0, game.GetComponent<PlayerMoney>().Money);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void PurchaseAddsCoinsAndCanSwitchAdsOff()
+        {
+            PlayerMoney money = new GameObject("Money").AddComponent<PlayerMoney>();
+            IAPController iap = Make<IAPController>(c =>
+            {
+                c.money = money;
+                c.products = new[]
+                {
+                    new IAPController.RewardProduct { id = "com.game.coins1000", reward = 1000 },
+                    new IAPController.RewardProduct { id = "com.game.noads", action = IAPController.OptionalAction.DISABLE_AD }
+                };
+            });
+            Func<string, Product> product = id => new Product(new ProductDefinition(id, id));
+
+            iap.OnPurchaseComplete(product("com.game.coins1000"));
+            iap.OnPurchaseComplete(product("com.game.unknown"));
+            Assert.Equal(1000, money.Money);
+            Assert.True(AdsManager.AdsEnabled);
+            iap.OnPurchaseComplete(product("com.game.noads"));
+            Assert.False(AdsManager.AdsEnabled);
+            Assert.Equal(1000, money.Money);
+            NoExceptions();
+        }
+
+        static GameObject Button(string name)
+        {
+            return new GameObject(name).AddComponent<Button>().gameObject;
+        }
+
+        [Fact]
+        public void RatingShowsEmailOrRateButton()
+        {
+            AdsManager ads = Ads();
+            GUIGroup panel = new GameObject("RatePanel").AddComponent<GUIGroup>();
+            AppRater rater = Make<AppRater>(r =>
+            {
+                r.mainUI = panel;
+                r.emailButton = Button("Email").GetComponent<Button>();
+                r.rateButton = Button("Rate").GetComponent<Button>();
+            });
+            GameObject stars = new GameObject("Stars");
+            Toggle[] toggles = new Toggle[5];
+            for (int i = 0; i < 5; i++)
+            {
+                toggles[i] = new GameObject("Star" + i).AddComponent<Toggle>();
+                toggles[i].transform.SetParent(stars.transform);
+            }
+            Make<RatingBar>(b =>
+            {
+                b.onRatingChanged = new RatingBar.IntegerEvent();
+                b.onRatingChanged.AddListener(rater.OnRatingChanged);
+            }, stars);
+            Assert.False(rater.emailButton.gameObject.activeSelf || rater.rateButton.gameObject.activeSelf);
+
+            toggles[1].isOn = true;
+            Assert.True(toggles[0].isOn && rater.emailButton.gameObject.activeSelf);
+            Assert.False(rater.rateButton.gameObject.activeSelf);
+            toggles[3].isOn = true;
+            Assert.True(toggles[2].isOn && rater.rateButton.gameObject.activeSelf);
+            Assert.False(toggles[4].isOn || rater.emailButton.gameObject.activeSelf);
+
+            rater.SendEmail();
+            Assert.Equal("mailto:email@game.support.test?subject=Game v1.0", Application.lastOpenedURL);
+            rater.OpenMarketPage();
+            Assert.Equal(ads.googlePlayUrl, Application.lastOpenedURL);
+            rater.Hide();
+            Assert.False(panel.gameObject.activeSelf);
+            rater.Show();
+            Assert.True(panel.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void WalletPaysOnlyWhatItHolds()
+        {
+            Text balance = new GameObject("Balance").AddComponent<Text>();
+            GameObject popup = new GameObject("Popup");
+            Text popupText = popup.AddComponent<Text>();
+            popup.SetActive(false);
+            PlayerMoney money = Make<PlayerMoney>(m =>
+            {
+                m.moneyText = balance;
+                m.popup = popup.AddComponent<MoneyPopupHolder>();
+            });
+            int successes = 0, fails = 0;
+            Func<PaymentButton.ActionType, int, PaymentButton> button = (type, cost) => Make<PaymentButton>(b =>
+            {
+                b.actionType = type;
+                b.cost = cost;
+                b.money = money;
+                b.success = new UnityEvent();
+                b.fail = new UnityEvent();
+                b.success.AddListener(() => successes++);
+                b.fail.AddListener(() => fails++);
+            });
+
+            money.AddMoney(300);
+            Assert.Equal("300", balance.text);
+            Assert.True(popup.activeSelf);
+            Assert.Equal("+300", popupText.text);
+            PaymentButton buy = button(PaymentButton.ActionType.ACTUALLY, 200);
+            buy.OnClick();
+            Assert.Equal("-200", popupText.text);
+            buy.OnClick();
+            button(PaymentButton.ActionType.TRY, 100).OnClick();
+            button(PaymentButton.ActionType.TRY, 200).OnClick();
+            Assert.Equal(2, successes);
+            Assert.Equal(2, fails);
+            Assert.False(money.GetMoney(101));
+            Assert.Equal("100", balance.text);
+            Assert.Equal(100, PlayerPrefs.GetInt("money"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void DailyBonusComesOnceADay()
+        {
+            PlayerMoney money = new GameObject("Money").AddComponent<PlayerMoney>();
+            int bonuses = 0;
+            DailyBonus bonus = Make<DailyBonus>(b =>
+            {
+                b.onBonusReached = new UnityEvent();
+                b.onBonusReached.AddListener(() => bonuses++);
+            });
+            bonus.OnDailyCoinsApplyed();
+            Assert.Equal(1, bonuses);
+            Assert.Equal(500, money.Money);
+
+            bonus.gameObject.SetActive(false);
+            bonus.gameObject.SetActive(true);
+            Assert.Equal(1, bonuses);
+            bonus.gameObject.SetActive(false);
+            ExtendedPrefs.SetLong("daily_bonus", DateTime.Now.AddDays(-1).AddMinutes(1).Ticks);
+            bonus.gameObject.SetActive(true);
+            Assert.Equal(1, bonuses);
+            Seconds(61f);
+            Assert.Equal(2, bonuses);
+            NoExceptions();
+        }
+    }
+}
