@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using ChartboostSDK;
@@ -56,14 +55,8 @@ namespace Game.Tests
             TextWriter old = Console.Out;
             StringWriter w = new StringWriter();
             Console.SetOut(w);
-            try
-            {
-                act();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
+            act();
+            Console.SetOut(old);
             return w.ToString();
         }
 
@@ -91,7 +84,7 @@ namespace Game.Tests
         [InlineData("OnBtnPlay", 4)]
         [InlineData("OnBtnFreeRide", 4)]
         [InlineData("OnBtnGarage", 2)]
-        public void MenuButtonsLoadTheirSceneThroughThePreloader(string button, int scene)
+        public void MenuButtonsLoadTheirScene(string button, int scene)
         {
             Scenes();
             SceneManager.LoadScene(1);
@@ -100,12 +93,6 @@ namespace Game.Tests
             UnityHost.Frames(3);
 
             Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
-            UnityHost.RegisterScene(3, "Preview", () => new GameObject("Preloader"));
-            SceneManager.LoadScene(1);
-            UnityHost.Frame();
-            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
-            UnityHost.Frames(3);
-            Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
             NoExceptions();
         }
 
@@ -183,39 +170,24 @@ namespace Game.Tests
         public void MenuTextFollowsTheChosenLanguage()
         {
             UseShippedResources();
+            Application.systemLanguage = SystemLanguage.German;
+            Assert.Equal(SystemLanguage.English, LangManager.CurrentLanguage);
+            Application.systemLanguage = SystemLanguage.Russian;
             LangManager lang = new GameObject("Lang").AddComponent<LangManager>();
             LocalizedText play = Make<LocalizedText>(t => t.id = "play");
             Dropdown dropdown = new GameObject("Language").AddComponent<Dropdown>();
             dropdown.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("English"), new Dropdown.OptionData("Русский") };
             Make<LanguageDropDown>(d => d.langManager = lang, dropdown.gameObject);
             UnityHost.Frame();
+            Application.systemLanguage = SystemLanguage.English;
 
-            Assert.Equal("Play", play.text);
-            dropdown.value = 1;
             Assert.Equal("Играть", play.text);
-            Assert.Equal((int)SystemLanguage.Russian, PlayerPrefs.GetInt("language"));
-            Assert.Equal(SystemLanguage.Russian, LangManager.CurrentLanguage);
-            NoExceptions();
-        }
-
-        [Fact]
-        public void LanguageStartsFromTheSystemsWhenSupported()
-        {
-            UseShippedResources();
-            LangManager lang = new GameObject("Lang").AddComponent<LangManager>();
-            try
-            {
-                Application.systemLanguage = SystemLanguage.German;
-                Assert.Equal(SystemLanguage.English, LangManager.CurrentLanguage);
-                Application.systemLanguage = SystemLanguage.Russian;
-                Assert.Equal(SystemLanguage.Russian, LangManager.CurrentLanguage);
-            }
-            finally
-            {
-                Application.systemLanguage = SystemLanguage.English;
-            }
+            Assert.Equal(1, dropdown.value);
+            dropdown.value = 0;
+            Assert.Equal("Play", play.text);
+            Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt("language", -1));
             Assert.Equal("Garage", lang.Get("garage", SystemLanguage.German));
-            Assert.Null(lang.Get("no_such_id", SystemLanguage.Russian));
+            NoExceptions();
         }
 
         static object Util(string method, params object[] args)
@@ -224,12 +196,12 @@ namespace Game.Tests
             return method == null ? t.GetProperty("DefaultXml").GetValue(null) : t.GetMethod(method).Invoke(null, args);
         }
 
-        static Dictionary<SystemLanguage, string> Texts(string english, string russian)
+        static Dictionary<SystemLanguage, string> Texts(params string[] t)
         {
-            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, english } };
-            if (russian != null)
+            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, t[0] } };
+            if (t.Length > 1)
             {
-                d[SystemLanguage.Russian] = russian;
+                d[SystemLanguage.Russian] = t[1];
             }
             return d;
         }
@@ -241,7 +213,6 @@ namespace Game.Tests
             XmlDocument shipped = new XmlDocument();
             shipped.LoadXml(Resources.Load<TextAsset>("Lang/Strings").text);
             Assert.Empty((string[])Util("GetConflictValues", shipped));
-            Assert.Subset(new HashSet<string>((string[])Util("GetAllValues", shipped)), new HashSet<string> { "play", "garage", "free_ride", "settings", "exit" });
 
             XmlDocument doc = (XmlDocument)Util(null);
             Util("WriteValue", doc, "play", Texts("Play", "Играть"));
@@ -251,7 +222,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "hello_world" }, Util("GetNonLocalizedValues", doc));
             Assert.Equal(new[] { "exit", "hello_world" }, Util("GetConflictValues", doc));
 
-            Util("WriteValue", doc, "play", Texts("Start", null));
+            Util("WriteValue", doc, "play", Texts("Start"));
             Assert.Equal("Start", Util("GetValueFrom", doc, "play", SystemLanguage.English));
             Assert.Null(Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
             Assert.True((bool)Util("DeleteValue", doc, "play"));

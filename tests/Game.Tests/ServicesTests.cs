@@ -53,45 +53,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InterstitialShowsInGameAfterItsDelay()
+        public void InterstitialsOnlyWhereSwitchedOnAndAfterTheirDelay()
         {
             Ads();
-            Make<AdsPeriodically>(p =>
-            {
-                p.loc = Location.InGame;
-                p.timeToShowAds = 10f;
-            });
-            Seconds(6f);
-            Assert.Equal(0, interstitials);
-            Seconds(10f);
-            Assert.Equal(1, interstitials);
-            Seconds(10f);
-            Assert.Equal(1, interstitials);
-            NoExceptions();
-        }
-
-        [Fact]
-        public void InterstitialOnlyWhereSwitchedOnAndAdsEnabled()
-        {
-            Ads();
-            UnityHost.Frame();
             Action<Location> runAtStart = loc =>
             {
                 Make<AdsRunAtStart>(r => r.loc = loc);
                 UnityHost.Frame();
             };
             runAtStart(Location.Loading);
+            Make<AdsPeriodically>(p =>
+            {
+                p.loc = Location.InGame;
+                p.timeToShowAds = 30f;
+            });
+            Seconds(14f);
             Assert.Equal(0, interstitials);
-            Seconds(13f);
+            Seconds(2f);
+            Assert.Equal(1, interstitials);
+            runAtStart(Location.Loading);
+            Seconds(20f);
             runAtStart(Location.Pause);
             AdsManager.AdsEnabled = false;
             runAtStart(Location.Loading);
-            Assert.Equal(0, interstitials);
+            Assert.Equal(1, interstitials);
             AdsManager.AdsEnabled = true;
             runAtStart(Location.Loading);
-            Assert.Equal(1, interstitials);
-            runAtStart(Location.Loading);
-            Assert.Equal(1, interstitials);
+            Assert.Equal(2, interstitials);
             NoExceptions();
         }
 
@@ -99,14 +87,18 @@ namespace Game.Tests
         public void RewardedVideosComeFromEachProviderInTurnAndPay()
         {
             AdsManager ads = Ads();
+            int rewards = 0;
+            ads.OnPlayerReward += () => rewards++;
+            UnityHost.Frame();
+            Assert.True(ads.ShowAdsReward());
+            Assert.Equal(1, rewards);
+
             GameController3 game = SettingsTests.Level();
             Gasoline gas = Make<Gasoline>(g =>
             {
                 g.speedOfUse = 0f;
                 g.gasoline = 10f;
             });
-            int rewards = 0;
-            ads.OnPlayerReward += () => rewards++;
             UnityHost.Frame();
             string log = Logged(() =>
             {
@@ -115,24 +107,10 @@ namespace Game.Tests
                     game.WatchRewardVideo(100);
                 }
             });
-
-            Assert.Equal(3, rewards);
+            Assert.Equal(4, rewards);
             Assert.Equal(300, game.GetComponent<PlayerMoney>().Money);
             Assert.Equal(70f, gas.gasoline);
             Assert.Equal(2, log.Split("The ad was successfully shown.").Length);
-            NoExceptions();
-        }
-
-        [Fact]
-        public void RewardedVideoOutsideALevelStillRewards()
-        {
-            AdsManager ads = Ads();
-            int rewards = 0;
-            ads.OnPlayerReward += () => rewards++;
-            UnityHost.Frame();
-
-            Assert.True(ads.ShowAdsReward());
-            Assert.Equal(1, rewards);
             NoExceptions();
         }
 
@@ -196,11 +174,6 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        static GameObject Button(string name)
-        {
-            return new GameObject(name).AddComponent<Button>().gameObject;
-        }
-
         [Fact]
         public void RatingShowsEmailOrRateButton()
         {
@@ -209,8 +182,8 @@ namespace Game.Tests
             AppRater rater = Make<AppRater>(r =>
             {
                 r.mainUI = panel;
-                r.emailButton = Button("Email").GetComponent<Button>();
-                r.rateButton = Button("Rate").GetComponent<Button>();
+                r.emailButton = new GameObject("Email").AddComponent<Button>();
+                r.rateButton = new GameObject("Rate").AddComponent<Button>();
             });
             GameObject stars = new GameObject("Stars");
             Toggle[] toggles = new Toggle[5];
@@ -219,11 +192,7 @@ namespace Game.Tests
                 toggles[i] = new GameObject("Star" + i).AddComponent<Toggle>();
                 toggles[i].transform.SetParent(stars.transform);
             }
-            Make<RatingBar>(b =>
-            {
-                b.onRatingChanged = new RatingBar.IntegerEvent();
-                b.onRatingChanged.AddListener(rater.OnRatingChanged);
-            }, stars);
+            Make<RatingBar>(b => (b.onRatingChanged = new RatingBar.IntegerEvent()).AddListener(rater.OnRatingChanged), stars);
             Assert.False(rater.emailButton.gameObject.activeSelf || rater.rateButton.gameObject.activeSelf);
 
             toggles[1].isOn = true;
@@ -256,16 +225,14 @@ namespace Game.Tests
                 m.moneyText = balance;
                 m.popup = popup.AddComponent<MoneyPopupHolder>();
             });
-            int successes = 0, fails = 0;
+            string results = "";
             Func<PaymentButton.ActionType, int, PaymentButton> button = (type, cost) => Make<PaymentButton>(b =>
             {
                 b.actionType = type;
                 b.cost = cost;
                 b.money = money;
-                b.success = new UnityEvent();
-                b.fail = new UnityEvent();
-                b.success.AddListener(() => successes++);
-                b.fail.AddListener(() => fails++);
+                (b.success = new UnityEvent()).AddListener(() => results += "+");
+                (b.fail = new UnityEvent()).AddListener(() => results += "-");
             });
 
             money.AddMoney(300);
@@ -278,8 +245,7 @@ namespace Game.Tests
             buy.OnClick();
             button(PaymentButton.ActionType.TRY, 100).OnClick();
             button(PaymentButton.ActionType.TRY, 200).OnClick();
-            Assert.Equal(2, successes);
-            Assert.Equal(2, fails);
+            Assert.Equal("+-+-", results);
             Assert.False(money.GetMoney(101));
             Assert.Equal("100", balance.text);
             Assert.Equal(100, PlayerPrefs.GetInt("money"));
@@ -291,11 +257,7 @@ namespace Game.Tests
         {
             PlayerMoney money = new GameObject("Money").AddComponent<PlayerMoney>();
             int bonuses = 0;
-            DailyBonus bonus = Make<DailyBonus>(b =>
-            {
-                b.onBonusReached = new UnityEvent();
-                b.onBonusReached.AddListener(() => bonuses++);
-            });
+            DailyBonus bonus = Make<DailyBonus>(b => (b.onBonusReached = new UnityEvent()).AddListener(() => bonuses++));
             bonus.OnDailyCoinsApplyed();
             Assert.Equal(1, bonuses);
             Assert.Equal(500, money.Money);

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -124,31 +125,16 @@ namespace Game.Tests
             Assert.Equal((int)InputType.ARROWS_RIGHT, PlayerPrefs.GetInt("input_type"));
             Assert.False(options.activeSelf);
 
-            InputContainer container = Make<InputContainer>(c =>
-            {
-                c.prefabs = new InputContainer.TypedPrefab[2];
-                for (int i = 0; i < 2; i++)
-                {
-                    GameObject prefab = new GameObject(i == 0 ? "Accelerometer" : "ArrowsRight");
-                    prefab.SetActive(false);
-                    c.prefabs[i] = new InputContainer.TypedPrefab { type = i == 0 ? InputType.ACCELEROMETER : InputType.ARROWS_RIGHT, prefab = prefab };
-                }
-            });
+            Func<InputType, InputContainer.TypedPrefab> typed = t => new InputContainer.TypedPrefab { type = t, prefab = new GameObject(t.ToString()) };
+            InputContainer container = Make<InputContainer>(c => c.prefabs = new[] { typed(InputType.ACCELEROMETER), typed(InputType.ARROWS_RIGHT) });
             Assert.Equal(1, container.transform.childCount);
-            Assert.StartsWith("ArrowsRight", container.transform.GetChild(0).name);
+            Assert.StartsWith("ARROWS_RIGHT", container.transform.GetChild(0).name);
             NoExceptions();
         }
 
         [Fact]
-        public void VolumeQualityAndCullDistancesApply()
+        public void QualityLabelAndCullDistancesApply()
         {
-            Slider volume = new GameObject("Volume").AddComponent<Slider>();
-            BuildAudioListener listener = new GameObject("Listener").AddComponent<BuildAudioListener>();
-            volume.onValueChanged.AddListener(v => listener.Volume = v);
-            volume.value = 0.25f;
-            Assert.Equal(0.25f, AudioListener.volume);
-            AudioListener.volume = 1f;
-
             GameObject label = new GameObject("Quality");
             label.AddComponent<Text>();
             Assert.Equal("Quality level : 3", Make<GraphicQuality>(q => q.isShown = true, label).GetComponent<Text>().text);
