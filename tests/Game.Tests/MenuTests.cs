@@ -1,5 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Xml;
+using ChartboostSDK;
+using OG;
+using OG.Locale;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -27,6 +36,191 @@ namespace Game.Tests
             Assert.Equal(new[] { "PLAYER", "PLAYER", "PLAYER" }, PlayerInfo.CarNumbers);
             Assert.InRange(PlayerInfo.FirstLaunchDate, DateTime.Now.AddMinutes(-1).Ticks, DateTime.Now.Ticks);
             NoExceptions();
+        }
+
+        // An inactive object gets its component and fields before Awake, as a scene loads it.
+        internal static T Make<T>(Action<T> setup = null, GameObject go = null) where T : Component
+        {
+            go = go ?? new GameObject(typeof(T).Name);
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            T c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(active);
+            return c;
+        }
+
+        internal static string Logged(Action act)
+        {
+            TextWriter old = Console.Out;
+            StringWriter w = new StringWriter();
+            Console.SetOut(w);
+            act();
+            Console.SetOut(old);
+            return w.ToString();
+        }
+
+        static MainMenuController Menu(string vk = "https://vk.com/group", string fb = "https://fb.com/group")
+        {
+            return Make<MainMenuController>(m =>
+            {
+                m.playLevel = m.freeRideLevel = OGScene.LEVEL_1;
+                m.garageLevel = OGScene.GARAGE;
+                m.btnTryOurGames = new GameObject("TryOurGames");
+                m.vkLink = vk;
+                m.fbLink = fb;
+            });
+        }
+
+        static void Scenes()
+        {
+            UnityHost.RegisterScene(1, "Menu", () => Menu());
+            UnityHost.RegisterScene(2, "Garage", () => new GameObject("Garage"));
+            UnityHost.RegisterScene(3, "Preview", () => new GameObject("Preloader").AddComponent<SceneLoader>());
+            UnityHost.RegisterScene(4, "Level", () => new GameObject("Level"));
+        }
+
+        [Theory]
+        [InlineData("OnBtnPlay", 4)]
+        [InlineData("OnBtnFreeRide", 4)]
+        [InlineData("OnBtnGarage", 2)]
+        public void MenuButtonsLoadTheirScene(string button, int scene)
+        {
+            Scenes();
+            SceneManager.LoadScene(1);
+            UnityHost.Frame();
+            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
+            UnityHost.Frames(3);
+
+            Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void MenuLinksFollowTheMarket()
+        {
+            AdsManager ads = Make<AdsManager>(a =>
+            {
+                a.market = Market.Amazon;
+                a.amazonUrl = "amzn://apps/android?p=game";
+                a.profileAmazonUrl = "amzn://apps/android?s=developer";
+            });
+            GameObject googleOnly = new GameObject("RateOnGooglePlay");
+            googleOnly.AddComponent<MarketObject>();
+            MarketObject amazon = Make<MarketObject>(m => m.markets = new List<Market> { Market.Amazon });
+            MainMenuController menu = Menu(fb: "");
+            UnityHost.Frame();
+
+            Assert.False(menu.btnTryOurGames.activeSelf);
+            Assert.False(googleOnly.activeSelf);
+            Assert.True(amazon.gameObject.activeSelf);
+            menu.OnBtnRate();
+            Assert.Equal(ads.amazonUrl, Application.lastOpenedURL);
+            menu.OnBtnMore();
+            Assert.Equal(ads.profileAmazonUrl, Application.lastOpenedURL);
+            menu.OnBtnVk();
+            Assert.Equal("https://vk.com/group", Application.lastOpenedURL);
+            Application.lastOpenedURL = null;
+            Assert.Contains("Social Group Link not defined", Logged(menu.OnBtnFb));
+            Assert.Null(Application.lastOpenedURL);
+            menu.OnBtnExit();
+            Assert.True(Application.quitRequested);
+            NoExceptions();
+        }
+
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void SceneLoaderLoadsWithAndWithoutThePreloader(bool preloader, bool async)
+        {
+            Scenes();
+            SceneLoader.LoadScene(OGScene.LEVEL_1, preloader, async);
+            UnityHost.Frame();
+
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LoadingScreenWaitsWhileAnInterstitialIsShown()
+        {
+            Scenes();
+            AdsManager ads = new GameObject("Ads").AddComponent<AdsManager>();
+            PlayerPrefs.SetString(Constants.SCENE_TO_LOAD_PREF, "Level");
+            Make<LevelLoader>(l => l.minSeconds = 1f);
+            UnityHost.Frame();
+            ads.SendMessage("didDisplayInterstitial", CBLocation.Default);
+            UnityHost.Frames(120);
+
+            Assert.Equal(-1, SceneManager.GetActiveScene().buildIndex);
+            ads.SendMessage("didCloseInterstitial", CBLocation.Default);
+            UnityHost.Frames(2);
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void MenuTextFollowsTheChosenLanguage()
+        {
+            Application.systemLanguage = SystemLanguage.German;
+            Assert.Equal(SystemLanguage.English, LangManager.CurrentLanguage);
+            Application.systemLanguage = SystemLanguage.Russian;
+            LangManager lang = new GameObject("Lang").AddComponent<LangManager>();
+            LocalizedText play = Make<LocalizedText>(t => t.id = "play");
+            Dropdown dropdown = new GameObject("Language").AddComponent<Dropdown>();
+            dropdown.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("English"), new Dropdown.OptionData("Русский") };
+            Make<LanguageDropDown>(d => d.langManager = lang, dropdown.gameObject);
+            UnityHost.Frame();
+            Application.systemLanguage = SystemLanguage.English;
+
+            Assert.Equal("Играть", play.text);
+            Assert.Equal(1, dropdown.value);
+            dropdown.value = 0;
+            Assert.Equal("Play", play.text);
+            Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt("language", -1));
+            Assert.Equal("Garage", lang.Get("garage", SystemLanguage.German));
+            NoExceptions();
+        }
+
+        static object Util(string method, params object[] args)
+        {
+            Type t = typeof(LangManager).Assembly.GetType("OG.Locale.LangDocumentUtil");
+            return method == null ? t.GetProperty("DefaultXml").GetValue(null) : t.GetMethod(method).Invoke(null, args);
+        }
+
+        static Dictionary<SystemLanguage, string> Texts(params string[] t)
+        {
+            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, t[0] } };
+            if (t.Length > 1)
+            {
+                d[SystemLanguage.Russian] = t[1];
+            }
+            return d;
+        }
+
+        [Fact]
+        public void LangDocumentReadsWritesDeletesAndChecksValues()
+        {
+            XmlDocument shipped = new XmlDocument();
+            shipped.LoadXml(Resources.Load<TextAsset>("Lang/Strings").text);
+            Assert.Empty((string[])Util("GetConflictValues", shipped));
+
+            XmlDocument doc = (XmlDocument)Util(null);
+            Util("WriteValue", doc, "play", Texts("Play", "Играть"));
+            Util("WriteValue", doc, "exit", Texts("Exit", ""));
+            Assert.Equal("Играть", Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
+            Assert.Equal(new[] { "exit", "play", "hello_world" }, Util("GetAllValues", doc));
+            Assert.Equal(new[] { "hello_world" }, Util("GetNonLocalizedValues", doc));
+            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetConflictValues", doc));
+
+            Util("WriteValue", doc, "play", Texts("Start"));
+            Assert.Equal("Start", Util("GetValueFrom", doc, "play", SystemLanguage.English));
+            Assert.Null(Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
+            Assert.True((bool)Util("DeleteValue", doc, "play"));
+            Assert.False((bool)Util("DeleteValue", doc, "play"));
+            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetAllValues", doc));
         }
     }
 }
