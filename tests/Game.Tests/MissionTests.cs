@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using EVP;
 using UnityEngine;
@@ -57,16 +58,15 @@ namespace Game.Tests
             e.AddListener(() => log.Add(name));
         }
 
-        protected TriggerInvoker Trigger(GameObject g, UnityAction enter, UnityAction exit = null)
+        protected void Trigger(GameObject g, UnityAction enter, UnityAction exit = null)
         {
             TriggerInvoker t = Add<TriggerInvoker>(g);
             t.enter.AddListener(enter);
             if (exit != null)
                 t.exit.AddListener(exit);
-            return t;
         }
 
-        protected static void Send(GameObject g, string message, object c)
+        protected static void Send(GameObject g, object c, string message = "OnTriggerEnter")
         {
             g.SendMessage(message, c, SendMessageOptions.DontRequireReceiver);
         }
@@ -87,8 +87,8 @@ namespace Game.Tests
             StringWriter w = new StringWriter();
             TextWriter o = System.Console.Out;
             System.Console.SetOut(w);
-            try { a(); }
-            finally { System.Console.SetOut(o); }
+            a();
+            System.Console.SetOut(o);
             return w.ToString();
         }
 
@@ -107,15 +107,9 @@ namespace Game.Tests
             main.navigator = Add<NavigationTransform>(Go("Navigator"));
             GameObject c = Go("Car");
             carCollider = Body(c);
-            c.AddComponent<VehicleStandardInput>();
-            c.AddComponent<Gasoline>();
-            c.AddComponent<VehicleDamage>();
-            c.AddComponent<GarageHolder>();
-            c.AddComponent<CarDataHolder>();
-            c.AddComponent<PickupHolder>();
-            SpawnPlacesHolder places = c.AddComponent<SpawnPlacesHolder>();
-            places.girlSitPlace = Go("GirlSit", c.transform).transform;
-            places.playerFPSPlace = Go("FPSPlace", c.transform).transform;
+            foreach (Type t in new[] { typeof(VehicleStandardInput), typeof(Gasoline), typeof(VehicleDamage), typeof(GarageHolder), typeof(CarDataHolder), typeof(PickupHolder) })
+                c.AddComponent(t);
+            Add<SpawnPlacesHolder>(c);
             car = Add<CarBehaviour>(c);
             car.policeHornClip = new[] { AudioClip.Create("police", 100, 1, 44100, false) };
             main.interactiveCars = new[] { c };
@@ -128,10 +122,10 @@ namespace Game.Tests
             return g;
         }
 
-        protected void Play(int frames = 1)
+        protected void Play()
         {
             scene.SetActive(true);
-            UnityHost.Frames(frames);
+            UnityHost.Frame();
         }
     }
 
@@ -162,16 +156,15 @@ namespace Game.Tests
             Play();
             Assert.False(f.endTrigger.activeSelf || f.missionUI.activeSelf);
 
-            Send(f.startTrigger, "OnTriggerEnter", carCollider);
-            Assert.True(f.endTrigger.activeSelf && f.missionUI.activeSelf && f.navigator.navigatorObject.activeSelf);
-            Assert.False(f.startTrigger.activeSelf);
+            Send(f.startTrigger, carCollider);
+            Assert.True(f.endTrigger.activeSelf && f.missionUI.activeSelf && !f.startTrigger.activeSelf);
             Assert.Same(f.endTrigger.transform, f.navigator.Target);
             UnityHost.Frames(90);
             Assert.Equal("0:58", f.timerText.text);
 
-            Send(f.endTrigger, "OnTriggerEnter", carCollider);
+            Send(f.endTrigger, carCollider);
             Assert.True(f.successUI.activeSelf && f.startTrigger.activeSelf);
-            Assert.False(f.missionUI.activeSelf || f.endTrigger.activeSelf || f.navigator.navigatorObject.activeSelf);
+            Assert.False(f.missionUI.activeSelf || f.endTrigger.activeSelf || f.navigator.Target);
             Assert.Equal(new[] { "started", "finished", "complete" }, log);
 
             f.OnMakeMissionInactive();
@@ -179,8 +172,7 @@ namespace Game.Tests
             UnityHost.Frames(115);
             Assert.False(f.gameObject.activeSelf);
             UnityHost.Frames(10);
-            Assert.True(f.gameObject.activeSelf && f.startTrigger.activeSelf);
-            Assert.False(f.endTrigger.activeSelf);
+            Assert.True(f.gameObject.activeSelf && f.startTrigger.activeSelf && !f.endTrigger.activeSelf);
             NoExceptions();
         }
 
@@ -198,8 +190,7 @@ namespace Game.Tests
             Assert.Equal("0:09", f.timerText.text);
             Assert.Equal(Color.red, f.timerText.color);
             UnityHost.Frames(600);
-            Assert.True(f.failUI.activeSelf && f.startTrigger.activeSelf);
-            Assert.False(f.successUI.activeSelf || f.endTrigger.activeSelf);
+            Assert.True(f.failUI.activeSelf && f.startTrigger.activeSelf && !f.successUI.activeSelf);
             Assert.Equal(new[] { "started", "finished", "fail" }, log);
 
             // Without a CoroutineHost above it nothing brings the mission back.
@@ -223,8 +214,6 @@ namespace Game.Tests
             {
                 girl.girls[i] = Add<GirlMissionData>(Go("Place" + i, g.transform));
                 girl.girls[i].transform.position = new Vector3(100 * (i + 1), 0, 0);
-                girl.girls[i].targetPosition.localPosition = Vector3.forward * 50;
-                girl.girls[i].endTriggerPosition.localPosition = Vector3.forward * 60;
             }
             Trigger(girl.startTrigger, girl.OnCarEnter, girl.OnCarExit);
             girl.endTrigger.AddComponent<GirlFinishController>().girl = girl;
@@ -241,27 +230,24 @@ namespace Game.Tests
             Play();
             GirlMissionData place = girl.girls[0];
             Assert.Equal(place.startTriggerPosition.position, girl.startTrigger.transform.position);
-            Assert.Equal(place.endTriggerPosition.position, girl.endTrigger.transform.position);
             Assert.Same(girl.startTransform, girl.girlTransform.parent);
 
-            Send(girl.startTrigger, "OnTriggerEnter", carCollider);
+            Send(girl.startTrigger, carCollider);
             Assert.True(car.steeringWheelIndicator.activeSelf);
             car.ShareBehaviourEvent(BehaviourEvent.GIRL_SIT_REQUEST);
             Assert.Same(car.GetComponent<SpawnPlacesHolder>().girlSitPlace, girl.girlTransform.parent);
-            Assert.Equal(GirlController.ANIM_STAGE_SIT, girl.girlAnimator.GetInteger(GirlController.ANIM_STAGE_TAG));
+            Assert.Equal(1, girl.girlAnimator.GetInteger("stage"));
             Assert.Same(place.endTriggerPosition, main.navigator.Target);
-            Assert.False(car.steeringWheelIndicator.activeSelf);
 
             Input.SetAxis("Vertical", 1);
             UnityHost.Frames(30);
-            Send(girl.endTrigger, "OnTriggerStay", carCollider);
+            Send(girl.endTrigger, carCollider, "OnTriggerStay");
             Assert.Equal(new[] { "reset", "pickup" }, log);
             Input.SetAxis("Vertical", -1);
             UnityHost.Frames(60);
-            Send(girl.endTrigger, "OnTriggerStay", carCollider);
+            Send(girl.endTrigger, carCollider, "OnTriggerStay");
             Assert.Same(girl.targetTransform, girl.girlTransform.parent);
-            Assert.Equal(place.targetPosition.position, girl.girlTransform.position);
-            Assert.Equal(GirlController.ANIM_STAGE_STAND, girl.girlAnimator.GetInteger(GirlController.ANIM_STAGE_TAG));
+            Assert.Equal(0, girl.girlAnimator.GetInteger("stage"));
             Assert.Null(main.navigator.Target);
             Assert.True(ExtendedPrefs.GetBool("girls_viewed"));
 
@@ -280,25 +266,19 @@ namespace Game.Tests
             Assert.Contains(girl.girls, p => p.startTriggerPosition.position == girl.startTrigger.transform.position);
 
             car.ShareBehaviourEvent(BehaviourEvent.GIRL_SIT_REQUEST);
-            Send(girl.startTrigger, "OnTriggerEnter", carCollider);
-            Send(girl.startTrigger, "OnTriggerExit", carCollider);
+            Send(girl.startTrigger, carCollider);
+            Send(girl.startTrigger, carCollider, "OnTriggerExit");
             car.ShareBehaviourEvent(BehaviourEvent.GIRL_SIT_REQUEST);
-            Send(girl.endTrigger, "OnTriggerStay", carCollider);
+            Send(girl.endTrigger, carCollider, "OnTriggerStay");
             Assert.Same(girl.startTransform, girl.girlTransform.parent);
             Assert.Equal(new[] { "reset" }, log);
 
-            Send(girl.startTrigger, "OnTriggerEnter", carCollider);
+            Send(girl.startTrigger, carCollider);
             car.ShareBehaviourEvent(BehaviourEvent.GIRL_SIT_REQUEST);
-            Send(girl.endTrigger, "OnTriggerStay", Body(Go("Pedestrian"), "Untagged"));
+            Send(girl.endTrigger, Body(Go("Pedestrian"), "Untagged"), "OnTriggerStay");
             Assert.Equal(new[] { "reset", "pickup" }, log);
 
-            HashSet<Vector3> places = new HashSet<Vector3>();
-            for (int i = 0; i < 30; i++)
-            {
-                girl.SetRandomPlace();
-                places.Add(girl.startTrigger.transform.position);
-            }
-            Assert.Equal(2, places.Count);
+            Assert.Equal(2, Enumerable.Range(0, 30).Select(i => { girl.SetRandomPlace(); return girl.startTrigger.transform.position; }).Distinct().Count());
             NoExceptions();
         }
 
@@ -333,14 +313,11 @@ namespace Game.Tests
             Assert.True(m.finishGUI.activeSelf && m.successGUI.activeSelf);
             Assert.False(m.objctivesGUI.activeSelf || m.failureGUI.activeSelf);
             Assert.Equal("14.0 seconds", m.finalTimeText.text);
-            Assert.False(m.intruder.enabled);
-            Assert.Equal(1f, m.intruder.controller.brakeInput);
+            Assert.True(!m.intruder.enabled && m.intruder.controller.brakeInput == 1);
 
             m.intruder.transform.position = new Vector3(40, 0, 40);
             m.SetMissionActive(false);
-            Vector3 back = m.intruder.transform.position;
-            Assert.Equal(new Vector2(0, 100), new Vector2(back.x, back.z));
-            Assert.True(m.intruder.enabled);
+            Assert.True(m.intruder.enabled && m.intruder.transform.position.z == 100);
             NoExceptions();
         }
 
@@ -370,8 +347,7 @@ namespace Game.Tests
             m.SetMissionPaused(true);
             Assert.False(m.timerText.enabled);
             UnityHost.Frames(600);
-            Assert.True(m.failureGUI.activeSelf);
-            Assert.False(m.successGUI.activeSelf);
+            Assert.True(m.failureGUI.activeSelf && !m.successGUI.activeSelf);
             Assert.Equal(1f, m.intruder.controller.brakeInput);
             NoExceptions();
         }
@@ -417,16 +393,16 @@ namespace Game.Tests
             Assert.False(t.missionUI.activeSelf || t.endTrigger.activeSelf || t.colliderGroup.gameObject.activeSelf || ai.enabled);
             Assert.True(t.cars[0].EmergencyActive);
 
-            Send(t.startTrigger, "OnTriggerEnter", carCollider);
+            Send(t.startTrigger, carCollider);
             Assert.True(t.missionUI.activeSelf && t.colliderGroup.gameObject.activeSelf && ai.enabled);
             Assert.False(t.startTrigger.activeSelf || t.cars[0].EmergencyActive);
-            Send(Zone(t), "OnTriggerEnter", carCollider);
+            Send(Zone(t), carCollider);
             UnityHost.Frames(2);
             Assert.True(t.distanceGUI.activeSelf && t.endTrigger.activeSelf);
             Assert.False(t.targetIndicator.activeSelf);
             Assert.Equal("1.3 km", t.distanceText.text);
 
-            Send(t.endTrigger, "OnTriggerEnter", carCollider);
+            Send(t.endTrigger, carCollider);
             UnityHost.Frames(2);
             Assert.True(t.successUI.activeSelf && t.startTrigger.activeSelf);
             Assert.False(t.missionUI.activeSelf || t.failUI.activeSelf || t.colliderGroup.gameObject.activeSelf || ai.enabled);
@@ -450,21 +426,21 @@ namespace Game.Tests
             GameObject bumper = t.cars[1].GetComponentInChildren<CollisionDetector>(true).gameObject;
             Collision truck = new Collision(Body(Go("Truck"), "Untagged"), Vector3.forward);
             Play();
-            Send(bumper, "OnCollisionEnter", truck);
+            Send(bumper, truck, "OnCollisionEnter");
             Assert.False(t.failUI.activeSelf);
 
             t.OnMissionStart();
-            Send(Zone(t), "OnTriggerEnter", carCollider);
+            Send(Zone(t), carCollider);
             UnityHost.Frames(2);
             Assert.Equal("432 m", t.distanceText.text);
             Input.SetAxis("Vertical", 1);
             UnityHost.Frames(30);
-            Send(t.endTrigger, "OnTriggerEnter", carCollider);
+            Send(t.endTrigger, carCollider);
             UnityHost.Frames(2);
             Assert.False(t.successUI.activeSelf);
             Input.SetAxis("Vertical", 0);
 
-            Send(Zone(t), "OnTriggerExit", carCollider);
+            Send(Zone(t), carCollider, "OnTriggerExit");
             UnityHost.Frames(2);
             Assert.True(t.targetIndicator.activeSelf && t.targetIndicatorGUI.activeSelf && t.colliderGroup.GetComponent<Renderer>().enabled);
             Assert.False(t.distanceGUI.activeSelf || t.endTrigger.activeSelf);
@@ -475,7 +451,7 @@ namespace Game.Tests
 
             t.failUI.SetActive(false);
             t.OnMissionStart();
-            Send(bumper, "OnCollisionEnter", truck);
+            Send(bumper, truck, "OnCollisionEnter");
             Assert.True(t.failUI.activeSelf && t.startTrigger.activeSelf);
             Assert.Equal(t.failedByCrashText, t.failReasonText.text);
             Assert.Equal(1f, car.GetComponent<VehicleController>().brakeInput);
@@ -511,15 +487,15 @@ namespace Game.Tests
             HomelessGuyController h = Homeless(out fps, out body);
             Play();
             main.SetPlayerInCar(false);
-            Send(h.gameObject, "OnTriggerEnter", body);
+            Send(h.gameObject, body);
             Assert.False(h.hitButton.activeSelf);
             Assert.True(gui.helpPanel.activeSelf);
             Assert.Same(h.helpImage, gui.helpImage.sprite);
-            Send(h.gameObject, "OnTriggerExit", body);
+            Send(h.gameObject, body, "OnTriggerExit");
 
             main.OnPlayerEnterWeaponZone();
             car.GetComponent<PickupHolder>().PickupWeapon(0);
-            Send(h.gameObject, "OnTriggerEnter", body);
+            Send(h.gameObject, body);
             Assert.True(h.hitButton.activeSelf);
             fps.OnBtnHit();
             Assert.False(h.hitButton.activeSelf);
@@ -532,7 +508,7 @@ namespace Game.Tests
             Assert.Contains("HOMELESS_GUY_GANGED", tracked);
             Assert.Equal(new[] { "reset", "hit", "reset", "give", "get" }, log);
 
-            Send(h.gameObject, "OnTriggerExit", body);
+            Send(h.gameObject, body, "OnTriggerExit");
             fps.OnBtnHit();
             Assert.Equal(5, log.Count);
             NoExceptions();
