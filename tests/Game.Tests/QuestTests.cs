@@ -18,7 +18,8 @@ namespace Game.Tests
         [Fact]
         public void TutorialQuestIsShownAndEndsWhenItsPartsAreDone()
         {
-            UnityHost.RegisterAsset("Lang/Settings", ScriptableObject.CreateInstance<LocalizationSettings>());
+            LocalizationSettings settings = ScriptableObject.CreateInstance<LocalizationSettings>();
+            UnityHost.RegisterAsset("Lang/Settings", settings);
             BuildMain();
             TutorialQuest q = Add<TutorialQuest>(Go("Tutorial"));
             q.questId = 3;
@@ -36,6 +37,8 @@ namespace Game.Tests
 
             q.OnEnter();
             q.OnEnter();
+            // LocalizationSettings keeps what it loaded: later tests must load the game's own settings again.
+            Object.DestroyImmediate(settings);
             Assert.True(q.infoHolder.gameObject.activeSelf);
             Assert.Same(q.tutorialPreview, q.infoHolder.image.sprite);
             Assert.Equal("TUTORIAL_PARK", q.infoHolder.localizedText.TextID);
