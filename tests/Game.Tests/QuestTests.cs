@@ -18,8 +18,6 @@ namespace Game.Tests
         [Fact]
         public void TutorialQuestIsShownAndEndsWhenItsPartsAreDone()
         {
-            LocalizationSettings settings = ScriptableObject.CreateInstance<LocalizationSettings>();
-            UnityHost.RegisterAsset("Lang/Settings", settings);
             BuildMain();
             TutorialQuest q = Add<TutorialQuest>(Go("Tutorial"));
             q.questId = 3;
@@ -37,8 +35,6 @@ namespace Game.Tests
 
             q.OnEnter();
             q.OnEnter();
-            // LocalizationSettings keeps what it loaded: later tests must load the game's own settings again.
-            Object.DestroyImmediate(settings);
             Assert.True(q.infoHolder.gameObject.activeSelf);
             Assert.Same(q.tutorialPreview, q.infoHolder.image.sprite);
             Assert.Equal("TUTORIAL_PARK", q.infoHolder.localizedText.TextID);
