@@ -11,6 +11,8 @@ namespace UnityEngine
         volatile bool finished;
         byte[] data = new byte[0];
         public readonly string url;
+        // Stand-in only: when set, every request goes to this URL instead (tests serve it on 127.0.0.1).
+        public static string urlOverride;
         public string error { get; private set; }
 
         public WWW(string url)
@@ -20,7 +22,7 @@ namespace UnityEngine
             {
                 try
                 {
-                    HttpResponseMessage r = await client.GetAsync(url);
+                    HttpResponseMessage r = await client.GetAsync(urlOverride ?? url);
                     data = await r.Content.ReadAsByteArrayAsync();
                     if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
