@@ -38,11 +38,11 @@ public class AvailableColors : MonoBehaviour
 				case LockType.None:
 					return true;
 				case LockType.ByTime:
-					return lockHours * TimeSpan.TicksPerHour + firstLaunchTime < DateTime.Now.Ticks;
+					return (long)(lockHours * TimeSpan.TicksPerHour) + firstLaunchTime < DateTime.Now.Ticks;
 				case LockType.ByDonate:
 					return false;
 				case LockType.Timed:
-					return unlockedMinutes * TimeSpan.TicksPerMinute + lastRewardTime > DateTime.Now.Ticks;
+					return (long)(unlockedMinutes * TimeSpan.TicksPerMinute) + lastRewardTime > DateTime.Now.Ticks;
 				case LockType.ByAd:
 					return isRewardRecieved;
 				default:

@@ -75,6 +75,14 @@ public class GarageController2 : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (AdsManager.Instance)
+        {
+            AdsManager.Instance.OnPlayerReward -= AdsManager_Instance_OnPlayerReward;
+        }
+    }
+
     private void AdsManager_Instance_OnPlayerReward()
     {
         if (tempState != null)
