@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using LockType = AvailableColors.LockType;
@@ -14,8 +13,6 @@ namespace Game.Tests
 {
     public class GarageTests : HostTest, IDisposable
     {
-        static readonly Color Green = Color.green, Blue = Color.blue;
-
         public void Dispose()
         {
             AdsStandIn.available = true;
@@ -111,7 +108,7 @@ namespace Game.Tests
         public void AnAvailableColourPaintsTheCarAndIsStoredForThatCar()
         {
             GarageController2 garage = Garage();
-            Assert.Equal(new[] { Color.white, Color.red, Blue }, garage.colorButtons.GetComponentsInChildren<ColorButton>(true).Select(b => b.image.color));
+            Assert.Equal(new[] { Color.white, Color.red, Color.blue }, garage.colorButtons.GetComponentsInChildren<ColorButton>(true).Select(b => b.image.color));
             Assert.Equal(new[] { false, false, true }, new[] { 0, 1, 2 }.Select(i => Locked(garage, i)));
 
             Button(garage, 1).button.onClick.Invoke();
@@ -138,12 +135,12 @@ namespace Game.Tests
         [Fact]
         public void ALockedColourIsPreviewedWithItsDialogAndNotStored()
         {
-            AvailableColors.ColorState byTime = State(Green, LockType.ByTime);
+            AvailableColors.ColorState byTime = State(Color.green, LockType.ByTime);
             byTime.lockHours = 2f;
             AvailableColors.ColorState byTimePassed = State(Color.gray, LockType.ByTime);
             byTimePassed.lockHours = 0.5f;
             PlayerInfo.FirstLaunchDate = DateTime.Now.AddMinutes(-30).AddSeconds(-30).Ticks;
-            GarageController2 garage = Garage(false, State(Color.white, LockType.None), State(Blue, LockType.ByAd), byTime,
+            GarageController2 garage = Garage(false, State(Color.white, LockType.None), State(Color.blue, LockType.ByAd), byTime,
                 State(Color.red, LockType.ByDonate), State(Color.yellow, LockType.Timed), byTimePassed);
             Assert.False(Locked(garage, 5));
             Assert.StartsWith("01:29:", Button(garage, 2).timeText.text);
@@ -192,9 +189,9 @@ namespace Game.Tests
             garage.OnColorButtonClick(2);
             garage.OnApplyWatchingRewardVideo();
             UnityHost.Frame();
-            Assert.Equal(Blue, Paint(garage, 0));
+            Assert.Equal(Color.blue, Paint(garage, 0));
             Assert.Equal(2, PlayerInfo.CurrentCarColorIndex);
-            Assert.Equal(Blue, PlayerInfo.CarColors[0]);
+            Assert.Equal(Color.blue, PlayerInfo.CarColors[0]);
             Assert.False(Locked(garage, 2));
 
             garage.Next();
@@ -203,7 +200,7 @@ namespace Game.Tests
             garage = Load(2);
             garage.Previous();
             UnityHost.Frame();
-            Assert.Equal(Blue, Paint(garage, 0));
+            Assert.Equal(Color.blue, Paint(garage, 0));
             Assert.False(Locked(garage, 2));
             NoExceptions();
         }
@@ -211,19 +208,19 @@ namespace Game.Tests
         [Fact]
         public void ATimedColourShowsItsTimeLeftAndIsRelockedWhenItEnds()
         {
-            AvailableColors.ColorState timed = State(Green, LockType.Timed);
-            timed.unlockedMinutes = 0.02f;
+            AvailableColors.ColorState timed = State(Color.green, LockType.Timed);
+            timed.unlockedMinutes = 0.025f;
             GarageController2 garage = Garage(true, State(Color.white, LockType.None), timed);
             garage.OnColorButtonClick(1);
             garage.OnApplyWatchingRewardVideo();
             UnityHost.Frame();
-            Assert.Equal(Green, Paint(garage, 0));
+            Assert.Equal(Color.green, Paint(garage, 0));
             Assert.Equal(1, PlayerInfo.CurrentCarColorIndex);
             Assert.InRange(PlayerInfo.GetLastTimedRewardTime(0, 1), DateTime.Now.AddSeconds(-1).Ticks, DateTime.Now.Ticks);
             Assert.False(Locked(garage, 1));
             Assert.Equal("00:01", Button(garage, 1).timeText.text);
 
-            Thread.Sleep(1300);
+            Thread.Sleep(1600);
             UnityHost.Frames(61);
             Assert.Equal(Color.white, Paint(garage, 0));
             Assert.Equal(0, PlayerInfo.CurrentCarColorIndex);
