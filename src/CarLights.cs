@@ -25,10 +25,10 @@ public class CarLights : MonoBehaviour
     public GameObject spotlight2;
     public AudioClip horn;
 
-    Image btnLeftLight;
-    Image btnRightLight;
-    Image btnEmergencyLight;
-    Image btnFrontLight;
+    public Image btnLeftLight;
+    public Image btnRightLight;
+    public Image btnEmergencyLight;
+    public Image btnFrontLight;
     public Color leftLightColor;
     public Color rightLightColor;
     public Color emergencyLightColor;

@@ -21,6 +21,7 @@ public class Tachometr : MonoBehaviour
 
     void Update()
     {
+        CurrentRPM = car.GetComponent<EVP.VehicleAudioExt>().EngineRpm;
         var speedFactor = CurrentRPM / topRPM;
         float angle;
 

@@ -123,6 +123,7 @@ namespace UnityEngine
             }
             Resume(2);
             Each("LateUpdate");
+            Each("OnGUI");
             Resume(3);
             foreach (KeyValuePair<Object, double> d in pendingDestroy.ToArray())
             {
