@@ -1,6 +1,6 @@
 /*
  * Sets each listed material's emission colour to its chosen colour while this component is
- * enabled, and to a stored default colour when it is disabled. Start stores each material's
+ * enabled, and to a stored default colour when it is disabled. Awake stores each material's
  * current emission colour as that default.
  */
 using UnityEngine;
@@ -15,7 +15,7 @@ public class DynamicMaterials : MonoBehaviour {
 
 
 
-	void Start() {
+	void Awake() {
 
 		foreach (DynamicMaterial dynMaterial in dynamicMaterials) {
 
