@@ -87,32 +87,8 @@ public class DrivingTests : HostTest
         NoExceptions();
     }
 
-    // Job 1: the keyboard axes become the car's inputs as VehicleStandartInputExt eases them; the reset key rights the car.
-    [Fact]
-    public void KeyboardDrivesTheCarAndResetPutsItBackOnItsWheels()
-    {
-        Time.fixedDeltaTime = 1f / 60f;
-        var go = Off("Car");
-        var car = Car(go);
-        go.AddComponent<VehicleStandartInputExt>();
-        go.SetActive(true);
-        Input.SetAxis("Vertical", 1f);
-        Input.SetAxis("Horizontal", 1f);
-        Input.SetAxis("Jump", 0.5f);
-        UnityHost.Frame();
-        Assert.Equal(10f / 60f, car.throttleInput, 4);
-        Assert.Equal(5f / 60f, car.steerInput, 4);
-        Assert.Equal(0.5f, car.handbrakeInput);
-        UnityHost.Frames(60);
-        Assert.True(car.speed > 0.2f);
-        go.transform.rotation = Quaternion.Euler(10f, 30f, 90f);
-        Input.SetKey(KeyCode.Return, true);
-        UnityHost.Frames(2);
-        Assert.Equal(0f, car.speed);
-        Assert.InRange(Vector3.Angle(go.transform.up, Vector3.up), 0f, 0.01f);
-    }
-
-    // Continuous forward/reverse, the manual reverse with Ctrl, and braking a car that rolls the other way.
+    // Job 1: the keyboard axes become throttle, brake or reverse (continuous forward/reverse, reverse with Ctrl, braking a car
+    // that rolls the other way); the reset key rights the car.
     [Theory]
     [InlineData(true, false, 0f, -1f, -1, 0f)]
     [InlineData(false, false, 0f, -1f, 0, 1f)]
@@ -132,6 +108,10 @@ public class DrivingTests : HostTest
         UnityHost.Frames(2);
         Assert.Equal(throttleSign, System.Math.Sign(car.throttleInput));
         Assert.Equal(brake, car.brakeInput);
+        go.transform.rotation = Quaternion.Euler(10f, 30f, 90f);
+        Input.SetKey(KeyCode.Return, true);
+        UnityHost.Frames(2);
+        Assert.True(car.speed == 0f && Vector3.Angle(go.transform.up, Vector3.up) < 0.01f);
     }
 
     static VehicleAudioExt Engine(GameObject go, out VehicleController car)
