@@ -194,7 +194,7 @@ public static class Scenes
 
     // Gives a component's empty public fields that a scene wires to plain engine parts (GameObjects, Transforms,
     // UI and other UnityEngine components, events) a new child object or a new event; the game's own components are wired by hand.
-    static T Fill<T>(T component) where T : Component
+    public static T Fill<T>(T component) where T : Component
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
