@@ -36,6 +36,9 @@ namespace Game.Tests
             Assert.Equal(0, garage.GetFreePlace());
             garage.OnCarEnterPlace(0);
             Assert.True(garage.dialogHolder.gameObject.activeSelf && garage.dialogHolder.saveButton.gameObject.activeSelf);
+            garage.OnCarExitPlace(0);
+            Assert.False(garage.dialogHolder.gameObject.activeSelf);
+            garage.OnCarEnterPlace(0);
             garage.dialogHolder.saveButton.onClick.Invoke();
             Assert.Equal(0, PlayerPrefs.GetInt("garage_position_0"));
             Assert.False(garage.dialogHolder.gameObject.activeSelf);
@@ -67,9 +70,6 @@ namespace Game.Tests
             garage.OnBuyTriggerEnter();
             Assert.True(dialog.gameObject.activeSelf && dialog.buyUI.activeSelf && !dialog.availableUI.activeSelf);
             garage.OnBuyTriggerExit();
-            Assert.False(dialog.gameObject.activeSelf);
-            garage.OnBuyTriggerEnter();
-            garage.OnCarExitPlace(1);
             Assert.False(dialog.gameObject.activeSelf);
             garage.SetDoorsOpened(true);
             UnityHost.Frames(80);
