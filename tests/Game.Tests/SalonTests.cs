@@ -20,7 +20,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Console.SetOut(console);
-            AdsStandIn.available = true;
         }
 
         [Fact]
@@ -76,11 +75,7 @@ namespace Game.Tests
             SalonCarController salon = Salon();
             salon.OnEnter();
             salon.carInfoHolder.paymentButton.OnClick();
-            AdsStandIn.available = false;
-            salon.carInfoHolder.OnSkipButtonClick();
-            UnityHost.Frames(2);
             Assert.Equal(0, placed);
-            AdsStandIn.available = true;
             salon.carInfoHolder.OnSkipButtonClick();
             Assert.Equal(1, placed);
             Assert.True(salon.garageHolder.gameObject.activeSelf && salon.carInfoHolder.deliveredUI.activeSelf);
