@@ -58,7 +58,10 @@ public static class Scenes
         body.AddComponent<MeshRenderer>().sharedMaterial = Blank();
         car.AddComponent<CarPainter>().renderers = new Renderer[] { body.GetComponent<Renderer>() };
         Fill(car.AddComponent<CarBehaviour>());
-        car.AddComponent<Gasoline>().gasoline = 100f;
+        // Fuel runs on the player's car only: GameController3 switches Gasoline on for the car it hands the player.
+        Gasoline gasoline = car.AddComponent<Gasoline>();
+        gasoline.gasoline = 100f;
+        gasoline.enabled = false;
         car.AddComponent<MovementBlocker>();
         GarageHolder garage = car.AddComponent<GarageHolder>();
         garage.PrefsTag = "garage_position_" + id;

@@ -387,7 +387,7 @@ public class AdsManager : MonoBehaviour
 
         if (GameObject.FindGameObjectWithTag(Constants.MAIN_TAG).GetComponent<GameController3>())
         {
-            FindObjectOfType<Gasoline>().FuelReward();
+            GameObject.FindGameObjectWithTag(Constants.MAIN_TAG).GetComponent<GameController3>().gasoline.FuelReward();
         }
     }
 

@@ -11,16 +11,19 @@ namespace UnityEngine
         volatile bool finished;
         byte[] data = new byte[0];
         public readonly string url;
+        // Stand-in only: when set, every request goes to this URL instead (tests serve it on 127.0.0.1).
+        public static string urlOverride;
         public string error { get; private set; }
 
         public WWW(string url)
         {
             this.url = url;
+            string target = urlOverride ?? url;
             Task.Run(async () =>
             {
                 try
                 {
-                    HttpResponseMessage r = await client.GetAsync(url);
+                    HttpResponseMessage r = await client.GetAsync(target);
                     data = await r.Content.ReadAsByteArrayAsync();
                     if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
