@@ -11,7 +11,7 @@ public class GuiController3 : MonoBehaviour
 
     [Space]
     public Transform gasIndicator;
-    public Gradient gasolineColor;
+    public Gradient gasolineColor = new Gradient();
     public Graphic gasLevelIndicator, gasLevel;
     public Behaviour helpMat;
 

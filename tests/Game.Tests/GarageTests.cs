@@ -11,14 +11,8 @@ using LockType = AvailableColors.LockType;
 
 namespace Game.Tests
 {
-    public class GarageTests : HostTest, IDisposable
+    public class GarageTests : HostTest
     {
-        public void Dispose()
-        {
-            AdsStandIn.available = true;
-            WWW.urlOverride = null;
-        }
-
         // Registers the scenes (the Sedan, car 0, gets the given colours if any) and opens the Garage,
         // after the Menu (which holds the AdsManager) when ads are needed.
         static GarageController2 Garage(bool fromMenu = false, params AvailableColors.ColorState[] colors)

@@ -16,6 +16,9 @@ namespace Game.Tests
             PhotonStandIn.Reset();
             SceneTransaction.Instance.Clear();
             UnityHost.ResourcesRoot = Shipped();
+            AudioListener.pause = false;
+            AdsStandIn.available = true;
+            WWW.urlOverride = null;
         }
 
         // The data the game ships, in Assets/Resources of this repository.

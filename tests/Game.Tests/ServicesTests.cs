@@ -24,8 +24,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Chartboost.didDisplayInterstitial -= Count;
-            AdsStandIn.available = true;
-            WWW.urlOverride = null;
         }
 
         void Count(CBLocation location)
@@ -95,13 +93,13 @@ namespace Game.Tests
             Assert.Equal(1, rewards);
             UnityEngine.Object.DestroyImmediate(menu);
 
-            GameController3 game = SettingsTests.Level();
-            Gasoline gas = Make<Gasoline>(g =>
-            {
-                g.speedOfUse = 0f;
-                g.gasoline = 10f;
-            });
+            Scenes.Car(0, "Sedan");
+            Scenes.Car(1, "Pickup");
+            GameController3 game = Scenes.Level1();
+            game.enableGasoline = true;
             UnityHost.Frame();
+            Gasoline gas = game.gasoline;
+            gas.gasoline = 10f;
             string log = Logged(() =>
             {
                 for (int i = 0; i < 3; i++)
