@@ -81,11 +81,16 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 
 	public override void OnConnectedToMaster(){
 		Debug.Log ("Connected to master");
+		RoomType pending = tempRoomType;
+		tempRoomType = RoomType.UNDEFINED;
 		OnMatchmakerEvent (MatchmakerEventType.CONNECTED);
-		// Temp state that is still set means a room switch or another request is pending, so it is
-		// retried. A connect with nothing pending is reported as FAIL_TO_JOIN_ROOM.
+		// A request made by a CONNECTED handler is not sent twice. Otherwise a pending room switch
+		// or request is retried, and a connect with nothing pending is reported as FAIL_TO_JOIN_ROOM.
 		if (tempRoomType != RoomType.UNDEFINED) {
-			JoinRace (tempRoomType, tempRoomMap, tempMaxPlayers);
+			return;
+		}
+		if (pending != RoomType.UNDEFINED) {
+			JoinRace (pending, tempRoomMap, tempMaxPlayers);
 		}else{
 			Debug.Log ("Failed to join room. Empty temp state! Exit matchmaker.");
 			tempRoomType = RoomType.UNDEFINED;

@@ -808,6 +808,8 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
     [PunRPC]
     public void StartRace()
     {
+        if (state != GameState.COUNTDOWN)
+            return;
         OnGameStateChanged(GameState.STARTED);
     }
 

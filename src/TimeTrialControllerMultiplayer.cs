@@ -476,6 +476,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 this.raceEndTime = Time.unscaledTime + this.raceTime;
                 StartCoroutine(UpdateRaceTimer());
+                StartCoroutine(this.updateLeaderboardCoroutine = UpdateLeaderboard());
                 break;
             case GameState.FINISHED:
                 this.mainEvents.onRaceEnd.Invoke();
@@ -491,6 +492,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 this.playerRacer.aiController.controller.brakeInput = 1f;
 
                 this.money.AddMoney(this.reward);
+                StopCoroutine(this.updateLeaderboardCoroutine);
 
 			    AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_FINISH, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("name", info.raceName), new KeyValuePair<string, string>("win", playerPosition == 0 ? "yes" : "no") });
 
@@ -695,6 +697,8 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
     [PunRPC]
     public void StartRace()
     {
+        if (this.state != GameState.COUNTDOWN)
+            return;
         this.OnGameStateChanged(GameState.STARTED);
     }
 

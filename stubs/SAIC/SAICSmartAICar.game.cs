@@ -32,8 +32,11 @@ public class SAICSmartAICar : MonoBehaviour
     bool m_steering;
     Vector3 m_lastPosition;
 
+    // A car made from a prefab has no route of its own: it takes the scene's route.
     protected virtual void OnEnable()
     {
+        if (waypointsContainer == null)
+            waypointsContainer = FindObjectOfType<SAICWaypointsContainer>();
         m_lastPosition = transform.position;
     }
 
