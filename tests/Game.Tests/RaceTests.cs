@@ -52,7 +52,7 @@ namespace Game.Tests
             return new Material(Shader.Find("Standard"));
         }
 
-        protected static GameObject Car(string name, int id)
+        protected static GameObject Car(string name, int id, bool tuned = true)
         {
             GameObject car = new GameObject(name);
             car.SetActive(false);
@@ -72,12 +72,15 @@ namespace Game.Tests
             music.AddComponent<AudioSource>();
             behaviour.musicPlayer = Fill(music.AddComponent<MusicPlayer>());
             car.AddComponent<CarPainter>().renderers = new Renderer[] { Go("Body", car.transform).AddComponent<MeshRenderer>() };
-            car.AddComponent<AvailableColors>().colors = new[] { new AvailableColors.ColorState { material = Mat() }, new AvailableColors.ColorState { material = Mat() } };
-            CarTuningController tuning = car.AddComponent<CarTuningController>();
-            tuning.toner.material = Mat();
-            tuning.numberController = car.AddComponent<CarNumberController>();
-            tuning.customizeColor = true;
-            tuning.colors = new[] { new CarTuningController.ColorState { material = Mat(), color = Color.red }, new CarTuningController.ColorState { material = Mat(), color = Color.blue } };
+            car.AddComponent<AvailableColors>().colors = new[] { new AvailableColors.ColorState { material = Mat(), color = Color.green }, new AvailableColors.ColorState { material = Mat(), color = Color.yellow } };
+            if (tuned)
+            {
+                CarTuningController tuning = car.AddComponent<CarTuningController>();
+                tuning.toner.material = Mat();
+                tuning.numberController = car.AddComponent<CarNumberController>();
+                tuning.customizeColor = true;
+                tuning.colors = new[] { new CarTuningController.ColorState { material = Mat(), color = Color.red }, new CarTuningController.ColorState { material = Mat(), color = Color.blue } };
+            }
             UnityHost.RegisterAsset("Cars/" + name, car);
             car.SetActive(true);
             return car;
@@ -240,6 +243,78 @@ namespace Game.Tests
             Assert.Equal("00:05", holder.lockTimerText.text);
             Seconds(6);
             Assert.True(holder.startButton.activeSelf && !holder.lockedObject.activeSelf);
+            NoExceptions();
+        }
+
+        GameController aiRace;
+
+        void BuildAiRaceScene()
+        {
+            GameObject main = Go("GameController");
+            main.SetActive(false);
+            Route(null);
+            GameController gc = Fill(main.AddComponent<GameController>(), main.transform);
+            main.AddComponent<Leaderboard>().positionText = Go("Position", main.transform).AddComponent<Text>();
+            main.AddComponent<ReflectionManager>().reflection = new Texture2D(1, 1);
+            main.AddComponent<GuiController3>().pausePanel = Go("PausePanel", main.transform);
+            gc.spawnPointContainer = Points("Spawns", main.transform, new Vector3(-4, 0, 0), new Vector3(4, 0, 0), new Vector3(0, 0, -6));
+            gc.cameraController = Go("Camera").AddComponent<VehicleCameraController>();
+            gc.randomType = RaceController.AIRandomType.EXCLUDE_PLAYER_CAR;
+            gc.countDownSeconds = 2;
+            gc.selfScene = (OG.OGScene)5;
+            main.SetActive(true);
+            aiRace = gc;
+        }
+
+        [Fact]
+        public void AiRaceSceneCountsDownRacesAndShowsTheWin()
+        {
+            Car("Car0", 0, false);
+            Car("Car1", 1, false);
+            UnityHost.RegisterScene(1, "Menu", () => { });
+            UnityHost.RegisterScene(3, "Preloader", () => Go("Loader").AddComponent<OG.SceneLoader>());
+            UnityHost.RegisterScene(4, "Level1", () => { });
+            UnityHost.RegisterScene(5, "AIRace", BuildAiRaceScene);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(5);
+            UnityHost.Frames(2);
+
+            GameObject[] cars = aiRace.carsInLevel;
+            Assert.Equal(new[] { 1, 1, 0 }, Array.ConvertAll(cars, c => c.GetComponent<CarDataHolder>().ID));
+            Assert.Equal(new Vector3(0, 0, -6), cars[2].transform.position);
+            Assert.Null(cars[0].GetComponent<VehicleStandardInput>());
+            foreach (GameObject car in cars)
+            {
+                Material paint = car.GetComponent<CarPainter>().renderers[0].sharedMaterial;
+                Assert.Contains(paint.GetColor("_RedColor"), new[] { Color.green, Color.yellow });
+                Assert.Same(aiRace.GetComponent<ReflectionManager>().reflection, paint.GetTexture("_Cube"));
+                Assert.False(car.GetComponent<EVPSmartAICarController>().enabled);
+            }
+
+            aiRace.StartCountDown();
+            UnityHost.Frame();
+            Assert.Equal("2", aiRace.countDownText.text);
+            Seconds(2);
+            Assert.Equal("GO!", aiRace.countDownText.text);
+            Assert.True(cars[0].GetComponent<EVPSmartAICarController>().enabled && cars[2].GetComponent<VehicleStandardInput>().enabled);
+            Seconds(1);
+            Assert.StartsWith("00:1.0", aiRace.raceTimerText.text);
+            Assert.EndsWith(" / 3", aiRace.GetComponent<Leaderboard>().positionText.text);
+            Drive(cars[2].transform, UnityEngine.Object.FindObjectOfType<SAICWaypointsContainer>());
+            Assert.True(aiRace.finishedUI.activeSelf && aiRace.winUI.activeSelf && !aiRace.looseUI.activeSelf && !aiRace.gameUI.activeSelf);
+            Assert.False(cars[2].GetComponent<VehicleStandardInput>().enabled);
+
+            aiRace.Pause();
+            Assert.True(Time.timeScale == 0f && AudioListener.pause && aiRace.GetComponent<GuiController3>().pausePanel.activeSelf);
+            aiRace.Pause();
+            Assert.True(Time.timeScale == 1f && !AudioListener.pause);
+
+            foreach (var (press, scene) in new (Action, int)[] { (aiRace.OnRestartButtonClick, 5), (() => aiRace.OnExitButtonClick(), 4), (() => aiRace.OnGarageButtonClick(), 1) })
+            {
+                press();
+                UnityHost.Frames(3);
+                Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+                Assert.Equal(scene == 5 ? 3 : 0, UnityEngine.Object.FindObjectsOfType<CarDataHolder>().Length);
+            }
             NoExceptions();
         }
     }
