@@ -1,0 +1,157 @@
+using EVP;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class OnlineRaceTests : RaceFixture
+    {
+        GameObject playerCar;
+        GameController3 world;
+        PhotonPlayer rival;
+        int starts;
+
+        // The level's online race point (RaceControllerMultiplayer or TimeTrialControllerMultiplayer, same fields).
+        T BuildOnline<T>() where T : PhotonMatchmakerBehaviour
+        {
+            Car("Car0", 0);
+            Car("Car1", 1);
+            GameObject build = Go("Build");
+            build.SetActive(false);
+            build.AddComponent<BuildBehaviour>().multiplayerVersion = "mp-7";
+            build.SetActive(true);
+            playerCar = Object.Instantiate(Resources.Load<GameObject>("Cars/Car0"));
+            world = World(playerCar);
+            GameObject level = Go("Level");
+            level.SetActive(false);
+            level.AddComponent<CoroutineHost>();
+            GameObject go = Go("OnlineRace", level.transform);
+            go.AddComponent<PhotonView>();
+            dynamic race = Fill(go.AddComponent<T>(), go.transform);
+            race.info.raceName = "Online";
+            race.raceType = RoomType.RACE;
+            race.gameController = world;
+            race.money = Go("Money", level.transform).AddComponent<PlayerMoney>();
+            race.sunTransform = Sun(level.transform);
+            race.freezeSunPosition = false;
+            race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+            race.cameraController = world.cameraController;
+            race.finishCamera = Go("FinishCamera", level.transform).AddComponent<MouseOrbitImproved>();
+            race.finishCamera.enabled = false;
+            race.holder = Holder(level.transform, race.money);
+            race.raceUI = RaceUi(level.transform, 2);
+            race.countDownSeconds = 2;
+            race.mainEvents.onRaceStart.AddListener(new UnityEngine.Events.UnityAction(() => starts++));
+            level.SetActive(true);
+            UnityHost.Frame();
+            return (T)race;
+        }
+
+        // Enter, give the nickname, connect, make the room and fill it with a rival whose car arrives too.
+        GameObject Join(dynamic race)
+        {
+            race.OnCarEnter();
+            race.holder.OnStartButtonClick();
+            Assert.Equal("Player", race.raceUI.nicknameField.text);
+            race.raceUI.nicknameField.text = "Speedy";
+            race.raceUI.enterNicknameButton.onClick.Invoke();
+            Assert.Equal("Speedy", PhotonNetwork.player.customProperties["nickname"]);
+            Assert.Equal("mp-7", PhotonNetwork.gameVersion);
+            UnityHost.Frames(3);
+            Assert.True(PhotonNetwork.inRoom && PhotonNetwork.room.maxPlayers == 2);
+            Hashtable props = new Hashtable { { "player_car", 1 }, { "nickname", "Rival" },
+                { "tuning_state", "0|0|0|0|0|0.5|0.5|1|RIVAL|0|0" } };
+            rival = PhotonStandIn.AddRemotePlayer("Rival", props);
+            UnityHost.Frame();
+            Assert.Equal(750, Money);
+            Assert.False(PhotonNetwork.room.open);
+            GameObject rivalCar = PhotonStandIn.InstantiateRemote(rival, "Cars/Car1", new Vector3(4, 0, 0), Quaternion.identity);
+            UnityHost.Frame();
+            Assert.Equal("2", race.raceUI.countDownText.text);
+            Seconds(2);
+            PhotonStandIn.ReceiveRPC(race.photonView, "StartRace", rival);
+            UnityHost.Frame();
+            Assert.Equal(1, starts);
+            Assert.DoesNotContain("needs a connection", log.ToString());
+            return rivalCar;
+        }
+
+        [Fact]
+        public void OnlineRaceFillsTheRoomStartsOnceAndPaysTheWinner()
+        {
+            RaceControllerMultiplayer race = BuildOnline<RaceControllerMultiplayer>();
+            race.waypoints = Route(null);
+            GameObject rivalCar = Join(race);
+            CarTuningController rivalTuning = rivalCar.GetComponent<CarTuningController>();
+            Assert.True(rivalTuning.Number == "RIVAL" && rivalTuning.ColorIndex == 1 && !rivalCar.GetComponent<VehicleStandardInput>().enabled);
+            Transform raceCar = world.GetPlayerCar();
+            Assert.NotSame(playerCar.transform, raceCar);
+            Assert.True(raceCar.GetComponent<PhotonView>().isMine && raceCar.GetComponent<VehicleStandardInput>().enabled);
+
+            Drive(raceCar, race.waypoints);
+            Assert.Equal("Speedy", race.raceUI.leaderboardContainer.GetChild(0).GetComponent<LeaderboardPlayerHolder>().nameText.text);
+            Assert.True(race.raceUI.successUI.activeSelf);
+            Assert.Equal(1250, Money);
+
+            race.raceUI.OnExitButtonClick();
+            UnityHost.Frame();
+            Assert.False(PhotonNetwork.connected);
+            Assert.False(raceCar);
+            Assert.Same(playerCar.transform, world.GetPlayerCar());
+            Assert.Equal(new Vector3(0, 0, 160), playerCar.transform.position);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RivalLeavingIsMarkedOnTheLeaderboard()
+        {
+            RaceControllerMultiplayer race = BuildOnline<RaceControllerMultiplayer>();
+            race.waypoints = Route(null);
+            Join(race);
+            LeaderboardPlayerHolder second = race.raceUI.leaderboardContainer.GetChild(1).GetComponent<LeaderboardPlayerHolder>();
+            Assert.Equal("Rival", second.nameText.text);
+            Assert.False(second.disconnectedImage.gameObject.activeSelf);
+            PhotonStandIn.RemoveRemotePlayer(rival);
+            Seconds(0.5f);
+            Assert.True(second.disconnectedImage.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp()
+        {
+            TimeTrialControllerMultiplayer race = BuildOnline<TimeTrialControllerMultiplayer>();
+            race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20), new Vector3(0, 0, 30));
+            race.coinsContainer = Points("Coins", null, Vector3.zero, Vector3.zero);
+            foreach (Transform coin in race.coinsContainer)
+                coin.gameObject.SetActive(false);
+            race.staticCoin = Go("StaticCoin");
+            race.staticCoin.SetActive(false);
+            race.timerColorGradient = new Gradient();
+            race.raceTime = 5;
+            string shown = null;
+            race.onRewardChanged.AddListener(v => shown = v);
+            Join(race);
+            Transform coin0 = race.coinsContainer.GetChild(0), coin1 = race.coinsContainer.GetChild(1);
+            Assert.True(coin0.gameObject.activeSelf && coin1.gameObject.activeSelf && race.staticCoin.activeSelf);
+            Assert.NotEqual(coin0.position, coin1.position);
+            Assert.Contains(coin0.position.z, new[] { 10f, 20f, 30f });
+            Assert.Equal("Speedy", race.raceUI.leaderboardContainer.GetChild(0).GetComponent<LeaderboardPlayerHolder>().nameText.text
+                + race.raceUI.leaderboardContainer.GetChild(1).GetComponent<LeaderboardPlayerHolder>().nameText.text.Replace("Rival", ""));
+
+            race.OnCoinCapture(1);
+            race.OnStaticCoinCapture();
+            Assert.Equal("1500", shown);
+            Assert.False(coin1.gameObject.activeSelf || race.staticCoin.activeSelf);
+            Assert.True(coin0.gameObject.activeSelf);
+            Assert.StartsWith("00:0", race.raceUI.timerText.text);
+            Seconds(4.5f);
+            Assert.Equal(750, Money);
+            Seconds(1);
+            Assert.Equal("1500", race.raceUI.rewardCostText.text);
+            Assert.Equal(2250, Money);
+            NoExceptions();
+        }
+    }
+}
