@@ -317,5 +317,56 @@ namespace Game.Tests
             }
             NoExceptions();
         }
+
+        // The object tagged MAIN in a checkpoint level: records what the checkpoints send it.
+        class MainRecorder : MonoBehaviour
+        {
+            public string got = "";
+            void CheckpointTriggered(string count) { got += "cp" + count + " "; }
+            void FinishLineTriggered(string count) { got += "finish" + count; }
+        }
+
+        [Fact]
+        public void CheckpointsLeadThePlayerToTheFinish()
+        {
+            GameObject main = Go("Main");
+            main.tag = "MAIN";
+            MainRecorder recorder = main.AddComponent<MainRecorder>();
+            CpController cp = Go("CpController").AddComponent<CpController>();
+            GameObject levelButtons = Go("LevelButtons", cp.transform);
+            cp.levels = new GameObject[2];
+            for (int l = 0; l < 2; l++)
+            {
+                cp.levels[l] = Go("Level" + l);
+                Checkpoints points = Go("Checkpoints", cp.levels[l].transform).AddComponent<Checkpoints>();
+                points.checkpoints = new Transform[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    points.checkpoints[i] = Go("Checkpoint" + i, points.transform).transform;
+                    points.checkpoints[i].gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                    points.checkpoints[i].gameObject.AddComponent<Checkpoint>();
+                    points.checkpoints[i].gameObject.SetActive(false);
+                }
+                cp.levels[l].SetActive(false);
+            }
+            cp.SetLevel(1);
+            UnityHost.Frame();
+            Transform[] route = cp.levels[1].GetComponentInChildren<Checkpoints>().checkpoints;
+            Assert.True(cp.levels[1].activeSelf && !cp.levels[0].activeSelf && !levelButtons.activeSelf);
+            Assert.True(route[0].gameObject.activeSelf && !route[1].gameObject.activeSelf);
+
+            Collider car = Go("Car").AddComponent<BoxCollider>();
+            Collider other = Go("Traffic").AddComponent<BoxCollider>();
+            car.gameObject.tag = "Player";
+            route[0].SendMessage("OnTriggerEnter", other);
+            Assert.True(route[0].gameObject.activeSelf);
+            route[0].SendMessage("OnTriggerEnter", car);
+            Assert.True(!route[0].gameObject.activeSelf && route[0].GetComponent<Checkpoint>().isTriggered && route[1].gameObject.activeSelf);
+            cp.SendMessage("CheckpointTriggered");
+            Assert.True(route[2].gameObject.activeSelf);
+            route[2].SendMessage("OnTriggerEnter", car);
+            Assert.Equal("cp1 cp2 finish3", recorder.got);
+            NoExceptions();
+        }
     }
 }
