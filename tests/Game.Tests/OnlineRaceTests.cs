@@ -7,46 +7,7 @@ namespace Game.Tests
 {
     public class OnlineRaceTests : RaceFixture
     {
-        GameObject playerCar;
-        GameController3 world;
         PhotonPlayer rival;
-        int starts;
-
-        // The level's online race point (RaceControllerMultiplayer or TimeTrialControllerMultiplayer, same fields).
-        T BuildOnline<T>() where T : PhotonMatchmakerBehaviour
-        {
-            Car("Car0", 0);
-            Car("Car1", 1);
-            GameObject build = Go("Build");
-            build.SetActive(false);
-            build.AddComponent<BuildBehaviour>().multiplayerVersion = "mp-7";
-            build.SetActive(true);
-            playerCar = Object.Instantiate(Resources.Load<GameObject>("Cars/Car0"));
-            world = World(playerCar);
-            GameObject level = Go("Level");
-            level.SetActive(false);
-            level.AddComponent<CoroutineHost>();
-            GameObject go = Go("OnlineRace", level.transform);
-            go.AddComponent<PhotonView>();
-            dynamic race = Fill(go.AddComponent<T>(), go.transform);
-            race.info.raceName = "Online";
-            race.raceType = RoomType.RACE;
-            race.gameController = world;
-            race.money = Go("Money", level.transform).AddComponent<PlayerMoney>();
-            race.sunTransform = Sun(level.transform);
-            race.freezeSunPosition = false;
-            race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
-            race.cameraController = world.cameraController;
-            race.finishCamera = Go("FinishCamera", level.transform).AddComponent<MouseOrbitImproved>();
-            race.finishCamera.enabled = false;
-            race.holder = Holder(level.transform, race.money);
-            race.raceUI = RaceUi(level.transform, 2);
-            race.countDownSeconds = 2;
-            race.mainEvents.onRaceStart.AddListener(new UnityEngine.Events.UnityAction(() => starts++));
-            level.SetActive(true);
-            UnityHost.Frame();
-            return (T)race;
-        }
 
         // Enter, give the nickname, connect, make the room and fill it with a rival whose car arrives too.
         GameObject Join(dynamic race)
@@ -80,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void OnlineRaceFillsTheRoomStartsOnceAndPaysTheWinner()
         {
-            RaceControllerMultiplayer race = BuildOnline<RaceControllerMultiplayer>();
+            RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>();
             race.waypoints = Route(null);
             GameObject rivalCar = Join(race);
             CarTuningController rivalTuning = rivalCar.GetComponent<CarTuningController>();
@@ -90,7 +51,7 @@ namespace Game.Tests
             Assert.True(raceCar.GetComponent<PhotonView>().isMine && raceCar.GetComponent<VehicleStandardInput>().enabled);
 
             Drive(raceCar, race.waypoints);
-            Assert.Equal("Speedy", race.raceUI.leaderboardContainer.GetChild(0).GetComponent<LeaderboardPlayerHolder>().nameText.text);
+            Assert.Equal("Speedy", Place(race.raceUI, 0).nameText.text);
             Assert.True(race.raceUI.successUI.activeSelf);
             Assert.Equal(1250, Money);
 
@@ -106,10 +67,10 @@ namespace Game.Tests
         [Fact]
         public void RivalLeavingIsMarkedOnTheLeaderboard()
         {
-            RaceControllerMultiplayer race = BuildOnline<RaceControllerMultiplayer>();
+            RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>();
             race.waypoints = Route(null);
             Join(race);
-            LeaderboardPlayerHolder second = race.raceUI.leaderboardContainer.GetChild(1).GetComponent<LeaderboardPlayerHolder>();
+            LeaderboardPlayerHolder second = Place(race.raceUI, 1);
             Assert.Equal("Rival", second.nameText.text);
             Assert.False(second.disconnectedImage.gameObject.activeSelf);
             PhotonStandIn.RemoveRemotePlayer(rival);
@@ -121,7 +82,7 @@ namespace Game.Tests
         [Fact]
         public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp()
         {
-            TimeTrialControllerMultiplayer race = BuildOnline<TimeTrialControllerMultiplayer>();
+            TimeTrialControllerMultiplayer race = BuildRacePoint<TimeTrialControllerMultiplayer>();
             race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20), new Vector3(0, 0, 30));
             race.coinsContainer = Points("Coins", null, Vector3.zero, Vector3.zero);
             foreach (Transform coin in race.coinsContainer)
@@ -137,8 +98,7 @@ namespace Game.Tests
             Assert.True(coin0.gameObject.activeSelf && coin1.gameObject.activeSelf && race.staticCoin.activeSelf);
             Assert.NotEqual(coin0.position, coin1.position);
             Assert.Contains(coin0.position.z, new[] { 10f, 20f, 30f });
-            Assert.Equal("Speedy", race.raceUI.leaderboardContainer.GetChild(0).GetComponent<LeaderboardPlayerHolder>().nameText.text
-                + race.raceUI.leaderboardContainer.GetChild(1).GetComponent<LeaderboardPlayerHolder>().nameText.text.Replace("Rival", ""));
+            Assert.Equal("SpeedyRival", Place(race.raceUI, 0).nameText.text + Place(race.raceUI, 1).nameText.text);
 
             race.OnCoinCapture(1);
             race.OnStaticCoinCapture();
@@ -151,6 +111,32 @@ namespace Game.Tests
             Seconds(1);
             Assert.Equal("1500", race.raceUI.rewardCostText.text);
             Assert.Equal(2250, Money);
+            NoExceptions();
+        }
+
+        // Lost while waiting for the room: the race resets at once. Lost after the start: locked for its reset time.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LostConnectionEndsTheOnlineRace(bool started)
+        {
+            RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>();
+            race.waypoints = Route(null);
+            if (started)
+                Join(race);
+            else
+            {
+                race.holder.OnStartButtonClick();
+                race.raceUI.enterNicknameButton.onClick.Invoke();
+                UnityHost.Frames(3);
+            }
+            PhotonStandIn.DropConnection(DisconnectCause.DisconnectByServer);
+            UnityHost.Frame();
+            Assert.Same(playerCar.transform, world.GetPlayerCar());
+            Assert.Single(Object.FindObjectsOfType<CarDataHolder>());
+            race.OnCarEnter();
+            Assert.Equal(!started, race.holder.startButton.activeSelf);
+            Assert.Equal(started, race.holder.lockedObject.activeSelf);
             NoExceptions();
         }
     }

@@ -4,7 +4,9 @@ using System.Reflection;
 using EVP;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -28,8 +30,7 @@ namespace Game.Tests
             return go;
         }
 
-        // Fills null fields as a scene would hold them: UnityEvents and serializable classes made, UI texts,
-        // images, buttons and plain GameObjects given as children.
+        // Null fields as a scene holds them: events and serializable classes made, UI parts and GameObjects as children.
         protected static T Fill<T>(T o, Transform parent = null)
         {
             foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -41,32 +42,23 @@ namespace Game.Tests
                     f.SetValue(o, Go(f.Name, parent));
                 else if (typeof(Component).IsAssignableFrom(t) && t.Namespace == "UnityEngine.UI")
                     f.SetValue(o, Go(f.Name, parent).AddComponent(t));
-                else if (typeof(UnityEventBase).IsAssignableFrom(t) || t.IsSerializable && t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t))
+                else if (typeof(UnityEventBase).IsAssignableFrom(t) || t.IsSerializable && t.IsClass && !typeof(Object).IsAssignableFrom(t))
                     f.SetValue(o, Fill(Activator.CreateInstance(t), parent));
             }
             return o;
         }
 
-        protected static Material Mat()
-        {
-            return new Material(Shader.Find("Standard"));
-        }
+        protected static Material Mat() => new Material(Shader.Find("Standard"));
 
         protected static GameObject Car(string name, int id, bool tuned = true)
         {
             GameObject car = new GameObject(name);
             car.SetActive(false);
-            car.AddComponent<Rigidbody>();
-            car.AddComponent<VehicleController>();
-            car.AddComponent<VehicleStandardInput>();
-            car.AddComponent<VehicleDamage>();
-            car.AddComponent<EVPSmartAICarController>().enabled = false;
-            car.AddComponent<CarDataHolder>().ID = id;
-            car.AddComponent<Gasoline>();
-            car.AddComponent<InteractiveHolder>();
-            car.AddComponent<PhotonView>();
-            car.AddComponent<NetworkCar>();
-            car.AddComponent<MultiplayerSpawnController>();
+            foreach (Type t in new[] { typeof(Rigidbody), typeof(VehicleController), typeof(VehicleStandardInput), typeof(VehicleDamage), typeof(EVPSmartAICarController),
+                typeof(CarDataHolder), typeof(Gasoline), typeof(InteractiveHolder), typeof(PhotonView), typeof(NetworkCar), typeof(MultiplayerSpawnController) })
+                car.AddComponent(t);
+            car.GetComponent<EVPSmartAICarController>().enabled = false;
+            car.GetComponent<CarDataHolder>().ID = id;
             CarBehaviour behaviour = Fill(car.AddComponent<CarBehaviour>(), car.transform);
             GameObject music = Go("Music", car.transform);
             music.AddComponent<AudioSource>();
@@ -116,41 +108,7 @@ namespace Game.Tests
             return Fill(gui, ui.transform);
         }
 
-        protected static RaceInfoHolder Holder(Transform parent, PlayerMoney money)
-        {
-            GameObject go = Go("RacePoint", parent);
-            RaceInfoHolder holder = Fill(go.AddComponent<RaceInfoHolder>(), go.transform);
-            holder.paymentButton = Fill(holder.startButton.AddComponent<PaymentButton>());
-            holder.paymentButton.money = money;
-            holder.paymentButton.success.AddListener(holder.OnStartButtonClick);
-            return holder;
-        }
-
-        // The world's host: GameController3 holds the player's car (its own Start belongs to the world job).
-        protected static GameController3 World(GameObject playerCar)
-        {
-            GameObject main = Go("Main");
-            main.SetActive(false);
-            GameController3 gc = main.AddComponent<GameController3>();
-            gc.cameraController = Go("Camera").AddComponent<VehicleCameraController>();
-            gc.navigator = Go("Navigator", main.transform).AddComponent<NavigationTransform>();
-            gc.mapController = Go("Map", main.transform).AddComponent<GPSNavigator>();
-            gc.interactiveCars = new[] { playerCar };
-            gc.SetPlayerCar(playerCar);
-            return gc;
-        }
-
-        protected static Transform Sun(Transform parent)
-        {
-            Transform sun = Go("Sun", parent).transform;
-            sun.gameObject.AddComponent<DayTimeCycle>().enabled = false;
-            return sun;
-        }
-
-        protected static void Seconds(float s)
-        {
-            UnityHost.Frames(Mathf.CeilToInt(s * 60));
-        }
+        protected static void Seconds(float s) => UnityHost.Frames(Mathf.CeilToInt(s * 60));
 
         // The player drives the route: the car is at each waypoint in turn.
         protected static void Drive(Transform car, SAICWaypointsContainer route)
@@ -162,43 +120,77 @@ namespace Game.Tests
             }
         }
 
-        protected static int Money { get { return PlayerPrefs.GetInt("money"); } }
+        protected GameObject playerCar;
+        protected GameController3 world;
+        protected int starts;
+
+        // A level's race point (RaceController, RaceControllerMultiplayer or TimeTrialControllerMultiplayer: same fields) and the
+        // world's GameController3 holding the player's car (inactive: its own Start belongs to the world job).
+        protected T BuildRacePoint<T>() where T : PhotonMatchmakerBehaviour
+        {
+            Car("Car0", 0);
+            Car("Car1", 1);
+            GameObject build = Go("Build");
+            build.SetActive(false);
+            build.AddComponent<BuildBehaviour>().multiplayerVersion = "mp-7";
+            build.SetActive(true);
+            playerCar = Object.Instantiate(Resources.Load<GameObject>("Cars/Car0"));
+            GameObject main = Go("Main");
+            main.SetActive(false);
+            world = main.AddComponent<GameController3>();
+            world.cameraController = Go("Camera").AddComponent<VehicleCameraController>();
+            world.navigator = Go("Navigator", main.transform).AddComponent<NavigationTransform>();
+            world.mapController = Go("Map", main.transform).AddComponent<GPSNavigator>();
+            world.interactiveCars = new[] { playerCar };
+            world.SetPlayerCar(playerCar);
+            GameObject level = Go("Level");
+            level.SetActive(false);
+            level.AddComponent<CoroutineHost>();
+            GameObject go = Go("Race", level.transform);
+            go.AddComponent<PhotonView>();
+            dynamic race = Fill(go.AddComponent<T>(), go.transform);
+            race.info.raceName = "Downtown";
+            race.raceType = RoomType.RACE;
+            race.gameController = world;
+            race.money = Go("Money", level.transform).AddComponent<PlayerMoney>();
+            race.sunTransform = Go("Sun", level.transform).transform;
+            race.sunTransform.gameObject.AddComponent<DayTimeCycle>().enabled = false;
+            race.freezeSunPosition = false;
+            race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+            race.cameraController = world.cameraController;
+            race.finishCamera = Go("FinishCamera", level.transform).AddComponent<MouseOrbitImproved>();
+            race.finishCamera.enabled = false;
+            RaceInfoHolder holder = Go("RacePoint", level.transform).AddComponent<RaceInfoHolder>();
+            race.holder = Fill(holder, holder.transform);
+            holder.paymentButton = Fill(holder.startButton.AddComponent<PaymentButton>());
+            holder.paymentButton.money = race.money;
+            holder.paymentButton.success.AddListener(new UnityAction(holder.OnStartButtonClick));
+            race.raceUI = RaceUi(level.transform, 2);
+            race.countDownSeconds = 2;
+            race.preloaderSeconds = 0.5f;
+            race.resetSeconds = 5;
+            race.mainEvents.onRaceStart.AddListener(new UnityAction(() => starts++));
+            level.SetActive(true);
+            UnityHost.Frame();
+            return (T)race;
+        }
+
+        protected static int Money => PlayerPrefs.GetInt("money");
+
+        protected static LeaderboardPlayerHolder Place(RaceGUI ui, int i) => ui.leaderboardContainer.GetChild(i).GetComponent<LeaderboardPlayerHolder>();
     }
 
     public class RaceTests : RaceFixture
     {
-        GameObject playerCar;
         RaceController race;
 
         void BuildRace()
         {
-            Car("Car0", 0);
-            Car("Car1", 1);
-            playerCar = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Cars/Car0"));
-            GameController3 gc = World(playerCar);
-            GameObject level = Go("Level");
-            level.SetActive(false);
-            level.AddComponent<CoroutineHost>();
-            PlayerMoney money = Go("Money", level.transform).AddComponent<PlayerMoney>();
-            GameObject go = Go("Race", level.transform);
-            race = Fill(go.AddComponent<RaceController>(), go.transform);
-            race.info.raceName = "Downtown";
-            race.gameController = gc;
-            race.money = money;
-            race.sunTransform = Sun(level.transform);
-            race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
-            race.cameraController = gc.cameraController;
-            race.finishCamera = Go("FinishCamera", level.transform).AddComponent<MouseOrbitImproved>();
-            race.finishCamera.enabled = false;
-            race.waypoints = Route(level.transform);
-            race.holder = Holder(level.transform, money);
-            race.raceUI = RaceUi(level.transform, 2);
-            race.preloaderSeconds = 0.5f;
-            race.countDownSeconds = 2;
-            race.resetSeconds = 5;
-            level.SetActive(true);
-            UnityHost.Frame();
+            race = BuildRacePoint<RaceController>();
+            race.waypoints = Route(null);
         }
+
+        EVPSmartAICarController Opponent() => Array.Find(Object.FindObjectsOfType<EVPSmartAICarController>(), r => r.gameObject != playerCar);
 
         [Fact]
         public void RaceAgainstTheAiPaysTheWinAndLocksTheRace()
@@ -218,19 +210,14 @@ namespace Game.Tests
             Seconds(2);
             Assert.Equal("GO", race.raceUI.countDownText.text);
             Assert.True(input.enabled);
-            EVPSmartAICarController[] racers = UnityEngine.Object.FindObjectsOfType<EVPSmartAICarController>();
-            Assert.Equal(2, racers.Length);
-            EVPSmartAICarController opponent = Array.Find(racers, r => r.gameObject != playerCar);
+            Assert.Equal(2, Object.FindObjectsOfType<EVPSmartAICarController>().Length);
+            EVPSmartAICarController opponent = Opponent();
             Assert.True(opponent.enabled && !opponent.controlledByUser && opponent.GetComponent<VehicleStandardInput>() == null);
             Assert.False(opponent.GetComponent<CarTuningController>().saveInPrefs);
-            Seconds(1);
-            Assert.True(opponent.transform.position.z > 5);
 
             Drive(playerCar.transform, race.waypoints);
-            LeaderboardPlayerHolder first = race.raceUI.leaderboardContainer.GetChild(0).GetComponent<LeaderboardPlayerHolder>();
-            LeaderboardPlayerHolder second = race.raceUI.leaderboardContainer.GetChild(1).GetComponent<LeaderboardPlayerHolder>();
-            Assert.Equal(PlayerInfo.Nickname, first.nameText.text);
-            Assert.Contains(second.nameText.text, new[] { "Alex", "Ben", "Dominik", "John", "Anny", "Robert", "Lili", "Brian" });
+            Assert.Equal(PlayerInfo.Nickname, Place(race.raceUI, 0).nameText.text);
+            Assert.Contains(Place(race.raceUI, 1).nameText.text, new[] { "Alex", "Ben", "Dominik", "John", "Anny", "Robert", "Lili", "Brian" });
             Assert.True(race.raceUI.successUI.activeSelf && !race.raceUI.failUI.activeSelf);
             Assert.Equal(1250, Money);
 
@@ -243,6 +230,27 @@ namespace Game.Tests
             Assert.Equal("00:05", holder.lockTimerText.text);
             Seconds(6);
             Assert.True(holder.startButton.activeSelf && !holder.lockedObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RaceNeedsTheFeeAndPaysTheFailRewardWhenTheAiWins()
+        {
+            BuildRace();
+            PlayerPrefs.SetInt("money", 100);
+            race.OnCarEnter();
+            race.holder.paymentButton.OnClick();
+            Assert.True(playerCar.GetComponent<VehicleStandardInput>().enabled);
+            Assert.Single(Object.FindObjectsOfType<EVPSmartAICarController>());
+            PlayerPrefs.SetInt("money", 1000);
+            race.holder.paymentButton.OnClick();
+            Seconds(15);
+            EVPSmartAICarController opponent = Opponent();
+            Assert.True(opponent.lap == 1 && !opponent.enabled && opponent.controller.brakeInput == 1);
+            Assert.Equal("2 / 2", race.raceUI.positionText.text);
+            Drive(playerCar.transform, race.waypoints);
+            Assert.True(race.raceUI.failUI.activeSelf && !race.raceUI.successUI.activeSelf);
+            Assert.Equal(875, Money);
             NoExceptions();
         }
 
@@ -275,7 +283,7 @@ namespace Game.Tests
             UnityHost.RegisterScene(3, "Preloader", () => Go("Loader").AddComponent<OG.SceneLoader>());
             UnityHost.RegisterScene(4, "Level1", () => { });
             UnityHost.RegisterScene(5, "AIRace", BuildAiRaceScene);
-            UnityEngine.SceneManagement.SceneManager.LoadScene(5);
+            SceneManager.LoadScene(5);
             UnityHost.Frames(2);
 
             GameObject[] cars = aiRace.carsInLevel;
@@ -299,7 +307,7 @@ namespace Game.Tests
             Seconds(1);
             Assert.StartsWith("00:1.0", aiRace.raceTimerText.text);
             Assert.EndsWith(" / 3", aiRace.GetComponent<Leaderboard>().positionText.text);
-            Drive(cars[2].transform, UnityEngine.Object.FindObjectOfType<SAICWaypointsContainer>());
+            Drive(cars[2].transform, Object.FindObjectOfType<SAICWaypointsContainer>());
             Assert.True(aiRace.finishedUI.activeSelf && aiRace.winUI.activeSelf && !aiRace.looseUI.activeSelf && !aiRace.gameUI.activeSelf);
             Assert.False(cars[2].GetComponent<VehicleStandardInput>().enabled);
 
@@ -312,8 +320,8 @@ namespace Game.Tests
             {
                 press();
                 UnityHost.Frames(3);
-                Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
-                Assert.Equal(scene == 5 ? 3 : 0, UnityEngine.Object.FindObjectsOfType<CarDataHolder>().Length);
+                Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+                Assert.Equal(scene == 5 ? 3 : 0, Object.FindObjectsOfType<CarDataHolder>().Length);
             }
             NoExceptions();
         }
