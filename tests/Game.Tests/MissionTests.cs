@@ -325,9 +325,6 @@ namespace Game.Tests
         public void IntruderEscapesWhileMovingOrWhenTheCaptureBreaks()
         {
             StopIntruderMission m = Intruder();
-            SAICWaypointsContainer route = Go("Route").AddComponent<SAICWaypointsContainer>();
-            route.waypoints.Add(Go("Far").transform);
-            route.waypoints[0].position = new Vector3(0, 0, 5000);
             Play();
             m.StartMission();
             car.transform.position = new Vector3(0, 0, 80);
@@ -339,6 +336,9 @@ namespace Game.Tests
             UnityHost.Frames(2);
             Assert.Equal("5", m.progressText.text);
 
+            SAICWaypointsContainer route = Go("Route").AddComponent<SAICWaypointsContainer>();
+            route.waypoints.Add(Go("Far").transform);
+            route.waypoints[0].position = new Vector3(0, 0, 5000);
             m.intruder.waypointsContainer = route;
             UnityHost.Frames(5);
             Assert.False(m.progressBar.activeSelf);
