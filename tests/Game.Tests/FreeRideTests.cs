@@ -395,33 +395,6 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        // Serves one answer on 127.0.0.1 (status 200) or nothing (a closed port) for the game's connection check.
-        static void WithConnection(bool online, Action action)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            HttpListener http = new HttpListener();
-            string url = "http://127.0.0.1:" + port + "/";
-            if (online)
-            {
-                http.Prefixes.Add(url);
-                http.Start();
-                http.BeginGetContext(r => http.EndGetContext(r).Response.Close(), null);
-            }
-            WWW.urlOverride = url;
-            AdsStandIn.available = false;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                http.Close();
-            }
-        }
-
         [Fact]
         public void WatchedVideosPayCoinsRefuelAndDeliverOnceEach()
         {
@@ -469,7 +442,7 @@ namespace Game.Tests
             GuiController3 gui = Gui(gc);
             gui.noConnectionDialog.SetActive(false);
             gui.noVideoDialog.SetActive(false);
-            WithConnection(online, () =>
+            WithoutVideo(online, () =>
             {
                 if (refuelButton)
                 {
@@ -479,12 +452,7 @@ namespace Game.Tests
                 {
                     gc.WatchRewardVideo(50);
                 }
-                for (int i = 0; i < 300 && !gui.noConnectionDialog.activeSelf && !gui.noVideoDialog.activeSelf; i++)
-                {
-                    UnityHost.Frame();
-                    Thread.Sleep(10);
-                }
-            });
+            }, () => gui.noConnectionDialog.activeSelf || gui.noVideoDialog.activeSelf);
             Assert.Equal(online, gui.noVideoDialog.activeSelf);
             Assert.Equal(!online, gui.noConnectionDialog.activeSelf);
             Assert.False(gui.freeCoinsDialog.activeSelf);

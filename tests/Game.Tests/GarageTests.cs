@@ -228,38 +228,15 @@ namespace Game.Tests
         public void WithNoVideoTheConnectionCheckTellsWhy(bool online)
         {
             GarageController2 garage = Garage(true);
-            AdsStandIn.available = false;
-            using (HttpListener server = new HttpListener())
+            WithoutVideo(online, () =>
             {
-                int port = FreePort();
-                WWW.urlOverride = "http://127.0.0.1:" + port + "/";
-                if (online)
-                {
-                    server.Prefixes.Add(WWW.urlOverride);
-                    server.Start();
-                    server.GetContextAsync().ContinueWith(t => t.Result.Response.Close());
-                }
                 garage.OnColorButtonClick(2);
                 garage.OnApplyWatchingRewardVideo();
-                for (int i = 0; i < 300 && !garage.dialogNoConnection.activeSelf && !garage.dialogNoVideo.activeSelf; i++)
-                {
-                    Thread.Sleep(10);
-                    UnityHost.Frame();
-                }
-            }
+            }, () => garage.dialogNoConnection.activeSelf || garage.dialogNoVideo.activeSelf);
             Assert.Equal(!online, garage.dialogNoConnection.activeSelf);
             Assert.Equal(online, garage.dialogNoVideo.activeSelf);
             Assert.Equal(0, PlayerInfo.CurrentCarColorIndex);
             NoExceptions();
-        }
-
-        static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         [Fact]

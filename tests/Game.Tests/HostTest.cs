@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -25,6 +29,32 @@ namespace Game.Tests
         static string Shipped([CallerFilePath] string file = "")
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "Assets", "Resources"));
+        }
+
+        // With no ad to show, the game checks the connection: here it is answered on 127.0.0.1 (online) or refused
+        // (a closed port). Runs the action, then frames until answered() tells that the check has opened its dialog.
+        protected static void WithoutVideo(bool online, Action action, Func<bool> answered)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            WWW.urlOverride = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            AdsStandIn.available = false;
+            using (HttpListener http = new HttpListener())
+            {
+                if (online)
+                {
+                    http.Prefixes.Add(WWW.urlOverride);
+                    http.Start();
+                    http.BeginGetContext(r => http.EndGetContext(r).Response.Close(), null);
+                }
+                action();
+                for (int i = 0; i < 300 && !answered(); i++)
+                {
+                    UnityHost.Frame();
+                    Thread.Sleep(10);
+                }
+            }
         }
 
         protected static void NoExceptions()

@@ -114,41 +114,6 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void WithoutVideoTheCallersDialogOpens(bool connected)
-        {
-            AdsStandIn.available = false;
-            Ads();
-            GameController3 game = SettingsTests.Level();
-            GuiController3 gui = game.GetComponent<GuiController3>();
-            UnityHost.Frame();
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            WWW.urlOverride = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            using HttpListener http = new HttpListener();
-            if (connected)
-            {
-                http.Prefixes.Add(WWW.urlOverride);
-                http.Start();
-                http.BeginGetContext(r => http.EndGetContext(r).Response.Close(), null);
-            }
-            game.WatchRewardVideo(100);
-            for (int i = 0; i < 300 && !gui.noVideoDialog.activeSelf && !gui.noConnectionDialog.activeSelf; i++)
-            {
-                UnityHost.Frame();
-                Thread.Sleep(10);
-            }
-
-            Assert.Equal(connected, gui.noVideoDialog.activeSelf);
-            Assert.Equal(!connected, gui.noConnectionDialog.activeSelf);
-            Assert.False(gui.freeCoinsDialog.activeSelf);
-            Assert.Equal(0, game.GetComponent<PlayerMoney>().Money);
-            NoExceptions();
-        }
-
         [Fact]
         public void PurchaseAddsCoinsAndCanSwitchAdsOff()
         {
