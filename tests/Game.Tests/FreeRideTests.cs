@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using EVP;
 using OG;
@@ -72,22 +71,6 @@ namespace Game.Tests
             UnityHost.Frame();
             Input.SetKey(key, false);
             UnityHost.Frame();
-        }
-
-        static string Logged(Action action)
-        {
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
         }
 
         // The ads manager the Menu keeps across scenes (as example/Scenes.cs Menu() makes it).

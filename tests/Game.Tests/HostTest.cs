@@ -57,6 +57,23 @@ namespace Game.Tests
             }
         }
 
+        // What the game logs (Debug.Log prints to the console) while the action runs.
+        protected static string Logged(Action action)
+        {
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return log.ToString();
+        }
+
         protected static void NoExceptions()
         {
             Assert.Empty(UnityHost.Exceptions);

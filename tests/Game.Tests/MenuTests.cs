@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using ChartboostSDK;
 using OG;
@@ -48,16 +46,6 @@ namespace Game.Tests
             setup?.Invoke(c);
             go.SetActive(active);
             return c;
-        }
-
-        internal static string Logged(Action act)
-        {
-            TextWriter old = Console.Out;
-            StringWriter w = new StringWriter();
-            Console.SetOut(w);
-            act();
-            Console.SetOut(old);
-            return w.ToString();
         }
 
         static MainMenuController Menu(string vk = "https://vk.com/group", string fb = "https://fb.com/group")

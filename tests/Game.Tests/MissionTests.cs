@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using EVP;
@@ -80,16 +79,6 @@ namespace Game.Tests
         protected static Sprite Picture(string name)
         {
             return Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
-        }
-
-        protected static string Logged(Action a)
-        {
-            StringWriter w = new StringWriter();
-            TextWriter o = System.Console.Out;
-            System.Console.SetOut(w);
-            a();
-            System.Console.SetOut(o);
-            return w.ToString();
         }
 
         // The level's controller on the "MAIN" object and the player's car, parked at the origin.
