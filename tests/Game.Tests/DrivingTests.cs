@@ -2,6 +2,7 @@ using System.Reflection;
 using EVP;
 using OG;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
@@ -49,20 +50,20 @@ public class DrivingTests : HostTest
         UnityHost.Frames(2);
     }
 
-    // Job 1: the chosen control type's touch controls are built; the arrows and the pedals drive the car in the chosen gear.
-    [Fact]
-    public void TouchArrowsOfTheChosenControlTypeDriveTheCar()
+    // The touch controls a container builds for the chosen control type, on a scene with one car; null if it builds none.
+    static VehicleMobileInput Controls(InputType chosen, out VehicleController car)
     {
         var go = Off("Car");
-        var car = Car(go);
+        car = Car(go);
         go.SetActive(true);
-        InputManager.CurrentInputType = InputType.ARROWS_RIGHT;
+        InputManager.CurrentInputType = chosen;
         var container = Add<InputContainer>("Controls");
-        container.prefabs = System.Array.ConvertAll(new[] { InputType.VISUAL_WHEEL_LEFT, InputType.ARROWS_RIGHT }, t =>
+        container.prefabs = System.Array.ConvertAll(new[] { InputType.VISUAL_WHEEL_LEFT, InputType.ARROWS_RIGHT, InputType.ACCELEROMETER }, t =>
         {
             var input = Add<VehicleMobileInput>(t.ToString());
             input.inputTupe = t;
             input.arrowsInput.arrowsInput = Add<ArrowsInput>("Arrows", input.gameObject);
+            input.wheelInput.wheel = Add<SteeringWheel>("Wheel", input.gameObject);
             UnityHost.RegisterAsset("Controls/" + t, input.gameObject);
             input.gameObject.SetActive(true);
             return new InputContainer.TypedPrefab { type = t, prefab = input.gameObject };
@@ -71,8 +72,17 @@ public class DrivingTests : HostTest
         container.onMobileInputCreated += i => mobile = i;
         container.gameObject.SetActive(true);
         UnityHost.Frame();
+        return mobile;
+    }
+
+    // Job 1: the chosen control type's touch controls are built; the arrows and the pedals drive the car in the chosen gear.
+    [Fact]
+    public void TouchArrowsOfTheChosenControlTypeDriveTheCar()
+    {
+        VehicleController car;
+        var mobile = Controls(InputType.ARROWS_RIGHT, out car);
         Assert.Equal("ARROWS_RIGHT(Clone)", mobile.name);
-        Assert.Same(container.transform, mobile.transform.parent);
+        Assert.Equal("Controls", mobile.transform.parent.name);
         Assert.Equal(1f, car.brakeInput);
         mobile.setCurrentTransmissionMode(VehicleMobileInput.Transmission.D);
         mobile.GetComponentInChildren<ArrowsInput>().RightSteering = 1f;
@@ -112,6 +122,41 @@ public class DrivingTests : HostTest
         Input.SetKey(KeyCode.Return, true);
         UnityHost.Frames(2);
         Assert.True(car.speed == 0f && Vector3.Angle(go.transform.up, Vector3.up) < 0.01f);
+    }
+
+    static PointerEventData At(float x, float y) { return new PointerEventData(null) { position = new Vector2(x, y) }; }
+
+    // Job 1: the wheel steers by the angle dragged round its centre, up to its limit, and springs back when let go; tilting steers;
+    // a control type without a prefab is logged and builds nothing.
+    [Fact]
+    public void WheelAndTiltSteerAndAMissingPrefabIsLogged()
+    {
+        VehicleController car;
+        var wheel = Controls(InputType.VISUAL_WHEEL_LEFT, out car).GetComponentInChildren<SteeringWheel>();
+        wheel.OnPointerDown(At(0f, 100f));
+        wheel.OnDrag(At(100f, 0f));
+        UnityHost.Frames(30);
+        Assert.Equal(0.45f, car.steerInput, 4);
+        Turned(-90f, wheel.transform);
+        wheel.OnDrag(At(0f, -100f));
+        wheel.OnDrag(At(-100f, 0f));
+        UnityHost.Frames(2);
+        Assert.Equal(1f, car.steerInput);
+        wheel.OnPointerUp(null);
+        UnityHost.Frames(15);
+        Assert.InRange(car.steerInput, 0.45f, 0.55f);
+        UnityHost.Frames(20);
+        Assert.Equal(0f, car.steerInput);
+
+        UnityHost.Reset();
+        Controls(InputType.ACCELEROMETER, out car).accelerometerInput.accelerationFactor = 2f;
+        Input.SetAcceleration(new Vector3(-0.3f, 0f, 0f));
+        UnityHost.Frame();
+        Assert.Equal(-0.6f, car.steerInput, 4);
+
+        UnityHost.Reset();
+        Assert.Contains("Target prefab is NULL! Current input type - ARROWS_LEFT", Logged(() => Assert.Null(Controls(InputType.ARROWS_LEFT, out car))));
+        NoExceptions();
     }
 
     static VehicleAudioExt Engine(GameObject go, out VehicleController car)
@@ -286,12 +331,16 @@ public class DrivingTests : HostTest
         return rig;
     }
 
-    // Job 4: the camera sits at the car's anchor of its mode and turns with the car; NextCameraMode and SetCameraMode switch modes.
+    // Job 4: the camera sits at the car's anchor of its mode and turns with the car; NextCameraMode and SetCameraMode switch modes;
+    // a drag turns the view within its limits until the car has moved on for a while or the mode changes; the mirror flips the
+    // picture; StaticCamera keeps the camera it found while that one is active.
     [Fact]
     public void CameraFollowsTheCarInItsModes()
     {
+        new GameObject("UI", typeof(GestureDetector));
         var car = new GameObject("Car").transform;
         var rig = CameraRig(car.gameObject);
+        rig.gameObject.AddComponent<CameraInverter>();
         car.SetPositionAndRotation(new Vector3(5f, 0f, 5f), Quaternion.Euler(0f, 90f, 0f));
         UnityHost.Frames(10);
         Near(car.TransformPoint(new Vector3(-0.4f, 1.2f, 0f)), rig.transform.position);
@@ -304,6 +353,38 @@ public class DrivingTests : HostTest
         car.position += Vector3.forward * 10f;
         UnityHost.Frame();
         Near(car.TransformPoint(new Vector3(-0.4f, 1.2f, 0f)), rig.transform.position);
+        System.Action<float, float> looks = (x, y) => Assert.InRange(Quaternion.Angle(Quaternion.Euler(x, y, 0f), rig.transform.rotation), 0f, 0.5f);
+        Drag(new Vector3(100f, 100f), new Vector3(110f, 300f));
+        for (int i = 0; i < 60; i++) rig.OnCarMoved();
+        UnityHost.Frames(10);
+        looks(120f, 80f);
+        UnityHost.Frames(300);
+        for (int i = 0; i < 200; i++) rig.OnCarMoved();
+        UnityHost.Frames(10);
+        looks(0f, 90f);
+        Drag(new Vector3(100f, 100f), new Vector3(100f, 50f));
+        UnityHost.Frames(10);
+        looks(-50f, 90f);
+        rig.NextCameraMode();
+        rig.NextCameraMode();
+        UnityHost.Frames(10);
+        looks(0f, 90f);
+
+        var cam = rig.GetComponent<Camera>();
+        float m00 = cam.projectionMatrix.m00;
+        rig.SendMessage("OnPreCull");
+        rig.SendMessage("OnPreCull");
+        rig.SendMessage("OnPreRender");
+        Assert.True(cam.projectionMatrix.m00 == -m00 && GL.invertCulling);
+        rig.SendMessage("OnPostRender");
+        Assert.False(GL.invertCulling);
+        Assert.Equal(rig.transform.position, StaticCamera.Position);
+        new GameObject("Other", typeof(Camera)).transform.position = Vector3.one;
+        Assert.Equal(rig.transform.position, StaticCamera.Position);
+        rig.gameObject.SetActive(false);
+        Assert.Equal(Vector3.one, StaticCamera.Position);
+        GameObject.Find("Other").SetActive(false);
+        Assert.Equal(Vector3.zero, StaticCamera.Position);
         NoExceptions();
     }
 

@@ -282,4 +282,66 @@ public class TownTests : HostTest
         Assert.Equal(1f, Time.timeScale);
         NoExceptions();
     }
+
+    static Sprite Picture() { return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero); }
+
+    // Job 6: the TV screens fade in a new picture (never the one shown), hold it and fade out; the help glow rises and falls, goes dark
+    // when off and starts from dark again; a lit sign swaps its material when switched; a broken lamp flickers twice, rests and flickers on.
+    [Fact]
+    public void ScreensGlowSignsAndLampsChangeOverTime()
+    {
+        var street = Off("Street");
+        var tv = street.AddComponent<TVImageChanger>();
+        tv.sprites = new[] { Picture(), Picture() };
+        var screen = DrivingTests.Add<UnityEngine.UI.Image>("Screen", street);
+        var group = screen.gameObject.AddComponent<CanvasGroup>();
+        group.alpha = 0f;
+        tv.televisors = new[] { new TVImageChanger.TVHolder { image = screen, group = group } };
+        tv.stage = TVImageChanger.TVStage.FADE_OUT;
+        var glow = street.AddComponent<HelpMaterial>();
+        Material help = glow.material = new Material(Shader.Find("Standard"));
+        glow.duration = 1f;
+        glow.maxColor = Color.white;
+        var sign = street.AddComponent<DynamicMaterial>();
+        sign.meshRenderer = street.AddComponent<MeshRenderer>();
+        sign.activeMaterial = new Material(help);
+        sign.defaultMaterial = new Material(help);
+        var lamp = Off("Lamp", street);
+        lamp.AddComponent<BrokenLamp>();
+        GameObject[] bulbs = { Off("Bulb", lamp), Off("Bulb2", lamp) };
+        street.SetActive(true);
+        int flickers = 0;
+        System.Action<int> run = n =>
+        {
+            for (int i = 0; i < n; i++)
+            {
+                bool was = bulbs[0].activeSelf;
+                UnityHost.Frame();
+                Assert.Equal(bulbs[0].activeSelf, bulbs[1].activeSelf);
+                if (!was && bulbs[0].activeSelf) flickers++;
+            }
+        };
+        run(45);
+        Assert.True(group.alpha == 1f && screen.sprite == tv.sprites[1] && flickers == 2);
+        Assert.InRange(help.color.r, 0.7f, 0.8f);
+        run(60);
+        Assert.True(group.alpha > 0.4f && group.alpha < 0.6f && screen.sprite == tv.sprites[1]);
+        Assert.InRange(help.color.r, 0.2f, 0.35f);
+        run(30);
+        Assert.True(group.alpha > 0.4f && group.alpha < 0.6f && screen.sprite == tv.sprites[0]);
+        glow.enabled = false;
+        Assert.Equal(Color.black, help.color);
+        glow.enabled = true;
+        run(1);
+        Assert.InRange(help.color.r, 0f, 0.05f);
+        run(360);
+        Assert.True(flickers >= 3);
+
+        Assert.Same(sign.activeMaterial, sign.meshRenderer.sharedMaterial);
+        sign.SwitchEnableState();
+        Assert.Same(sign.defaultMaterial, sign.meshRenderer.sharedMaterial);
+        sign.SwitchEnableState();
+        Assert.Same(sign.activeMaterial, sign.meshRenderer.sharedMaterial);
+        NoExceptions();
+    }
 }
