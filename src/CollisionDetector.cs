@@ -1,12 +1,10 @@
 using UnityEngine;
 
-// Reports contacts with colliders on the mask layers; IsCollided holds while any is touching.
+// Reports contacts with colliders; IsCollided holds while any is touching.
 public class CollisionDetector : MonoBehaviour
 {
     public delegate void CollideDelegate(Collider c);
     public event CollideDelegate onCollide;
-
-    public LayerMask mask = -1;
 
     int contacts;
 
@@ -42,19 +40,16 @@ public class CollisionDetector : MonoBehaviour
 
     void Enter(Collider c)
     {
-        if (mask.IsMaskContainsLayer(c.gameObject.layer))
+        contacts++;
+        if (onCollide != null)
         {
-            contacts++;
-            if (onCollide != null)
-            {
-                onCollide(c);
-            }
+            onCollide(c);
         }
     }
 
     void Exit(Collider c)
     {
-        if (mask.IsMaskContainsLayer(c.gameObject.layer) && contacts > 0)
+        if (contacts > 0)
         {
             contacts--;
         }

@@ -26,10 +26,5 @@ public class Quest : MonoBehaviour
     public virtual void SetQuestComplete(bool value)
     {
         IsComplete = value;
-        if (!value)
-        {
-            completedParts.Clear();
-        }
-        Debug.Log("Quest " + questId + (value ? " complete" : " reset"));
     }
 }

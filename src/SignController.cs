@@ -1,6 +1,6 @@
 /*
- * Tints the sign image by speed: UpdateSigh maps |speed|/speedLimit, clamped to 0–1, onto colorGradient
- * and blends alpha from startAlpha to endAlpha, so with 25 both 12.5 and -12.5 give the midpoint.
+ * Tints the sign image by speed: UpdateSigh maps |speed|/25, clamped to 0–1, onto colorGradient
+ * and blends alpha from startAlpha to endAlpha, so both 12.5 and -12.5 give the midpoint.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +22,7 @@ public class SignController : MonoBehaviour
 
     public void UpdateSigh(float speed)
     {
-        float t = Mathf.Clamp01(Mathf.Abs(speed) / speedLimit);
+        float t = Mathf.Clamp01(Mathf.Abs(speed) / 25f);
 
         Color color = colorGradient.Evaluate(t);
         color.a = Mathf.Lerp(startAlpha, endAlpha, t);

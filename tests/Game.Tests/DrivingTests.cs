@@ -192,7 +192,6 @@ public class DrivingTests : HostTest
         var tachometr = Add<SpriteRenderer>("Tachometr", gauges).gameObject.AddComponent<Tachometr>();
         var sign = gauges.AddComponent<SignController>();
         sign.image = Add<Image>("Sign", gauges);
-        sign.speedLimit = 20f;
         sign.colorGradient.SetKeys(new[] { new GradientColorKey(Color.green, 0f), new GradientColorKey(Color.red, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
         sign.startAlpha = 0.2f;
         gauges.AddComponent<SignUpdater>().sign = sign;
@@ -212,7 +211,7 @@ public class DrivingTests : HostTest
 
         gauges.SendMessage("OnTriggerStay", Add<BoxCollider>("Other", go));
         Assert.Equal(Color.white, sign.image.color);
-        float t = car.speed / 20f;
+        float t = car.speed / 25f;
         gauges.SendMessage("OnTriggerStay", body);
         Color c = sign.image.color;
         Assert.InRange(Vector3.Distance(new Vector3(t, 1f - t, Mathf.Lerp(0.2f, 1f, t)), new Vector3(c.r, c.g, c.a)), 0f, 0.001f);

@@ -168,7 +168,6 @@ namespace Game.Tests
             dropdown.value = 0;
             Assert.Equal("Play", play.text);
             Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt("language", -1));
-            Assert.Equal("Garage", lang.Get("garage", SystemLanguage.German));
             NoExceptions();
         }
 

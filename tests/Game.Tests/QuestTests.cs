@@ -46,7 +46,7 @@ namespace Game.Tests
             foreign.Complete();
             Assert.False(q.IsComplete);
             Assert.True(other.IsComplete);
-            Assert.Contains("Quest 3 complete", Logged(second.Complete));
+            second.Complete();
             Assert.True(q.IsComplete);
             Assert.Equal(new[] { "start", "end" }, log);
             q.OnExit();

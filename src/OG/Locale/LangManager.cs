@@ -34,17 +34,12 @@ namespace OG.Locale
         void Awake()
         {
             Instance = this;
-            TextAsset asset = Resources.Load<TextAsset>(langFile);
-            document = asset ? LangDocumentUtil.LoadFile(asset) : null;
+            document = LangDocumentUtil.LoadFile(Resources.Load<TextAsset>(langFile));
         }
 
         public string Get(string id, SystemLanguage language)
         {
-            if (document == null)
-            {
-                return null;
-            }
-            return LangDocumentUtil.GetValueFrom(document, id, language) ?? LangDocumentUtil.GetValueFrom(document, id, Settings.defaultLanguage);
+            return LangDocumentUtil.GetValueFrom(document, id, language);
         }
 
         public void ChangeLanguage(SystemLanguage language)
