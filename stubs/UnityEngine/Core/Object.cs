@@ -10,7 +10,6 @@ namespace UnityEngine
         internal int id = NewId();
         internal bool destroyed;
         string objName = "";
-        public HideFlags hideFlags;
 
         public string name
         {
@@ -134,8 +133,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(t)) return ReplaceTransform(t);
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(t, true);
             c.go = this;
             comps.Add(c);
