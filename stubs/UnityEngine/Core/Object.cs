@@ -107,7 +107,6 @@ namespace UnityEngine
                 return p is null ? !asset : p.go.activeInHierarchy;
             }
         }
-        internal bool inScene { get { return !transform.root.go.asset; } }
 
         public void SetActive(bool value)
         {

@@ -41,7 +41,6 @@ namespace UnityEngine
         public Matrix4x4 localToWorldMatrix { get { return (par is null ? Matrix4x4.identity : par.localToWorldMatrix) * Matrix4x4.TRS(lp, lr, ls); } }
 
         public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (!(t.par is null)) t = t.par; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static float FrameTime = 1f / 60f;
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        public static Exception LastException { get { return Exceptions.Count > 0 ? Exceptions[Exceptions.Count - 1] : null; } }
 
         public static string ResourcesRoot
         {
@@ -366,7 +365,7 @@ namespace UnityEngine
     public static class Time
     {
         internal static double t, ut, ft, rt, levelLoad;
-        internal static float dt, udt;
+        internal static float dt;
         internal static int frames;
         internal static bool inFixed;
         static float fdt = 0.02f, scale = 1f;
@@ -374,7 +373,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             t = ut = ft = rt = levelLoad = 0;
-            dt = udt = 0f;
+            dt = 0f;
             frames = 0;
             inFixed = false;
             fdt = 0.02f;
@@ -384,7 +383,6 @@ namespace UnityEngine
         internal static void Advance(float unscaled)
         {
             frames++;
-            udt = unscaled;
             dt = unscaled * scale;
             t += dt;
             ut += unscaled;
@@ -395,42 +393,25 @@ namespace UnityEngine
         public static float time { get { return (float)(inFixed ? ft : t); } }
         public static float deltaTime { get { return inFixed ? fdt : dt; } }
         public static float unscaledTime { get { return (float)ut; } }
-        public static float unscaledDeltaTime { get { return udt; } }
         public static float fixedTime { get { return (float)ft; } }
         public static float fixedDeltaTime { get { return fdt; } set { fdt = Mathf.Max(0.0001f, value); } }
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
         public static float realtimeSinceStartup { get { return (float)rt; } }
         public static float timeSinceLevelLoad { get { return (float)(t - levelLoad); } }
-        public static int frameCount { get { return frames; } }
-        public static float smoothDeltaTime { get { return dt; } }
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Console.Out.WriteLine(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Log("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Log("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e)
         {
             string at = e.StackTrace == null ? "" : " " + e.StackTrace.Split('\n')[0].Trim();
             Log(e.GetType().Name + ": " + e.Message + at);
         }
-        public static void LogException(Exception e, Object context) { LogException(e); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
     }
 
     public static class Application
@@ -440,13 +421,7 @@ namespace UnityEngine
         public static string version = "1.0";
         public static string productName = "Game";
         public static string bundleIdentifier = "com.example.game";
-        public static string identifier { get { return bundleIdentifier; } }
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static int targetFrameRate = -1;
-        public static string persistentDataPath { get { return Path.GetTempPath(); } }
-        public static string dataPath { get { return Path.GetDirectoryName(UnityHost.ResourcesRoot ?? ".") ?? "."; } }
 
         public static void OpenURL(string url)
         {
@@ -462,15 +437,11 @@ namespace UnityEngine
 
         public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
-        public static int loadedLevel { get { return SceneManager.active.buildIndex; } }
-        public static string loadedLevelName { get { return SceneManager.active.name; } }
     }
 
     public static class Screen
     {
         public static int width = 1280, height = 720;
-        public static float dpi = 160f;
-        public static int sleepTimeout = -2;
     }
 
     public static class QualitySettings
@@ -479,7 +450,6 @@ namespace UnityEngine
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
     }
 }
 
@@ -492,12 +462,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int index, string name) { this.index = index + 1; sceneName = name; }
         public int buildIndex { get { return index - 1; } }
         public string name { get { return sceneName; } }
-        public bool isLoaded { get { return index > 0; } }
-        public bool IsValid() { return index > 0; }
-        public GameObject[] GetRootGameObjects()
-        {
-            return UnityHost.objects.FindAll(g => g.transform.parent == null && !g.ddol && g.inScene).ToArray();
-        }
     }
 
     public static class SceneManager
