@@ -15,31 +15,19 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
+            return new Sprite { name = texture == null ? "" : texture.name };
         }
-    }
-
-    public class Mesh : Object
-    {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
     }
 
     public class Material : Object
@@ -66,28 +54,17 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
-        public bool HasProperty(string name)
-        {
-            return colors.ContainsKey(name) || floats.ContainsKey(name) || vectors.ContainsKey(name) || textures.ContainsKey(name);
-        }
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : vectors.TryGetValue(name, out Vector4 v) ? new Color(v.x, v.y, v.z, v.w) : Color.white; }
         public void SetColor(string name, Color value) { colors[name] = value; vectors.Remove(name); }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float f) ? f : 0f; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetInt(string name, int value) { floats[name] = value; }
         public Vector4 GetVector(string name) { return vectors.TryGetValue(name, out Vector4 v) ? v : colors.TryGetValue(name, out Color c) ? new Vector4(c.r, c.g, c.b, c.a) : Vector4.zero; }
         public void SetVector(string name, Vector4 value) { vectors[name] = value; colors.Remove(name); }
         public Texture GetTexture(string name) { return textures.TryGetValue(name, out Texture t) ? t : null; }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 o) ? o : Vector2.zero; }
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
     public class Renderer : Component
@@ -96,7 +73,6 @@ namespace UnityEngine
         Material[] mats = new Material[0];
         bool own;
 
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial
         {
@@ -132,40 +108,23 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-        public Mesh mesh
-        {
-            get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; }
-            set { sharedMesh = value; }
-        }
-    }
+    public class MeshFilter : Component { }
 
     public enum LightType { Spot, Directional, Point, Area }
     public enum LightShadows { None, Hard, Soft }
 
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1f, range = 10f, spotAngle = 30f, shadowStrength = 1f;
+        public float intensity = 1f;
         public LightShadows shadows = LightShadows.None;
     }
-
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-        public int cullingMask = -1;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         float[] cullDistances = new float[32];
         Matrix4x4? customProjection;
 
@@ -193,8 +152,6 @@ namespace UnityEngine
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public float[] layerCullDistances
         {
@@ -230,23 +187,10 @@ namespace UnityEngine
             return new Ray(transform.position + dir * nearClipPlane, dir);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            float z = Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z;
-            return new Vector3((l.x / (z * TanHalf * aspect) + 1f) * 0.5f * Screen.width, (l.y / (z * TanHalf) + 1f) * 0.5f * Screen.height, l.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            Vector3 local = new Vector3((2f * p.x / Screen.width - 1f) * TanHalf * aspect * p.z, (2f * p.y / Screen.height - 1f) * TanHalf * p.z, p.z);
-            return transform.position + transform.rotation * local;
-        }
     }
 
     public static class RenderSettings
     {
-        public static bool fog;
         public static Color fogColor = Color.gray, ambientLight = Color.gray;
         public static float fogDensity = 0.01f, ambientIntensity = 1f, reflectionIntensity = 1f;
         public static Material skybox;
@@ -271,13 +215,11 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public static class GUILayout
     {
         public static void Label(string text) { }
         public static void Space(float pixels) { }
-        public static bool Button(string text) { return false; }
     }
 }
