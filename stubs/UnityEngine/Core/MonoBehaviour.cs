@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine API (UnityEngine.MonoBehaviour, coroutines and yield instructions): not Unity, only what the game's scripts call.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -55,16 +54,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in UnityHost.routines.ToArray()) if (ReferenceEquals(c.owner, this)) c.Stop();
         }
-
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            UnityHost.invokes.Add(new UnityHost.Invocation { owner = this, method = methodName, at = Time.t + time, rate = repeatRate });
-        }
-        public void CancelInvoke() { UnityHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-        public void CancelInvoke(string methodName) { UnityHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-        public bool IsInvoking() { return UnityHost.invokes.Exists(i => ReferenceEquals(i.owner, this)); }
-        public bool IsInvoking(string methodName) { return UnityHost.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
     }
 
     public class YieldInstruction { }
@@ -76,7 +65,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -86,41 +74,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float seconds;
-        double until = -1;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0) until = Time.rt + seconds;
-                return Time.rt < until;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
-        public bool allowSceneActivation = true;
-        public int priority;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -144,8 +100,7 @@ namespace UnityEngine
             if (done) return false;
             object w = wait;
             if (phase == 1) return w is WaitForFixedUpdate;
-            if (phase == 3) return w is WaitForEndOfFrame;
-            if (w is WaitForFixedUpdate || w is WaitForEndOfFrame || w is Coroutine || frame == Time.frames) return false;
+            if (w is WaitForFixedUpdate || w is Coroutine || frame == Time.frames) return false;
             if (w is WaitForSeconds) return Time.t >= until;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is AsyncOperation ao) return ao.isDone;

@@ -10,18 +10,9 @@ namespace UnityEngine
 {
     public static class UnityHost
     {
-        internal sealed class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public double at;
-            public float rate;
-        }
-
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
         internal static readonly List<KeyValuePair<string, Object>> assets = new List<KeyValuePair<string, Object>>();
         static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
@@ -61,7 +52,6 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             routines.Clear();
-            invokes.Clear();
             pendingDestroy.Clear();
             assets.Clear();
             scenes.Clear();
@@ -113,17 +103,9 @@ namespace UnityEngine
             }
             RunStarts();
             Each("Update");
-            foreach (Invocation inv in invokes.ToArray())
-            {
-                if (inv.at > Time.t || !invokes.Contains(inv)) continue;
-                if (inv.rate > 0f) inv.at += inv.rate;
-                else invokes.Remove(inv);
-                if (inv.owner) Call(inv.owner, FindMethod(inv.owner.GetType(), inv.method, null), null);
-            }
             Resume(2);
             Each("LateUpdate");
             Each("OnGUI");
-            Resume(3);
             foreach (KeyValuePair<Object, double> d in pendingDestroy.ToArray())
             {
                 if (d.Value > Time.t + 1e-6) continue;
@@ -251,7 +233,6 @@ namespace UnityEngine
             {
                 Drop(behaviours, b);
                 b.StopAllCoroutines();
-                invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
             }
         }
 
