@@ -18,7 +18,6 @@ namespace UnityEngine
         }
 
         internal static int NewId() { return ++nextId; }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
@@ -36,12 +35,10 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Cloner.Clone(original, parent, worldPositionStays, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -49,7 +46,6 @@ namespace UnityEngine
             if (!IsNull(obj)) UnityHost.pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.t + t));
         }
         public static void DestroyImmediate(Object obj) { UnityHost.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { UnityHost.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -81,7 +77,6 @@ namespace UnityEngine
         public int layer;
 
         internal GameObject(string name, bool raw) { this.name = name; }
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -166,33 +161,18 @@ namespace UnityEngine
             foreach (Component c in comps) if (t.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in comps) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-            return null;
-        }
         public T GetComponent<T>()
         {
             foreach (Component c in comps) if (c is T r) return r;
             return default(T);
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return Find<T>(false, true, false).ToArray(); }
-        public Component[] GetComponents(Type t) { return Find<Component>(false, true, false, t).ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { List<T> l = Find<T>(true, includeInactive, true); return l.Count > 0 ? l[0] : default(T); }
-        public Component GetComponentInChildren(Type t) { List<Component> l = Find<Component>(true, false, true, t); return l.Count > 0 ? l[0] : null; }
         public T[] GetComponentsInChildren<T>() { return Find<T>(true, false, false).ToArray(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Find<T>(true, includeInactive, false).ToArray(); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return Find<Component>(true, includeInactive, false, t).ToArray(); }
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { T[] a = GetComponentsInParent<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
-        public Component GetComponentInParent(Type t)
-        {
-            for (Transform p = transform; !(p is null); p = p.par)
-                if (p.go.activeInHierarchy && p.go.GetComponent(t) != null) return p.go.GetComponent(t);
-            return null;
-        }
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
             List<T> r = new List<T>();
@@ -220,25 +200,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!UnityHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver && activeInHierarchy)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            List<GameObject> gos = new List<GameObject>();
-            transform.Collect(gos, false);
-            bool any = false;
-            foreach (GameObject g in gos) any |= UnityHost.Send(g, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver && activeInHierarchy) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform p = transform; !(p is null); p = p.par) any |= UnityHost.Send(p.go, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver && activeInHierarchy) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -260,11 +225,6 @@ namespace UnityEngine
             foreach (GameObject g in UnityHost.objects) if (g.tagName == tag && g.activeInHierarchy) return g;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return UnityHost.objects.FindAll(g => g.tagName == tag && g.activeInHierarchy).ToArray();
-        }
     }
 
     public class Component : Object
@@ -275,27 +235,15 @@ namespace UnityEngine
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public bool CompareTag(string t) { return go.CompareTag(t); }
         public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public Component[] GetComponents(Type t) { return go.GetComponents(t); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return go.GetComponentsInChildren(t, includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return go.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type t) { return go.GetComponentInParent(t); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, parameter, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -319,27 +267,13 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return en && !(go is null) && go.activeInHierarchy; } }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static ScriptableObject CreateInstance(Type t)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(t, true);
-            UnityHost.Send(so, "Awake", null);
-            UnityHost.Send(so, "OnEnable", null);
-            return so;
-        }
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-    }
+    public class ScriptableObject : Object { }
 
     public class TextAsset : Object
     {
         string content;
-        byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { content = text; }
-        internal TextAsset(string text, byte[] bytes) { content = text; data = bytes; }
+        internal TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return data ?? System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 }

@@ -142,7 +142,7 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && (ext == ".json" || ext == ".asset"))
                 o = (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, json);
             else if (type.IsAssignableFrom(typeof(TextAsset)) && Array.IndexOf(textExt, ext) >= 0)
-                o = new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file));
+                o = new TextAsset(File.ReadAllText(file));
             if (o != null) o.name = Path.GetFileNameWithoutExtension(file);
             return o;
         }
