@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine API (UnityEngine.Input, Touch, KeyCode): not Unity, only what the game's scripts call; the host sets the state.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,9 +7,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId, tapCount;
         public Vector2 position, deltaPosition;
-        public float deltaTime;
         public TouchPhase phase;
     }
 
@@ -51,44 +48,22 @@ namespace UnityEngine
 
         static void Set(string k, bool on) { if (on) held.Add(k); else held.Remove(k); }
         public static void SetKey(KeyCode key, bool pressed) { Set("k" + (int)key, pressed); }
-        public static void SetButton(string buttonName, bool pressed) { Set("b" + buttonName, pressed); }
         public static void SetMouseButton(int button, bool pressed) { Set("m" + button, pressed); }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
         public static void SetMousePosition(Vector3 position) { mouse = position; }
         public static void SetAcceleration(Vector3 value) { accel = value; }
 
-        static KeyCode Code(string name)
-        {
-            string n = name.ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return KeyCode.A + (n[0] - 'a');
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-            n = n.Replace("ctrl", "control").Replace(" ", "");
-            return Enum.TryParse(n, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
         public static bool GetKey(KeyCode key) { return held.Contains("k" + (int)key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains("k" + (int)key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains("k" + (int)key); }
-        public static bool GetKey(string name) { return GetKey(Code(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Code(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Code(name)); }
-        public static bool GetButton(string buttonName) { return held.Contains("b" + buttonName); }
-        public static bool GetButtonDown(string buttonName) { return down.Contains("b" + buttonName); }
-        public static bool GetButtonUp(string buttonName) { return up.Contains("b" + buttonName); }
-        public static bool GetMouseButton(int button) { return held.Contains("m" + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains("m" + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains("m" + button); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static Vector3 mousePosition { get { return mouse; } }
         public static Vector3 acceleration { get { return accel; } }
         public static int touchCount { get { return touchList.Length; } }
-        public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool multiTouchEnabled = true;
     }
 }
