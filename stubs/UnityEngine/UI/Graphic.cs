@@ -8,9 +8,8 @@ namespace UnityEngine.UI
     public struct UIVertex
     {
         public Vector3 position, normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector2 uv0, uv1;
+        public Vector2 uv0;
     }
 
     public class VertexHelper : IDisposable
@@ -18,8 +17,6 @@ namespace UnityEngine.UI
         readonly List<UIVertex> verts = new List<UIVertex>();
         readonly List<int> indices = new List<int>();
 
-        public int currentVertCount { get { return verts.Count; } }
-        public int currentIndexCount { get { return indices.Count; } }
 
         public void Clear() { verts.Clear(); indices.Clear(); }
         public void AddVert(UIVertex v) { verts.Add(v); }
@@ -28,15 +25,6 @@ namespace UnityEngine.UI
             verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, normal = Vector3.back });
         }
         public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
-        public void AddUIVertexQuad(UIVertex[] quad)
-        {
-            int start = verts.Count;
-            verts.AddRange(quad);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = verts[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { verts[i] = vertex; }
         public void Dispose() { }
     }
 
@@ -44,20 +32,14 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
         [NonSerialized] readonly VertexHelper mesh = new VertexHelper();
         [NonSerialized] bool dirty = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public VertexHelper builtMesh { get { return mesh; } }
 
         public virtual void SetAllDirty() { dirty = true; }
         public virtual void SetVerticesDirty() { dirty = true; }
-        public virtual void SetMaterialDirty() { }
-        public virtual void SetLayoutDirty() { }
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
 
@@ -82,23 +64,15 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
 
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = color;
-            c.a = alpha;
-            color = c;
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
 
         public virtual string text
         {
@@ -110,12 +84,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
-        [NonSerialized] Sprite m_Override;
-        float fill = 1f;
         public bool preserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; SetAllDirty(); } }
-        public Sprite overrideSprite { get { return m_Override != null ? m_Override : m_Sprite; } set { m_Override = value; SetAllDirty(); } }
-        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); SetVerticesDirty(); } }
     }
 }
