@@ -21,17 +21,8 @@ public static class PhotonNetwork
     internal static readonly List<Room> rooms = new List<Room>();
     internal static int lastSceneViewId, lastInstantiatedId, lastPlayerId = 1, lastRoomNumber;
 
-    // This game's server settings: no automatic lobby, so PUN answers a connect with OnConnectedToMaster.
-    public static bool autoJoinLobby = false;
     public static string gameVersion { get; private set; }
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, 1, "");
-    public static bool insideLobby { get; private set; }
-
-    public static string playerName
-    {
-        get { return player.NickName; }
-        set { player.NickName = value; }
-    }
 
     public static bool connected { get { return state >= State.ConnectedToMaster; } }
     public static bool connecting { get { return state == State.Connecting; } }
@@ -40,16 +31,6 @@ public static class PhotonNetwork
     public static Room room { get { return inRoom ? currentRoom : null; } }
     public static bool isMasterClient { get { return inRoom && currentRoom.masterClientId == player.ID; } }
     public static double time { get { return Time.time; } }
-
-    public static PhotonPlayer[] playerList
-    {
-        get { return inRoom ? currentRoom.players.ToArray() : new[] { player }; }
-    }
-
-    public static PhotonPlayer[] otherPlayers
-    {
-        get { return inRoom ? currentRoom.players.Where(p => !p.isLocal).ToArray() : new PhotonPlayer[0]; }
-    }
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
@@ -60,11 +41,7 @@ public static class PhotonNetwork
         }
         PhotonNetwork.gameVersion = gameVersion;
         state = State.Connecting;
-        Queue(() =>
-        {
-            Send(b => b.OnConnectedToPhoton());
-            ReachMaster();
-        });
+        Queue(ReachMaster);
         return true;
     }
 
@@ -84,7 +61,7 @@ public static class PhotonNetwork
             Room found = rooms.Find(r => r.Matches(expectedCustomRoomProperties, expectedMaxPlayers, typedLobby));
             if (found != null)
             {
-                Join(found, false);
+                Join(found);
                 return;
             }
             state = State.ConnectedToMaster;
@@ -109,7 +86,7 @@ public static class PhotonNetwork
             }
             Room created = new Room(name, roomOptions, typedLobby);
             rooms.Add(created);
-            Join(created, true);
+            Join(created);
         });
         return true;
     }
@@ -202,7 +179,6 @@ public static class PhotonNetwork
         bool wasInRoom = currentRoom != null;
         LeaveCurrentRoom();
         state = State.Disconnected;
-        insideLobby = false;
         epoch++;
         Queue(() =>
         {
@@ -316,8 +292,6 @@ public static class PhotonNetwork
         spawned.Clear();
         currentRoom = null;
         state = State.Disconnected;
-        insideLobby = false;
-        autoJoinLobby = false;
         gameVersion = null;
         lastSceneViewId = lastInstantiatedId = lastRoomNumber = 0;
         lastPlayerId = 1;
@@ -334,28 +308,18 @@ public static class PhotonNetwork
 
     private static void ReachMaster()
     {
+        // This game's server has no automatic lobby, so PUN answers a connect with OnConnectedToMaster.
         state = State.ConnectedToMaster;
-        if (autoJoinLobby)
-        {
-            insideLobby = true;
-            Send(b => b.OnJoinedLobby());
-        }
-        else
-        {
-            Send(b => b.OnConnectedToMaster());
-        }
+        Send(b => b.OnConnectedToMaster());
     }
 
-    private static void Join(Room target, bool created)
+    private static void Join(Room target)
     {
         target.players.Add(player);
         if (target.players.Count == 1)
             target.masterClientId = player.ID;
         currentRoom = target;
         state = State.Joined;
-        insideLobby = false;
-        if (created)
-            Send(b => b.OnCreatedRoom());
         Send(b => b.OnJoinedRoom());
     }
 

@@ -20,33 +20,15 @@ public static class PhotonStandIn
         return remote;
     }
 
-    // The remote player leaves: its network objects are destroyed, OnPhotonPlayerDisconnected (and
-    // OnMasterClientSwitched if it was the master) are sent in this call.
+    // The remote player leaves: its network objects are destroyed, OnPhotonPlayerDisconnected is sent in this call.
     public static void RemoveRemotePlayer(PhotonPlayer remote)
     {
         Room room = PhotonNetwork.room;
         if (room == null || remote.isLocal || !room.players.Contains(remote))
             return;
-        bool wasMaster = remote.isMasterClient;
         room.Remove(remote);
         PhotonNetwork.DestroyObjectsOf(remote.ID);
         PhotonNetwork.Send(b => b.OnPhotonPlayerDisconnected(remote));
-        if (wasMaster)
-        {
-            PhotonPlayer master = PhotonNetwork.FindPlayer(room.masterClientId);
-            PhotonNetwork.Send(b => b.OnMasterClientSwitched(master));
-        }
-    }
-
-    // A room made by other players (the first one is its master), which JoinRandomRoom can find.
-    public static Room AddRoom(string roomName, RoomOptions options, TypedLobby lobby, params string[] playerNickNames)
-    {
-        Room room = new Room(roomName, options, lobby);
-        foreach (string nickName in playerNickNames)
-            room.players.Add(PhotonNetwork.NewRemotePlayer(nickName, null));
-        room.masterClientId = room.players.Count > 0 ? room.players[0].ID : 0;
-        PhotonNetwork.rooms.Add(room);
-        return room;
     }
 
     // A remote player's PhotonNetwork.Instantiate arriving here: OnPhotonInstantiate runs with sender = owner.
@@ -65,12 +47,6 @@ public static class PhotonStandIn
     public static object[] Serialize(PhotonView view)
     {
         return PhotonNetwork.Serialize(view, new PhotonStream(true, null), PhotonNetwork.player);
-    }
-
-    // The reading side: the view's OnPhotonSerializeView reads these values, sent by the remote owner.
-    public static void ReceiveSerialized(PhotonView view, PhotonPlayer sender, params object[] values)
-    {
-        PhotonNetwork.Serialize(view, new PhotonStream(false, values), sender);
     }
 
     // The connection drops: OnLeftRoom (if in a room), OnConnectionFail(cause), OnDisconnectedFromPhoton on the next frame.

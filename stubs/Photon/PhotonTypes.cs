@@ -102,7 +102,6 @@ public class TypedLobby
 public class RoomOptions
 {
     public bool isVisible = true;
-    public bool isOpen = true;
     public byte maxPlayers;
     public Hashtable customRoomProperties;
     public string[] customRoomPropertiesForLobby = new string[0];
@@ -127,7 +126,7 @@ public class Room
         options = options ?? new RoomOptions();
         name = roomName;
         maxPlayers = options.maxPlayers;
-        open = options.isOpen;
+        open = true;
         visible = options.isVisible;
         customProperties = new Hashtable();
         customProperties.Merge(options.customRoomProperties);
@@ -226,7 +225,6 @@ public class PhotonStream
     private int readIndex;
 
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
     public int Count { get { return data.Count; } }
 
     public PhotonStream(bool write, object[] incomingData)

@@ -13,10 +13,7 @@ namespace Photon
 
     public class PunBehaviour : MonoBehaviour
     {
-        public virtual void OnConnectedToPhoton() {}
         public virtual void OnConnectedToMaster() {}
-        public virtual void OnJoinedLobby() {}
-        public virtual void OnCreatedRoom() {}
         public virtual void OnJoinedRoom() {}
         public virtual void OnLeftRoom() {}
         public virtual void OnDisconnectedFromPhoton() {}
@@ -25,7 +22,6 @@ namespace Photon
         public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) {}
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) {}
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) {}
-        public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) {}
         public virtual void OnPhotonInstantiate(PhotonMessageInfo info) {}
     }
 }
@@ -47,11 +43,6 @@ public class PhotonView : Photon.MonoBehaviour
             return id;
         }
         set { id = value; }
-    }
-
-    public bool isSceneView
-    {
-        get { return ownerId == 0; }
     }
 
     public PhotonPlayer owner
