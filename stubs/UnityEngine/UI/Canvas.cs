@@ -5,13 +5,11 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public float scaleFactor = 1f;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true;
     }
 }
