@@ -6,8 +6,6 @@ public static class AdColony
     public delegate void V4VCResultDelegate(bool success, string name, int amount);
 
     public static V4VCResultDelegate OnV4VCResult;
-    public static string rewardName = "Coins";
-    public static int rewardAmount = 1;
 
     static readonly HashSet<string> s_zones = new HashSet<string>();
 
@@ -35,6 +33,6 @@ public static class AdColony
     public static void OfferV4VC(bool postPopup, string zoneId)
     {
         bool shown = IsV4VCAvailable(zoneId);
-        OnV4VCResult?.Invoke(shown, rewardName, shown ? rewardAmount : 0);
+        OnV4VCResult?.Invoke(shown, "Coins", shown ? 1 : 0);
     }
 }

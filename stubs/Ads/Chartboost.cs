@@ -32,7 +32,6 @@ namespace ChartboostSDK
         public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
-        public static int rewardedVideoReward = 1;
         static readonly HashSet<CBLocation> s_cachedRewarded = new HashSet<CBLocation>();
 
         // The "more apps" page is never shown by the game; caching it has nothing to keep.
@@ -67,7 +66,7 @@ namespace ChartboostSDK
             if (!hasRewardedVideo(location))
                 return;
             s_cachedRewarded.Remove(location);
-            didCompleteRewardedVideo?.Invoke(location, rewardedVideoReward);
+            didCompleteRewardedVideo?.Invoke(location, 1);
         }
     }
 }

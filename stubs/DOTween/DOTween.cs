@@ -30,13 +30,6 @@ namespace DG.Tweening
             active = false;
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (complete)
-                Complete();
-            active = false;
-        }
-
         // Advances by dt with DOTween's default ease (OutQuad); false once finished.
         internal bool Step(float dt)
         {
