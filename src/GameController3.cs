@@ -105,6 +105,7 @@ public class GameController3 : MonoBehaviour
 		Time.timeScale = 1f;
 		guiCtrl = GetComponent<GuiController3>();
 		inputManager = GetComponent<InputManager3>();
+		CarDamageEnabled = PlayerPrefs.GetInt(Constants.CAR_DAMAGE_PREF, 0) == 1;
 		Vector3 startPosition = SceneTransaction.Instance.Pop("spawn_pos", Vector3.zero);
 		Quaternion spawnRotation = SceneTransaction.Instance.Pop("spawn_rotation", Quaternion.Euler(Vector3.zero));
 		GameObject[] array = interactiveCars;
@@ -167,6 +168,14 @@ public class GameController3 : MonoBehaviour
 		{
 			Debug.Log(questPart.gameObject.name);
 			questPart.onQuestPartComplete += Qp_onQuestPartComplete;
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if ((bool)AdsManager.Instance)
+		{
+			AdsManager.Instance.OnPlayerReward -= OnPlayerWatchedVideo;
 		}
 	}
 

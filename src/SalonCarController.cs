@@ -125,7 +125,7 @@ public class SalonCarController : MonoBehaviour
                 carInfoHolder.garageCostText.text = garageController.placeCost.ToString();
                 int totalCost = cost + garageController.placeCost;
                 carInfoHolder.totalCostText.text = totalCost.ToString();
-                carInfoHolder.paymentButton.cost = cost;
+                carInfoHolder.paymentButton.cost = totalCost;
             }
 
             carInfoHolder.onBuyButtonClick += CarInfoHolder_onBuyButtonClick;

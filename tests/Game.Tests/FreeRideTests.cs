@@ -91,6 +91,7 @@ namespace Game.Tests
             part.questId = 3;
             Quest quest = Go("Quest").AddComponent<Quest>();
             quest.questId = 3;
+            PlayerPrefs.SetInt(Constants.CAR_DAMAGE_PREF, 1);
             GameController3 gc = Level(1, g =>
             {
                 g.enableGasoline = true;
@@ -107,9 +108,11 @@ namespace Game.Tests
             Assert.True(car.GetComponent<VehicleStandardInput>().enabled && gc.inputManager.enabled);
             Assert.False(gc.interactiveCars[0].GetComponent<VehicleStandardInput>().enabled);
             Assert.True(gc.gasoline.enabled && Gui(gc).carControlsGUI.activeSelf);
-            Assert.False(car.GetComponent<VehicleDamage>().enabled || car.GetComponent<PhotonView>().enabled || car.GetComponent<NetworkCar>().enabled);
-            gc.SetCarDamage(true);
+            Assert.False(car.GetComponent<PhotonView>().enabled || car.GetComponent<NetworkCar>().enabled);
+            // The damage setting saved by the level's settings (ToggleCarDamage) holds from the start.
             Assert.True(car.GetComponent<VehicleDamage>().enabled);
+            gc.SetCarDamage(false);
+            Assert.False(car.GetComponent<VehicleDamage>().enabled);
             part.Complete();
             Assert.True(quest.IsComplete);
             NoExceptions();
@@ -438,6 +441,23 @@ namespace Game.Tests
             Assert.False(gui.freeCoinsDialog.activeSelf);
             Assert.Equal(0, gc.GetComponent<PlayerMoney>().Money);
             Assert.Equal(10f, gc.gasoline.gasoline, 0);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AVideoInTheNextLevelPaysOnlyItsOwnReward()
+        {
+            Scenes.RegisterAll();
+            Ads();
+            SceneManager.LoadScene((int)OGScene.LEVEL_1);
+            UnityHost.Frames(2);
+            GameController3 gc = Object.FindObjectOfType<GameController3>();
+            WithoutVideo(false, () => gc.WatchRewardVideo(100), () => Gui(gc).noConnectionDialog.activeSelf);
+            gc.OnBtnRestart();
+            UnityHost.Frames(3);
+            AdsStandIn.available = true;
+            Object.FindObjectOfType<GameController3>().WatchRewardVideo(50);
+            Assert.Equal(50, PlayerPrefs.GetInt("money"));
             NoExceptions();
         }
 

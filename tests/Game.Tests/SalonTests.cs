@@ -36,7 +36,7 @@ namespace Game.Tests
             Assert.False(PlayerPrefs.HasKey("car_bought"));
             PlayerPrefs.SetInt("money", 15000);
             info.paymentButton.OnClick();
-            Assert.Equal(5000, PlayerPrefs.GetInt("money"));
+            Assert.Equal(3000, PlayerPrefs.GetInt("money"));
             Assert.True(!info.costUI.activeSelf && info.waitUI.activeSelf && !salon.garageHolder.gameObject.activeSelf);
             UnityHost.Frames(2);
             Assert.Equal("1:00", info.waitTimer.text);
