@@ -70,7 +70,7 @@ public class RadioGroup : MonoBehaviour
 
         private Image image;
 
-        private void Start()
+        private void Awake()
         {
             button = GetComponent<Button>();
             image = GetComponent<Image>();

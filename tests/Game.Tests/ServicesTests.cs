@@ -163,6 +163,9 @@ namespace Game.Tests
             toggles[3].isOn = true;
             Assert.True(toggles[2].isOn && rater.rateButton.gameObject.activeSelf);
             Assert.False(toggles[4].isOn || rater.emailButton.gameObject.activeSelf);
+            stars.SetActive(false);
+            stars.SetActive(true);
+            Assert.False(toggles[0].isOn || rater.emailButton.gameObject.activeSelf || rater.rateButton.gameObject.activeSelf);
 
             rater.SendEmail();
             Assert.Equal("mailto:email@game.support.test?subject=Game v1.0", Application.lastOpenedURL);

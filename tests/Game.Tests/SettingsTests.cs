@@ -106,7 +106,7 @@ namespace Game.Tests
             GameObject radio = new GameObject("ControlTypes");
             for (int i = 0; i < 3; i++)
             {
-                new GameObject("Item" + i).transform.SetParent(radio.transform);
+                new GameObject("Item" + i).AddComponent<Image>().transform.SetParent(radio.transform);
             }
             RadioGroup group = radio.AddComponent<RadioGroup>();
             int selected = -1;
@@ -118,6 +118,7 @@ namespace Game.Tests
                 m.controlTypeRadioGroup = group;
             });
             Assert.Equal(1, selected);
+            Assert.Equal(new[] { group.defaultColor, group.selectedColor }, new[] { radio.transform.GetChild(0).GetComponent<Image>().color, radio.transform.GetChild(1).GetComponent<Image>().color });
 
             manager.OnInputTypeChanged((int)InputType.ARROWS_LEFT);
             manager.ShowControlTypeOptions();
