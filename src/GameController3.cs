@@ -373,22 +373,14 @@ public class GameController3 : MonoBehaviour
 			break;
 		case BehaviourEvent.LEFT_BLINKER:
 		case BehaviourEvent.LEFT_BLINKER_OFF:
-			if ((bool)guiCtrl && playerInCar)
-			{
-				guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
-			}
-			break;
 		case BehaviourEvent.RIGHT_BLINKER:
 		case BehaviourEvent.RIGHT_BLINKER_OFF:
-			if ((bool)guiCtrl && playerInCar)
-			{
-				guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
-			}
-			break;
 		case BehaviourEvent.EMERGENCY:
 		case BehaviourEvent.EMERGENCY_OFF:
 			if ((bool)guiCtrl && playerInCar)
 			{
+				guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
+				guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
 				guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
 			}
 			break;

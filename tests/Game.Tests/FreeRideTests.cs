@@ -145,9 +145,10 @@ namespace Game.Tests
             gc.OnBtnLeftLight();
             Assert.True(cb.leftLight.activeSelf && gui.leftLightActive.activeSelf);
             gc.OnBtnRightLight();
-            Assert.True(cb.rightLight.activeSelf && gui.rightLightActive.activeSelf && !cb.leftLight.activeSelf);
+            Assert.True(cb.rightLight.activeSelf && gui.rightLightActive.activeSelf && !cb.leftLight.activeSelf && !gui.leftLightActive.activeSelf);
             gc.OnBtnEmergency();
             Assert.True(cb.leftLight.activeSelf && cb.rightLight.activeSelf && gui.emergencyActive.activeSelf);
+            Assert.False(gui.leftLightActive.activeSelf || gui.rightLightActive.activeSelf);
             gc.OnBtnLock();
             Assert.True(cb.CarDoorsLocked && gui.lockActive.activeSelf);
             Assert.Equal(new[] { false }, unlocked);
