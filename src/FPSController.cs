@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The player on foot: carries at most one weapon.
+// The player on foot: walks on the Vertical/Horizontal axes and carries at most one weapon.
 public class FPSController : MonoBehaviour
 {
     public enum FPSEvent
@@ -13,8 +13,15 @@ public class FPSController : MonoBehaviour
 
     public GameObject FPSmain;
     public GameObject[] weapons = new GameObject[0];
+    public float walkSpeed = 3f;
 
     public int Weapon { get; private set; } = -1;
+
+    void Update()
+    {
+        Transform t = FPSmain.transform;
+        t.position += (t.forward * Input.GetAxis("Vertical") + t.right * Input.GetAxis("Horizontal")) * walkSpeed * Time.deltaTime;
+    }
 
     public void SelectWeapon(int id)
     {

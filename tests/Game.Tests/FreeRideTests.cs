@@ -264,6 +264,10 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1f, 0f, 0f), fps.transform.position);
             Assert.False(mine.GetComponent<VehicleStandardInput>().enabled || gc.inputManager.enabled || gc.cameraController.gameObject.activeSelf);
             Assert.Same(fps.FPSmain.transform, gc.mapController.target);
+            Input.SetAxis("Vertical", 1f);
+            UnityHost.Frames(60);
+            Input.SetAxis("Vertical", 0f);
+            Assert.True(fps.FPSmain.transform.position == new Vector3(1f, 0f, 3f));
             other.GetComponent<CarBehaviour>().ShareBehaviourEvent(BehaviourEvent.CAN_ENTER);
             Assert.True(Gui(gc).enterCarGUI.activeSelf);
             Press(KeyCode.E);
