@@ -87,6 +87,7 @@ public class GPSNavigator : MonoBehaviour
         if (gesture)
         {
             gesture.onMove += Gesture_onMove;
+            gesture.onZoom += Gesture_onZoom;
         }
 
         moveToPlayerPosition = true;
@@ -104,6 +105,7 @@ public class GPSNavigator : MonoBehaviour
         if (gesture)
         {
             gesture.onMove -= Gesture_onMove;
+            gesture.onZoom -= Gesture_onZoom;
         }
     }
 

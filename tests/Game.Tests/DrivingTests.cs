@@ -517,6 +517,11 @@ public class DrivingTests : HostTest
         map.ZoomIn();
         UnityHost.Frames(30);
         Assert.Equal(3f, map.ZoomFactor, 3);
+        // Two fingers pinch: each pressed frame zooms by the change of their distance.
+        Input.SetTouches(new Touch { position = Vector2.zero }, new Touch { position = new Vector2(20f, 0f), deltaPosition = new Vector2(0.5f, 0f) });
+        Drag(Vector3.zero, Vector3.zero);
+        Input.SetTouches();
+        Assert.Equal(2f, map.ZoomFactor, 3);
         NoExceptions();
     }
 
