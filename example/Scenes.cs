@@ -126,7 +126,12 @@ public static class Scenes
         GameController3 game = main.AddComponent<GameController3>();
         GuiController3 gui = Fill(main.AddComponent<GuiController3>());
         gui.pausePanel.SetActive(false);
-        main.AddComponent<InputManager3>();
+        // The touch controls that the menu's control type chooses; the gear buttons step their transmission.
+        InputManager3 input = main.AddComponent<InputManager3>();
+        input.inputContainer = Child("Controls", main.transform).AddComponent<InputContainer>();
+        input.inputContainer.prefabs = Array.ConvertAll((InputType[])Enum.GetValues(typeof(InputType)), Controls);
+        gui.gearUpButton.onClick.AddListener(input.OnBtnGearUp);
+        gui.gearDownButton.onClick.AddListener(input.OnBtnGearDown);
         Fill(main.AddComponent<PlayerMoney>());
         GameObject camera = Root("Main Camera");
         camera.tag = "MainCamera";
@@ -146,6 +151,17 @@ public static class Scenes
         Fill(game);
         Show(camera, garage.gameObject, main);
         return game;
+    }
+
+    // A touch-control prefab registered as "Controls/<type>": the mobile input with its arrows and wheel.
+    static InputContainer.TypedPrefab Controls(InputType type)
+    {
+        GameObject go = Root(type.ToString());
+        VehicleMobileInput input = go.AddComponent<VehicleMobileInput>();
+        input.inputTupe = type;
+        input.arrowsInput.arrowsInput = Child("Arrows", go.transform).AddComponent<ArrowsInput>();
+        input.wheelInput.wheel = Child("Wheel", go.transform).AddComponent<SteeringWheel>();
+        return new InputContainer.TypedPrefab { type = type, prefab = Prefab("Controls/" + type, go) };
     }
 
     static AvailableColors.ColorState Color(Color color, AvailableColors.LockType lockType)

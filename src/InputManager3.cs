@@ -1,13 +1,16 @@
 using EVP;
 using UnityEngine;
 
-// Keeps the player's transmission and control type (the prefs ToggleTransmission and ToggleControls write)
-// and hands them to the player car's inputs; disabling it stops the mobile input.
+// Keeps the player's transmission and control type and hands them to the player car's inputs: the touch controls are
+// the input that the level's InputContainer builds for the type; disabling it stops the mobile input.
+// The control type is the menu's (InputManager, "input_type"); the level's settings (ToggleControls) see it as
+// 0 G-sensor, 1 arrows, 2 wheel in Constants.CONTROL_TYPE_PREF.
 public class InputManager3 : MonoBehaviour
 {
     static readonly InputType[] CONTROL_INPUTS = { InputType.ACCELEROMETER, InputType.ARROWS_LEFT, InputType.VISUAL_WHEEL_LEFT };
 
     public VehicleMobileInput mobileInput;
+    public InputContainer inputContainer;
 
     public bool ManualTransmission
     {
@@ -15,10 +18,33 @@ public class InputManager3 : MonoBehaviour
         set { PlayerPrefs.SetInt(Constants.TRANSMISSION_PREF, value ? 1 : 0); Apply(); }
     }
 
+    // ARROWS_RIGHT and VISUAL_WHEEL_RIGHT are arrows and wheel too.
     public int ControlType
     {
-        get { return Mathf.Clamp(PlayerPrefs.GetInt(Constants.CONTROL_TYPE_PREF, 0), 0, 2); }
-        set { PlayerPrefs.SetInt(Constants.CONTROL_TYPE_PREF, value); Apply(); }
+        get { return System.Array.IndexOf(CONTROL_INPUTS, (InputType)((int)InputManager.CurrentInputType % 3)); }
+        set
+        {
+            if (value != ControlType)
+            {
+                InputManager.CurrentInputType = CONTROL_INPUTS[Mathf.Clamp(value, 0, 2)];
+                if (inputContainer)
+                {
+                    inputContainer.enabled = false;
+                    inputContainer.enabled = true;
+                }
+            }
+            PlayerPrefs.SetInt(Constants.CONTROL_TYPE_PREF, ControlType);
+            Apply();
+        }
+    }
+
+    void Awake()
+    {
+        PlayerPrefs.SetInt(Constants.CONTROL_TYPE_PREF, ControlType);
+        if (inputContainer)
+        {
+            inputContainer.onMobileInputCreated += InputContainer_onMobileInputCreated;
+        }
     }
 
     void OnEnable()
@@ -34,10 +60,54 @@ public class InputManager3 : MonoBehaviour
         }
     }
 
-    void Apply()
+    // The player may change car: the touch controls follow.
+    void Update()
+    {
+        Transform car = PlayerCar();
+        if (mobileInput && car && mobileInput.target != car.GetComponent<VehicleController>())
+        {
+            Apply();
+        }
+    }
+
+    void InputContainer_onMobileInputCreated(VehicleMobileInput input)
+    {
+        if (mobileInput)
+        {
+            Destroy(mobileInput.gameObject);
+        }
+        mobileInput = input;
+        Apply();
+    }
+
+    public void OnBtnGearUp()
+    {
+        ShiftGear(1);
+    }
+
+    public void OnBtnGearDown()
+    {
+        ShiftGear(-1);
+    }
+
+    // Steps P, R, N, D.
+    void ShiftGear(int step)
+    {
+        if (mobileInput)
+        {
+            mobileInput.setCurrentTransmissionMode((VehicleMobileInput.Transmission)Mathf.Clamp((int)mobileInput.TransInput + step, 0, 3));
+        }
+    }
+
+    Transform PlayerCar()
     {
         GameController3 game = GetComponent<GameController3>();
-        Transform car = game ? game.GetPlayerCar() : null;
+        return game ? game.GetPlayerCar() : null;
+    }
+
+    void Apply()
+    {
+        Transform car = PlayerCar();
         if (car)
         {
             car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = !ManualTransmission;
@@ -45,7 +115,7 @@ public class InputManager3 : MonoBehaviour
         if (mobileInput && enabled)
         {
             mobileInput.enabled = false;
-            mobileInput.inputTupe = CONTROL_INPUTS[ControlType];
+            mobileInput.inputTupe = InputManager.CurrentInputType;
             if (car)
             {
                 mobileInput.target = car.GetComponent<VehicleController>();

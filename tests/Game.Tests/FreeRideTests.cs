@@ -170,12 +170,41 @@ namespace Game.Tests
             Press(KeyCode.C);
             Assert.Equal(1, service);
             VehicleStandardInput input = gc.GetPlayerCar().GetComponent<VehicleStandardInput>();
-            gc.inputManager.mobileInput = Go("MobileInput").AddComponent<VehicleMobileInput>();
             gc.SetManualTransmission(false);
             Assert.True(input.continuousForwardAndReverse);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TouchControlsOfTheChosenTypeDriveThePlayersCarInTheGearTheButtonsSet()
+        {
+            InputManager.CurrentInputType = InputType.VISUAL_WHEEL_RIGHT;
+            GameController3 gc = Level(1);
+            InputManager3 manager = gc.inputManager;
+            VehicleMobileInput wheel = manager.mobileInput;
+            Assert.Equal("VISUAL_WHEEL_RIGHT(Clone)", wheel.name);
+            Assert.Same(gc.interactiveCars[1].GetComponent<VehicleController>(), wheel.target);
+            wheel.ThrottleInput = 1f;
+            UnityHost.Frames(10);
+            Assert.Equal(0f, wheel.target.speed);
+            for (int i = 0; i < 3; i++)
+            {
+                Gui(gc).gearUpButton.onClick.Invoke();
+            }
+            UnityHost.Frames(30);
+            Assert.True(wheel.TransInput == VehicleMobileInput.Transmission.D && wheel.target.speed > 1f);
+            Gui(gc).gearDownButton.onClick.Invoke();
+            Assert.Equal(VehicleMobileInput.Transmission.N, wheel.TransInput);
+            gc.SetPlayerCar(gc.interactiveCars[0]);
+            UnityHost.Frame();
+            Assert.Same(gc.interactiveCars[0].GetComponent<VehicleController>(), wheel.target);
+            // Arrows chosen in the level's settings: the wheel gives way to the arrows, which the menu shows too.
             gc.SetControlType(1);
-            Assert.Equal(InputType.ARROWS_LEFT, gc.inputManager.mobileInput.inputTupe);
-            Assert.Same(gc.GetPlayerCar().GetComponent<VehicleController>(), gc.inputManager.mobileInput.target);
+            UnityHost.Frame();
+            Assert.Equal("ARROWS_LEFT(Clone)", manager.inputContainer.transform.GetChild(0).name);
+            Assert.Same(manager.inputContainer.transform.GetChild(0).GetComponent<VehicleMobileInput>(), manager.mobileInput);
+            Assert.Equal(1, manager.inputContainer.transform.childCount);
+            Assert.Equal(InputType.ARROWS_LEFT, InputManager.CurrentInputType);
             NoExceptions();
         }
 
@@ -326,6 +355,8 @@ namespace Game.Tests
             VehicleController vehicle = gc.GetPlayerCar().GetComponent<VehicleController>();
             gas.speedOfUse = 30f;
             gas.threshold = 50f;
+            // Driven by the keyboard, which the fuel blocks: the touch controls are off.
+            gc.inputManager.mobileInput.enabled = false;
             Input.SetAxis("Vertical", 1f);
             UnityHost.Frames(30);
             Assert.Equal(65f, gas.gasoline, 0);
@@ -476,7 +507,8 @@ namespace Game.Tests
             SpeedLimitZone zone = Events(Go("Zone").AddComponent<SpeedLimitZone>());
             zone.speedLimit = 5f;
             zone.onSpeedLimitReached.AddListener(gc.OnPlayerStopped);
-            Input.SetAxis("Vertical", 1f);
+            gc.inputManager.mobileInput.setCurrentTransmissionMode(VehicleMobileInput.Transmission.D);
+            gc.inputManager.mobileInput.ThrottleInput = 1f;
             string log = Logged(() =>
             {
                 zone.SendMessage("OnTriggerStay", collider);

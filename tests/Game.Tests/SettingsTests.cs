@@ -68,8 +68,8 @@ namespace Game.Tests
         [Fact]
         public void LevelSettingsReachTheGameController()
         {
+            InputManager.CurrentInputType = InputType.ARROWS_RIGHT;
             GameController3 game = Level();
-            PlayerPrefs.SetInt(Constants.CONTROL_TYPE_PREF, 1);
             Toggle damage = NewToggle(), manual = NewToggle(), sensor = NewToggle(), arrows = NewToggle(), wheel = NewToggle();
             ToggleCarDamage carDamage = Make<ToggleCarDamage>(t => t.toggleCarDamage = damage.gameObject);
             damage.onValueChanged.AddListener(v => carDamage.CarDamage = v);
@@ -95,7 +95,7 @@ namespace Game.Tests
             Assert.True(game.CarDamageEnabled);
             Assert.Equal(1, PlayerPrefs.GetInt(Constants.CAR_DAMAGE_PREF));
             Assert.False(game.inputManager.ManualTransmission);
-            Assert.Equal(2, game.inputManager.ControlType);
+            Assert.Equal(InputType.VISUAL_WHEEL_LEFT, InputManager.CurrentInputType);
             NoExceptions();
         }
 
