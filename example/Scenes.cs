@@ -85,6 +85,7 @@ public static class Scenes
         MainMenuController controller = Fill(menu.AddComponent<MainMenuController>());
         controller.playLevel = controller.freeRideLevel = OGScene.LEVEL_1;
         controller.garageLevel = OGScene.GARAGE;
+        Fill(menu.AddComponent<InputManager>());
         Child("BtnPlay", menu.transform).AddComponent<LocalizedText>().id = "play";
         Show(ads, lang, menu);
         return controller;
