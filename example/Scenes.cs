@@ -57,7 +57,8 @@ public static class Scenes
         GameObject body = Child("Body", car.transform);
         body.AddComponent<MeshRenderer>().sharedMaterial = Blank();
         car.AddComponent<CarPainter>().renderers = new Renderer[] { body.GetComponent<Renderer>() };
-        Fill(car.AddComponent<CarBehaviour>());
+        CarBehaviour behaviour = Fill(car.AddComponent<CarBehaviour>());
+        behaviour.regularHornClip = AudioClip.Create("Horn", 22050, 1, 44100, false);
         // Fuel runs on the player's car only: GameController3 switches Gasoline on for the car it hands the player.
         Gasoline gasoline = car.AddComponent<Gasoline>();
         gasoline.gasoline = 100f;

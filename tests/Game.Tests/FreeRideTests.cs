@@ -152,6 +152,9 @@ namespace Game.Tests
             Assert.True(cb.audioSource.isPlaying && cb.audioSource.loop);
             gc.OnBtnHornUp();
             Assert.False(cb.audioSource.isPlaying);
+            cb.HornSingle();
+            UnityHost.Frames(31);
+            Assert.Contains("HORN", Logged(gc.OnBtnHorn));
             gc.OnBtnChangeCam();
             Assert.Equal(1, gc.cameraController.mode);
             // The car's own events (scene triggers, door buttons) move the GUI too.

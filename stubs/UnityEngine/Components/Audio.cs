@@ -19,10 +19,11 @@ namespace UnityEngine
         public float volume = 1f, pitch = 1f, time, spatialBlend, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f;
         public bool loop, playOnAwake = true, bypassEffects, bypassListenerEffects, bypassReverbZones;
         bool playing, paused;
+        float end;
 
-        public bool isPlaying { get { return playing && !paused; } }
+        public bool isPlaying { get { return playing && !paused && (loop || Time.time < end); } }
 
-        public void Play() { playing = true; paused = false; time = 0f; }
+        public void Play() { playing = true; paused = false; time = 0f; end = Time.time + (clip ? clip.length : 0f); }
         public void Stop() { playing = false; paused = false; time = 0f; }
         public void Pause() { paused = true; }
 
