@@ -118,7 +118,8 @@ namespace EVP
             float brakeSlip = Mathf.Max(0f, decel - grip);
             decel = Mathf.Min(decel, grip);
 
-            float v = speed + accel * dt;
+            // A lasting contact (OnCollisionStay since the last step) holds the car still.
+            float v = m_dragging ? 0f : speed + accel * dt;
             if (Mathf.Abs(v) <= decel * dt)
                 v = 0f;
             else

@@ -286,6 +286,9 @@ namespace Game.Tests
         public void IntruderIsStoppedByStayingCloseWithTheSiren()
         {
             StopIntruderMission m = Intruder();
+            m.intruder.waypointsContainer = Go("Route").AddComponent<SAICWaypointsContainer>();
+            m.intruder.waypointsContainer.waypoints.Add(Go("Far").transform);
+            m.intruder.waypointsContainer.waypoints[0].position = new Vector3(0, 0, 5000);
             Play();
             m.StartMission();
             Assert.True(gui.sirenBtn.activeSelf && car.sirenGO.activeSelf && m.objctivesGUI.activeSelf);
@@ -294,11 +297,15 @@ namespace Game.Tests
             Assert.Equal("14.00", m.timerText.text);
             Assert.False(m.progressBar.activeSelf);
 
-            car.transform.position = new Vector3(0, 0, 60);
-            UnityHost.Frames(120);
-            Assert.True(m.progressBar.activeSelf);
+            // The intruder drove on; the player's car stays across its way, and physics sends OnCollisionStay each step.
+            Vector3 at = m.intruder.transform.position;
+            Assert.True(at.z > 101);
+            car.transform.position = at + Vector3.forward * 4;
+            Action<int> blocked = n => { for (int f = 0; f < n; f++) { Send(m.intruder.gameObject, new Collision(carCollider, Vector3.back), "OnCollisionStay"); UnityHost.Frame(); } };
+            blocked(120);
+            Assert.True(m.progressBar.activeSelf && m.intruder.transform.position == at);
             Assert.Equal("3", m.progressText.text);
-            UnityHost.Frames(200);
+            blocked(200);
             Assert.True(m.finishGUI.activeSelf && m.successGUI.activeSelf);
             Assert.False(m.objctivesGUI.activeSelf || m.failureGUI.activeSelf);
             Assert.Equal("14.0 seconds", m.finalTimeText.text);
