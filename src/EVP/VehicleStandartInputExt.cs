@@ -91,13 +91,13 @@ public class VehicleStandartInputExt : VehicleStandardInput
         }
 
         target.steerInput = Mathf.Lerp(target.steerInput, steerInput, Time.deltaTime * steeringSpeed);
-        if (finalThrottle != 0)
+        if (finalThrottle != 0 && !ThrottleBlocked)
         {
             target.throttleInput = Mathf.Lerp(target.throttleInput, finalThrottle, Time.deltaTime * accelerationSpeed);
         }
         else
         {
-            target.throttleInput = finalThrottle;
+            target.throttleInput = ThrottleBlocked ? 0f : finalThrottle;
         }
         target.brakeInput = finalBrakes;
         target.handbrakeInput = handbrakeInput;
