@@ -42,7 +42,7 @@ public static class Scenes
         car.tag = Constants.PLAYER_CAR_TAG;
         car.AddComponent<Rigidbody>();
         car.AddComponent<VehicleController>();
-        car.AddComponent<VehicleStandardInput>();
+        car.AddComponent<VehicleStandartInputExt>();
         car.AddComponent<VehicleDamage>();
         Fill(car.AddComponent<VehicleViewConfig>());
         CarDataHolder data = car.AddComponent<CarDataHolder>();
@@ -59,6 +59,9 @@ public static class Scenes
         car.AddComponent<CarPainter>().renderers = new Renderer[] { body.GetComponent<Renderer>() };
         CarBehaviour behaviour = Fill(car.AddComponent<CarBehaviour>());
         behaviour.regularHornClip = AudioClip.Create("Horn", 22050, 1, 44100, false);
+        behaviour.policeHornClip = new[] { AudioClip.Create("PoliceHorn", 44100, 1, 44100, false) };
+        behaviour.sirenGO.AddComponent<MeshRenderer>();
+        Fill(behaviour.sirenGO.AddComponent<Blinker>());
         // Fuel runs on the player's car only: GameController3 switches Gasoline on for the car it hands the player.
         Gasoline gasoline = car.AddComponent<Gasoline>();
         gasoline.gasoline = 100f;
@@ -84,6 +87,7 @@ public static class Scenes
         lang.AddComponent<LangManager>();
         GameObject menu = Root("Menu");
         MainMenuController controller = Fill(menu.AddComponent<MainMenuController>());
+        controller.vkLink = controller.fbLink = "";
         controller.playLevel = controller.freeRideLevel = OGScene.LEVEL_1;
         controller.garageLevel = OGScene.GARAGE;
         Child("BtnPlay", menu.transform).AddComponent<LocalizedText>().id = "play";
@@ -119,7 +123,7 @@ public static class Scenes
         return garage;
     }
 
-    // Level 1: the object tagged MAIN with the game's controllers, the camera, the home garage (two places) and the two cars.
+    // Level 1: the object tagged MAIN with the game's controllers, the camera, the player on foot, the home garage (two places) and the two cars.
     public static GameController3 Level1()
     {
         GameObject main = Root("GameController");
@@ -133,6 +137,8 @@ public static class Scenes
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         game.cameraController = camera.AddComponent<VehicleCameraController>();
+        game.cameraController.modes = new CameraMode[] { new CameraAttachTo { type = CameraType.FIRST_PERSON }, new CameraAttachTo { type = CameraType.HOOD } };
+        game.fpsPlayer = Fill(Root("FPSPlayer").AddComponent<FPSController>());
         game.navigator = Fill(Child("Navigator", main.transform).AddComponent<NavigationTransform>());
         GameObject map = Child("Map", main.transform);
         map.SetActive(false);
@@ -197,13 +203,14 @@ public static class Scenes
     }
 
     // Gives a component's empty public fields that a scene wires to plain engine parts (GameObjects, Transforms,
-    // UI and other UnityEngine components, events) a new child object or a new event; the game's own components are wired by hand.
+    // UI and other UnityEngine components, events) a new child object or a new event; the game's own components are wired by hand,
+    // and a target stays empty until the game sets one.
     public static T Fill<T>(T component) where T : Component
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             Type type = field.FieldType == typeof(Graphic) ? typeof(Image) : field.FieldType;
-            if (field.GetValue(component) != null)
+            if (field.GetValue(component) != null || field.Name == "target")
             {
                 continue;
             }

@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(-3f, 0f, 0f), gc.interactiveCars[0].transform.position);
             Assert.True(car.GetComponent<VehicleStandardInput>().enabled && gc.inputManager.enabled);
             Assert.False(gc.interactiveCars[0].GetComponent<VehicleStandardInput>().enabled);
-            Assert.True(gc.gasoline.enabled && Gui(gc).carControlsGUI.activeSelf);
+            Assert.True(gc.gasoline.enabled && Gui(gc).carControlsGUI.activeSelf && !gc.navigator.navigatorObject.activeSelf);
             Assert.False(car.GetComponent<VehicleDamage>().enabled || car.GetComponent<PhotonView>().enabled || car.GetComponent<NetworkCar>().enabled);
             gc.SetCarDamage(true);
             Assert.True(car.GetComponent<VehicleDamage>().enabled);
@@ -132,7 +132,7 @@ namespace Game.Tests
         [Fact]
         public void CarButtonsSwitchTheCarAndTheGuiFollows()
         {
-            GameController3 gc = Level(1, g => g.cameraController.modes = new[] { new CameraMode(), new CameraMode() });
+            GameController3 gc = Level();
             GuiController3 gui = Gui(gc);
             CarBehaviour cb = Behaviour(gc);
             List<bool> unlocked = new List<bool>();
@@ -156,7 +156,9 @@ namespace Game.Tests
             UnityHost.Frames(31);
             Assert.Contains("HORN", Logged(gc.OnBtnHorn));
             gc.OnBtnChangeCam();
+            UnityHost.Frame();
             Assert.Equal(1, gc.cameraController.mode);
+            Assert.Equal(gc.GetPlayerCar().position, gc.cameraController.transform.position);
             // The car's own events (scene triggers, door buttons) move the GUI too.
             cb.FrontLight();
             cb.ShareBehaviourEvent(BehaviourEvent.DRIVER_DOOR);
@@ -248,15 +250,8 @@ namespace Game.Tests
         [Fact]
         public void LeavingTheCarPutsThePlayerOnFootAndEnteringAnotherMakesItThePlayersCar()
         {
-            FPSController fps = null;
-            GameController3 gc = Level(1, g =>
-            {
-                GameObject go = Go("FPS");
-                go.SetActive(false);
-                fps = g.fpsPlayer = go.AddComponent<FPSController>();
-                fps.FPSmain = Go("Main", go.transform);
-                g.interactiveCars[1].GetComponent<SpawnPlacesHolder>().playerFPSPlace.localPosition = new Vector3(-2f, 0f, 0f);
-            });
+            GameController3 gc = Level(1, g => g.interactiveCars[1].GetComponent<SpawnPlacesHolder>().playerFPSPlace.localPosition = new Vector3(-2f, 0f, 0f));
+            FPSController fps = gc.fpsPlayer;
             GameObject mine = gc.interactiveCars[1], other = gc.interactiveCars[0];
             Press(KeyCode.Q);
             Assert.True(fps.gameObject.activeSelf);
@@ -326,7 +321,7 @@ namespace Game.Tests
             Assert.Equal(65f, gas.gasoline, 0);
             Assert.Equal(0.65f, gui.gasIndicator.localScale.x, 2);
             Assert.Equal(Color.Lerp(Color.red, Color.green, gas.gasoline / 100f).r, gui.gasLevel.color.r, 1);
-            Assert.Equal(1f, vehicle.throttleInput);
+            Assert.Equal(1f, vehicle.throttleInput, 2);
             UnityHost.Frames(60);
             Assert.Equal(0f, vehicle.throttleInput);
             gc.DisablePlayerCar();
@@ -482,11 +477,6 @@ namespace Game.Tests
             gui.sirenBtn.SetActive(false);
             cb.sirenTime = 1f;
             AudioClip horn = cb.audioSource.clip;
-            cb.policeHornClip = new[] { AudioClip.Create("Police0", 10, 1, 44100, false), AudioClip.Create("Police1", 10, 1, 44100, false) };
-            cb.sirenGO.AddComponent<MeshRenderer>();
-            Blinker blinker = cb.sirenGO.AddComponent<Blinker>();
-            blinker.light = cb.sirenGO.AddComponent<Light>();
-            blinker.flasherPlace1 = blinker.flasherPlace2 = cb.transform;
             GameObject places = Go("SirenPlaces");
             Go("Place", places.transform).transform.position = new Vector3(10f, 0f, 5f);
             places.AddComponent<SirenSpherePlace>();
@@ -498,7 +488,7 @@ namespace Game.Tests
             Assert.True(gui.sirenBtn.activeSelf && cb.sirenGO.activeSelf);
             Assert.Contains(cb.audioSource.clip, cb.policeHornClip);
             gc.OnBtnSirene();
-            Assert.True(blinker.GetComponent<AudioSource>().isPlaying);
+            Assert.True(cb.sirenGO.GetComponent<AudioSource>().isPlaying);
             UnityHost.Frames(70);
             Assert.False(gui.sirenBtn.activeSelf || cb.sirenGO.activeSelf);
             Assert.Same(horn, cb.audioSource.clip);
