@@ -254,7 +254,7 @@ public class DrivingTests : HostTest
         UnityHost.Frames(60);
         Assert.True(audio.simulatedGear == -1 && back.intensity > 7.99f && stop.intensity < 0.01f);
 
-        go.SendMessage("OnCollisionEnter", new Collision(new GameObject("Wall").AddComponent<BoxCollider>(), Vector3.zero));
+        go.SendMessage("OnCollisionEnter", new Collision(new GameObject("Wall").AddComponent<BoxCollider>()));
         var shot = go.transform.Find("One shot audio").GetComponent<AudioSource>();
         Assert.True(shot.isPlaying && shot.clip == audio.impacts.hardImpactAudioClip);
         UnityHost.Frames(330);

@@ -413,7 +413,7 @@ namespace Game.Tests
             TupleMissionController t = Cortege();
             t.endTrigger.transform.position = new Vector3(0, 0, 432.7f);
             GameObject bumper = t.cars[1].GetComponentInChildren<CollisionDetector>(true).gameObject;
-            Collision truck = new Collision(Body(Go("Truck"), "Untagged"), Vector3.forward);
+            Collision truck = new Collision(Body(Go("Truck"), "Untagged"));
             Play();
             Send(bumper, truck, "OnCollisionEnter");
             Assert.False(t.failUI.activeSelf);

@@ -83,10 +83,10 @@ public class TownTests : HostTest
         Assert.False(behaviour.RightLightActive || behaviour.rightLight.activeSelf);
 
         var light = new GameObject("Svetofor", typeof(svetofor));
-        light.SendMessage("OnCollisionEnter", new Collision(Body("Bus", 0), Vector3.forward));
+        light.SendMessage("OnCollisionEnter", new Collision(Body("Bus", 0)));
         Assert.Null(light.GetComponent<Rigidbody>());
-        light.SendMessage("OnCollisionEnter", new Collision(body, Vector3.forward));
-        light.SendMessage("OnCollisionEnter", new Collision(body, Vector3.forward));
+        light.SendMessage("OnCollisionEnter", new Collision(body));
+        light.SendMessage("OnCollisionEnter", new Collision(body));
         Assert.Single(light.GetComponents<Rigidbody>());
         NoExceptions();
     }

@@ -29,8 +29,6 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public string currentClip;
-
-        public bool Play(string name, PlayMode mode) { currentClip = name; return true; }
+        public bool Play(string name, PlayMode mode) { return true; }
     }
 }

@@ -16,8 +16,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time, spatialBlend, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f;
-        public bool loop, playOnAwake = true, bypassEffects, bypassListenerEffects, bypassReverbZones;
+        public float volume = 1f, pitch = 1f, time, spatialBlend, dopplerLevel = 1f;
+        public bool loop, bypassEffects, bypassListenerEffects, bypassReverbZones;
         bool playing, paused;
 
         public bool isPlaying { get { return playing && !paused; } }

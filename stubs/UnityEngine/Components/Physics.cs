@@ -68,12 +68,9 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
-
-        public Collision(Collider collider, Vector3 relativeVelocity)
+        public Collision(Collider collider)
         {
             this.collider = collider;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }

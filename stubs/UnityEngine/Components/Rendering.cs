@@ -104,11 +104,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public class MeshFilter : Component { }
 
@@ -131,14 +127,6 @@ namespace UnityEngine
         public static Camera[] allCameras
         {
             get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled); }
-        }
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-                return null;
-            }
         }
         // Nothing renders here: "current" is the camera that would render last in a frame (the enabled one with the greatest depth).
         public static Camera current
@@ -194,13 +182,9 @@ namespace UnityEngine
         public static Color fogColor = Color.gray, ambientLight = Color.gray;
         public static float fogDensity = 0.01f, ambientIntensity = 1f, reflectionIntensity = 1f;
         public static Material skybox;
-        public static Light sun;
     }
 
-    public class Skybox : Behaviour
-    {
-        public Material material;
-    }
+    public class Skybox : Behaviour { }
 
     public static class GL
     {

@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public static void print(object message) { Debug.Log(message); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Run(routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Run(routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -22,17 +22,17 @@ namespace UnityEngine
                 return null;
             }
             object r = m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null);
-            return Run((IEnumerator)r, methodName);
+            return Run((IEnumerator)r);
         }
 
-        Coroutine Run(IEnumerator routine, string method)
+        Coroutine Run(IEnumerator routine)
         {
             if (!go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { it = routine, owner = this, method = method };
+            Coroutine c = new Coroutine { it = routine, owner = this };
             UnityHost.routines.Add(c);
             c.Step();
             return c;
@@ -45,10 +45,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in UnityHost.routines.ToArray()) if (ReferenceEquals(c.owner, this) && c.method == methodName) c.Stop();
         }
         public void StopAllCoroutines()
         {
@@ -83,7 +79,6 @@ namespace UnityEngine
     {
         internal IEnumerator it;
         internal MonoBehaviour owner;
-        internal string method;
         internal object wait;
         internal double until;
         internal int frame;

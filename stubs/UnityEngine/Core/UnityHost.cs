@@ -255,11 +255,6 @@ namespace UnityEngine
             return -1;
         }
 
-        internal static string SceneName(int index)
-        {
-            return scenes.TryGetValue(index, out KeyValuePair<string, Action> s) ? s.Key : null;
-        }
-
         static void LoadPending()
         {
             int index = pendingScene;

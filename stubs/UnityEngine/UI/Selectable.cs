@@ -10,7 +10,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Image image;
     }
 
     public class Button : Selectable
