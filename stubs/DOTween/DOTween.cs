@@ -13,16 +13,6 @@ namespace DG.Tweening
         internal Action<float> apply;
         internal bool active = true;
 
-        public bool IsActive()
-        {
-            return active;
-        }
-
-        public bool IsComplete()
-        {
-            return !active && elapsed >= duration;
-        }
-
         public void Complete()
         {
             elapsed = duration;

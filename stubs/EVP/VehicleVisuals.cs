@@ -38,7 +38,6 @@ namespace EVP
         public float impactMinSpeed = 2f;
         public MeshFilter[] meshes = new MeshFilter[0];
         public float damage;
-        public bool deformationReady;
 
         VehicleController m_vehicle;
         int m_meshCount;
@@ -87,18 +86,11 @@ namespace EVP
 
         void SetDeformation()
         {
-            deformationReady = meshes.Length > 0;
         }
     }
 
     public class VehicleAudio : MonoBehaviour
     {
-        public EngineExtras engineExtras = new EngineExtras();
-        public Wheels wheels = new Wheels();
-        public Impacts impacts = new Impacts();
-        public Drags drags = new Drags();
-        public Wind wind = new Wind();
-
         [Serializable]
         public class EngineExtras
         {

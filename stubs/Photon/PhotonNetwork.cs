@@ -30,7 +30,6 @@ public static class PhotonNetwork
     public static bool inRoom { get { return state == State.Joined; } }
     public static Room room { get { return inRoom ? currentRoom : null; } }
     public static bool isMasterClient { get { return inRoom && currentRoom.masterClientId == player.ID; } }
-    public static double time { get { return Time.time; } }
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
@@ -115,7 +114,7 @@ public static class PhotonNetwork
             Debug.LogError("PhotonNetwork.Instantiate " + prefabName + ": the client is not in a room");
             return null;
         }
-        return Spawn(player, prefabName, position, rotation, data);
+        return Spawn(player, prefabName, position, rotation);
     }
 
     public static void RPC(PhotonView view, string methodName, PhotonTargets target, bool encrypt, params object[] parameters)
@@ -141,13 +140,6 @@ public static class PhotonNetwork
                 Queue(() => ExecuteRpc(view, methodName, player, args));
                 break;
         }
-    }
-
-    internal static PhotonPlayer FindPlayer(int id)
-    {
-        if (id == player.ID)
-            return player;
-        return currentRoom != null ? currentRoom.players.Find(p => p.ID == id) : null;
     }
 
     internal static PhotonPlayer NewRemotePlayer(string nickName, Hashtable properties)
@@ -190,7 +182,7 @@ public static class PhotonNetwork
         });
     }
 
-    internal static GameObject Spawn(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation, object[] data)
+    internal static GameObject Spawn(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabName);
         if (prefab == null)
@@ -204,10 +196,9 @@ public static class PhotonNetwork
         {
             view.ownerId = owner.ID;
             view.viewID = owner.ID * 1000 + ++lastInstantiatedId;
-            view.instantiationData = data;
         }
         spawned.Add(new KeyValuePair<GameObject, int>(go, owner.ID));
-        PhotonMessageInfo info = new PhotonMessageInfo(owner, time, views.Length > 0 ? views[0] : null);
+        PhotonMessageInfo info = new PhotonMessageInfo(owner, views.Length > 0 ? views[0] : null);
         foreach (UnityEngine.MonoBehaviour behaviour in go.GetComponents<UnityEngine.MonoBehaviour>())
         {
             MethodInfo method = FindMethod(behaviour.GetType(), "OnPhotonInstantiate", m => HasParameters(m, typeof(PhotonMessageInfo)));
@@ -232,7 +223,7 @@ public static class PhotonNetwork
     {
         if (view == null)
             return;
-        PhotonMessageInfo info = new PhotonMessageInfo(sender, time, view);
+        PhotonMessageInfo info = new PhotonMessageInfo(sender, view);
         bool found = false;
         foreach (UnityEngine.MonoBehaviour behaviour in view.GetComponents<UnityEngine.MonoBehaviour>())
         {
@@ -248,16 +239,15 @@ public static class PhotonNetwork
             Debug.LogError("PhotonView " + view.viewID + " has no [PunRPC] method " + methodName + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name)) + ")");
     }
 
-    internal static object[] Serialize(PhotonView view, PhotonStream stream, PhotonPlayer sender)
+    internal static void Serialize(PhotonView view, PhotonStream stream, PhotonPlayer sender)
     {
-        PhotonMessageInfo info = new PhotonMessageInfo(sender, time, view);
+        PhotonMessageInfo info = new PhotonMessageInfo(sender, view);
         foreach (UnityEngine.MonoBehaviour behaviour in view.GetComponents<UnityEngine.MonoBehaviour>())
         {
             MethodInfo method = FindMethod(behaviour.GetType(), "OnPhotonSerializeView", m => HasParameters(m, typeof(PhotonStream), typeof(PhotonMessageInfo)));
             if (method != null)
                 Invoke(method, behaviour, new object[] { stream, info });
         }
-        return stream.ToArray();
     }
 
     internal static void Dispatch()

@@ -32,21 +32,15 @@ public static class PhotonStandIn
     }
 
     // A remote player's PhotonNetwork.Instantiate arriving here: OnPhotonInstantiate runs with sender = owner.
-    public static GameObject InstantiateRemote(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation, object[] data = null)
+    public static GameObject InstantiateRemote(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
     {
-        return PhotonNetwork.Spawn(owner, prefabName, position, rotation, data);
+        return PhotonNetwork.Spawn(owner, prefabName, position, rotation);
     }
 
     // An RPC sent by a remote player, delivered in this call.
     public static void ReceiveRPC(PhotonView view, string methodName, PhotonPlayer sender, params object[] parameters)
     {
         PhotonNetwork.ExecuteRpc(view, methodName, sender, parameters ?? new object[0]);
-    }
-
-    // The writing side of the view's OnPhotonSerializeView, as the local owner sends it; returns the values sent.
-    public static object[] Serialize(PhotonView view)
-    {
-        return PhotonNetwork.Serialize(view, new PhotonStream(true, null), PhotonNetwork.player);
     }
 
     // The connection drops: OnLeftRoom (if in a room), OnConnectionFail(cause), OnDisconnectedFromPhoton on the next frame.

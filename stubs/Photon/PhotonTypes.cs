@@ -65,14 +65,7 @@ public enum MatchmakingMode : byte
 
 public enum DisconnectCause
 {
-    DisconnectByServerUserLimit,
-    ExceptionOnConnect,
-    DisconnectByServer,
-    TimeoutDisconnect,
-    Exception,
-    InvalidAuthentication,
-    MaxCcuReached,
-    InvalidRegion
+    DisconnectByServer
 }
 
 public class TypedLobby
@@ -84,12 +77,6 @@ public class TypedLobby
     public TypedLobby()
     {
         Name = string.Empty;
-    }
-
-    public TypedLobby(string name, LobbyType type)
-    {
-        Name = name ?? string.Empty;
-        Type = type;
     }
 
     internal bool Same(TypedLobby other)
@@ -209,12 +196,10 @@ public struct PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
     public readonly PhotonView photonView;
-    public readonly double timestamp;
 
-    public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view)
+    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
     {
         this.sender = sender;
-        this.timestamp = timestamp;
         photonView = view;
     }
 }
@@ -225,7 +210,6 @@ public class PhotonStream
     private int readIndex;
 
     public bool isWriting { get; private set; }
-    public int Count { get { return data.Count; } }
 
     public PhotonStream(bool write, object[] incomingData)
     {
@@ -246,10 +230,5 @@ public class PhotonStream
         if (isWriting)
             throw new InvalidOperationException("PhotonStream: ReceiveNext on a writing stream");
         return data[readIndex++];
-    }
-
-    public object[] ToArray()
-    {
-        return data.ToArray();
     }
 }

@@ -31,7 +31,6 @@ public class PhotonView : Photon.MonoBehaviour
     private int id;
 
     public int ownerId;
-    public object[] instantiationData;
 
     // Scene views get an ID when first asked; PhotonNetwork.Instantiate sets ownerId * 1000 + n.
     public int viewID
@@ -43,11 +42,6 @@ public class PhotonView : Photon.MonoBehaviour
             return id;
         }
         set { id = value; }
-    }
-
-    public PhotonPlayer owner
-    {
-        get { return PhotonNetwork.FindPlayer(ownerId); }
     }
 
     // Scene views belong to the master client, or to the local client while it is in no room.

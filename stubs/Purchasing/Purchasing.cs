@@ -1,11 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing.Product, ProductDefinition, PurchaseFailureReason): product data only; nothing here ever reports a purchase as paid.
 namespace UnityEngine.Purchasing
 {
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { }
 
     public class ProductDefinition
     {

@@ -62,13 +62,6 @@ namespace SWS
             Paused = false;
         }
 
-        public void Stop()
-        {
-            m_moving = false;
-            Paused = false;
-            currentPoint = 0;
-        }
-
         void Update()
         {
             if (!m_moving)
