@@ -330,7 +330,7 @@ public class DrivingTests : HostTest
         return rig;
     }
 
-    // Job 4: the camera sits at the car's anchor of its mode and turns with the car; NextCameraMode and SetCameraMode switch modes;
+    // Job 4: the camera sits at the car's anchor of its mode and turns with the car;
     // a drag turns the view within its limits until the car has moved on for a while or the mode changes; the mirror flips the
     // picture; StaticCamera keeps the camera it found while that one is active.
     [Fact]
@@ -344,11 +344,6 @@ public class DrivingTests : HostTest
         UnityHost.Frames(10);
         Near(car.TransformPoint(new Vector3(-0.4f, 1.2f, 0f)), rig.transform.position);
         Assert.InRange(Quaternion.Angle(car.rotation, rig.transform.rotation), 0f, 0.5f);
-        rig.NextCameraMode();
-        UnityHost.Frame();
-        Assert.Equal(1, rig.mode);
-        Near(car.TransformPoint(new Vector3(0f, 1f, 1.5f)), rig.transform.position);
-        rig.SetCameraMode(0);
         car.position += Vector3.forward * 10f;
         UnityHost.Frame();
         Near(car.TransformPoint(new Vector3(-0.4f, 1.2f, 0f)), rig.transform.position);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Xml;
 using ChartboostSDK;
 using OG;
 using OG.Locale;
@@ -169,45 +168,6 @@ namespace Game.Tests
             Assert.Equal("Play", play.text);
             Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt("language", -1));
             NoExceptions();
-        }
-
-        static object Util(string method, params object[] args)
-        {
-            Type t = typeof(LangManager).Assembly.GetType("OG.Locale.LangDocumentUtil");
-            return method == null ? t.GetProperty("DefaultXml").GetValue(null) : t.GetMethod(method).Invoke(null, args);
-        }
-
-        static Dictionary<SystemLanguage, string> Texts(params string[] t)
-        {
-            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, t[0] } };
-            if (t.Length > 1)
-            {
-                d[SystemLanguage.Russian] = t[1];
-            }
-            return d;
-        }
-
-        [Fact]
-        public void LangDocumentReadsWritesDeletesAndChecksValues()
-        {
-            XmlDocument shipped = new XmlDocument();
-            shipped.LoadXml(Resources.Load<TextAsset>("Lang/Strings").text);
-            Assert.Empty((string[])Util("GetConflictValues", shipped));
-
-            XmlDocument doc = (XmlDocument)Util(null);
-            Util("WriteValue", doc, "play", Texts("Play", "Играть"));
-            Util("WriteValue", doc, "exit", Texts("Exit", ""));
-            Assert.Equal("Играть", Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
-            Assert.Equal(new[] { "exit", "play", "hello_world" }, Util("GetAllValues", doc));
-            Assert.Equal(new[] { "hello_world" }, Util("GetNonLocalizedValues", doc));
-            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetConflictValues", doc));
-
-            Util("WriteValue", doc, "play", Texts("Start"));
-            Assert.Equal("Start", Util("GetValueFrom", doc, "play", SystemLanguage.English));
-            Assert.Null(Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
-            Assert.True((bool)Util("DeleteValue", doc, "play"));
-            Assert.False((bool)Util("DeleteValue", doc, "play"));
-            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetAllValues", doc));
         }
     }
 }

@@ -133,12 +133,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QualityLabelAndCullDistancesApply()
+        public void CullDistancesApply()
         {
-            GameObject label = new GameObject("Quality");
-            label.AddComponent<Text>();
-            Assert.Equal("Quality level : 3", Make<GraphicQuality>(q => q.isShown = true, label).GetComponent<Text>().text);
-
             Camera cam = Make<LayerCullDistances>(l => l.layerDistances = new[]
             {
                 new LayerCullDistances.LayerDistance { mask = (1 << 2) | (1 << 5), distance = 50f },

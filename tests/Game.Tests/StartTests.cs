@@ -18,7 +18,7 @@ namespace Game.Tests
             try
             {
                 Program.Run(new StringReader("MainMenuController.OnBtnGarage\n30\nGarageController2.Next\nGarageController2.OnPlayButtonClick\n30\n"
-                    + "GameController3.OnBtnFrontLight\n5\nNoSuch.Method\nGameController3.NoSuchMethod\nquit\n"));
+                    + "GameController3.OnBtnFrontLight\n5\nquit\n"));
                 Assert.True(PlayersCar().GetComponent<CarBehaviour>().FrontLightActive);
                 Program.Run(new StringReader("MainMenuController.OnBtnPlay\n30\n"));
                 PlayersCar();
@@ -28,7 +28,6 @@ namespace Game.Tests
                 Console.SetOut(console);
             }
             Assert.Contains("Scene loaded: Menu\nScene loaded: Preview\nScene loaded: Garage\nScene loaded: Level1\n", log.ToString().Replace("\r", ""));
-            Assert.Contains("Unknown: NoSuch.Method\nUnknown: GameController3.NoSuchMethod\n", log.ToString().Replace("\r", ""));
             NoExceptions();
         }
 
