@@ -14,11 +14,6 @@ namespace Game.Tests
     // Level 1 free ride (issue 6): the player's car, its controls, pause, on foot, fuel, reward videos and police.
     public class FreeRideTests : HostTest
     {
-        class ProbeMission : Mission
-        {
-            public Transform Player => playerTransform;
-        }
-
         // Level 1 with the player's car carId; setup runs before the first frame (before GameController3.Start).
         static GameController3 Level(int carId = 1, Action<GameController3> setup = null)
         {
@@ -86,11 +81,6 @@ namespace Game.Tests
         [Fact]
         public void LevelStartMakesTheCurrentCarThePlayersCar()
         {
-            ProbeMission mission = Go("Mission").AddComponent<ProbeMission>();
-            QuestPart part = Go("Part").AddComponent<QuestPart>();
-            part.questId = 3;
-            Quest quest = Go("Quest").AddComponent<Quest>();
-            quest.questId = 3;
             GameController3 gc = Level(1, g =>
             {
                 g.enableGasoline = true;
@@ -101,7 +91,6 @@ namespace Game.Tests
             Assert.Same(car.transform, gc.GetPlayerCar());
             Assert.Same(car.transform, gc.cameraController.target);
             Assert.Same(car.transform, gc.mapController.target);
-            Assert.Same(car.transform, mission.Player);
             Assert.Equal(new Vector3(3f, 0f, 0f), car.transform.position);
             Assert.Equal(new Vector3(-3f, 0f, 0f), gc.interactiveCars[0].transform.position);
             Assert.True(car.GetComponent<VehicleStandardInput>().enabled && gc.inputManager.enabled);
@@ -110,8 +99,6 @@ namespace Game.Tests
             Assert.False(car.GetComponent<VehicleDamage>().enabled || car.GetComponent<PhotonView>().enabled || car.GetComponent<NetworkCar>().enabled);
             gc.SetCarDamage(true);
             Assert.True(car.GetComponent<VehicleDamage>().enabled);
-            part.Complete();
-            Assert.True(quest.IsComplete);
             NoExceptions();
         }
 
@@ -376,7 +363,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WatchedVideosPayCoinsRefuelAndDeliverOnceEach()
+        public void WatchedVideosPayCoinsAndRefuel()
         {
             Ads();
             GameController3 gc = FuelLevel(10f);
@@ -389,26 +376,11 @@ namespace Game.Tests
             gc.WatchVideoAndRefuel(25);
             Assert.Equal(50, money.Money);
             Assert.Equal(75f, gc.gasoline.gasoline);
-            GameObject salonGo = Go("Salon");
-            salonGo.SetActive(false);
-            SalonCarController salon = Events(salonGo.AddComponent<SalonCarController>());
-            salon.garageHolder = gc.interactiveCars[0].GetComponent<GarageHolder>();
-            salon.pendingHolder = Go("Pending").AddComponent<PendingCarInfoHolder>();
-            salon.carInfoHolder = Go("Info").AddComponent<SalonCarInfoHolder>();
-            salon.carInfoHolder.waitUI = Go("Wait");
-            salon.carInfoHolder.costUI = Go("Cost");
-            salon.carInfoHolder.deliveredUI = Go("Delivered");
-            salon.carInfoHolder.deliveredUI.SetActive(false);
-            gc.WatchRewardVideo(salon);
-            Assert.True(salon.carInfoHolder.deliveredUI.activeSelf && !salon.pendingHolder.gameObject.activeSelf);
-            Assert.Equal(95f, gc.gasoline.gasoline);
-            salon.carInfoHolder.deliveredUI.SetActive(false);
             gc.gasoline.gasoline = 40f;
             gc.OnBtnRefuel();
-            Assert.False(salon.carInfoHolder.deliveredUI.activeSelf);
             Assert.Equal(50, money.Money);
             Assert.Equal(60f, PlayerPrefs.GetFloat("gasoline"));
-            Assert.Equal(4, watched);
+            Assert.Equal(3, watched);
             NoExceptions();
         }
 

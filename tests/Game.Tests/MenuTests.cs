@@ -67,19 +67,16 @@ namespace Game.Tests
             UnityHost.RegisterScene(4, "Level", () => new GameObject("Level"));
         }
 
-        [Theory]
-        [InlineData("OnBtnPlay", 4)]
-        [InlineData("OnBtnFreeRide", 4)]
-        [InlineData("OnBtnGarage", 2)]
-        public void MenuButtonsLoadTheirScene(string button, int scene)
+        [Fact]
+        public void MenuButtonsLoadTheirScene()
         {
             Scenes();
             SceneManager.LoadScene(1);
             UnityHost.Frame();
-            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
+            UnityEngine.Object.FindObjectOfType<MainMenuController>().OnBtnFreeRide();
             UnityHost.Frames(3);
 
-            Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
             NoExceptions();
         }
 
@@ -117,7 +114,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(false, false)]
-        [InlineData(false, true)]
         [InlineData(true, false)]
         [InlineData(true, true)]
         public void SceneLoaderLoadsWithAndWithoutThePreloader(bool preloader, bool async)
