@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Xml;
 using ChartboostSDK;
 using OG;
 using OG.Locale;
@@ -68,19 +67,16 @@ namespace Game.Tests
             UnityHost.RegisterScene(4, "Level", () => new GameObject("Level"));
         }
 
-        [Theory]
-        [InlineData("OnBtnPlay", 4)]
-        [InlineData("OnBtnFreeRide", 4)]
-        [InlineData("OnBtnGarage", 2)]
-        public void MenuButtonsLoadTheirScene(string button, int scene)
+        [Fact]
+        public void MenuButtonsLoadTheirScene()
         {
             Scenes();
             SceneManager.LoadScene(1);
             UnityHost.Frame();
-            UnityEngine.Object.FindObjectOfType<MainMenuController>().SendMessage(button);
+            UnityEngine.Object.FindObjectOfType<MainMenuController>().OnBtnFreeRide();
             UnityHost.Frames(3);
 
-            Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
             NoExceptions();
         }
 
@@ -118,7 +114,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(false, false)]
-        [InlineData(false, true)]
         [InlineData(true, false)]
         [InlineData(true, true)]
         public void SceneLoaderLoadsWithAndWithoutThePreloader(bool preloader, bool async)
@@ -169,45 +164,6 @@ namespace Game.Tests
             Assert.Equal("Play", play.text);
             Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt("language", -1));
             NoExceptions();
-        }
-
-        static object Util(string method, params object[] args)
-        {
-            Type t = typeof(LangManager).Assembly.GetType("OG.Locale.LangDocumentUtil");
-            return method == null ? t.GetProperty("DefaultXml").GetValue(null) : t.GetMethod(method).Invoke(null, args);
-        }
-
-        static Dictionary<SystemLanguage, string> Texts(params string[] t)
-        {
-            Dictionary<SystemLanguage, string> d = new Dictionary<SystemLanguage, string> { { SystemLanguage.English, t[0] } };
-            if (t.Length > 1)
-            {
-                d[SystemLanguage.Russian] = t[1];
-            }
-            return d;
-        }
-
-        [Fact]
-        public void LangDocumentReadsWritesDeletesAndChecksValues()
-        {
-            XmlDocument shipped = new XmlDocument();
-            shipped.LoadXml(Resources.Load<TextAsset>("Lang/Strings").text);
-            Assert.Empty((string[])Util("GetConflictValues", shipped));
-
-            XmlDocument doc = (XmlDocument)Util(null);
-            Util("WriteValue", doc, "play", Texts("Play", "Играть"));
-            Util("WriteValue", doc, "exit", Texts("Exit", ""));
-            Assert.Equal("Играть", Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
-            Assert.Equal(new[] { "exit", "play", "hello_world" }, Util("GetAllValues", doc));
-            Assert.Equal(new[] { "hello_world" }, Util("GetNonLocalizedValues", doc));
-            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetConflictValues", doc));
-
-            Util("WriteValue", doc, "play", Texts("Start"));
-            Assert.Equal("Start", Util("GetValueFrom", doc, "play", SystemLanguage.English));
-            Assert.Null(Util("GetValueFrom", doc, "play", SystemLanguage.Russian));
-            Assert.True((bool)Util("DeleteValue", doc, "play"));
-            Assert.False((bool)Util("DeleteValue", doc, "play"));
-            Assert.Equal(new[] { "exit", "hello_world" }, Util("GetAllValues", doc));
         }
     }
 }

@@ -301,7 +301,7 @@ namespace Game.Tests
             Vector3 at = m.intruder.transform.position;
             Assert.True(at.z > 101);
             car.transform.position = at + Vector3.forward * 4;
-            Action<int> blocked = n => { for (int f = 0; f < n; f++) { Send(m.intruder.gameObject, new Collision(carCollider, Vector3.back), "OnCollisionStay"); UnityHost.Frame(); } };
+            Action<int> blocked = n => { for (int f = 0; f < n; f++) { Send(m.intruder.gameObject, new Collision(carCollider), "OnCollisionStay"); UnityHost.Frame(); } };
             blocked(120);
             Assert.True(m.progressBar.activeSelf && m.intruder.transform.position == at);
             Assert.Equal("3", m.progressText.text);
@@ -420,7 +420,7 @@ namespace Game.Tests
             TupleMissionController t = Cortege();
             t.endTrigger.transform.position = new Vector3(0, 0, 432.7f);
             GameObject bumper = t.cars[1].GetComponentInChildren<CollisionDetector>(true).gameObject;
-            Collision truck = new Collision(Body(Go("Truck"), "Untagged"), Vector3.forward);
+            Collision truck = new Collision(Body(Go("Truck"), "Untagged"));
             Play();
             Send(bumper, truck, "OnCollisionEnter");
             Assert.False(t.failUI.activeSelf);
