@@ -250,6 +250,10 @@ public class GameController3 : MonoBehaviour
 		cameraController.SetViewConfig(car.GetComponent<VehicleViewConfig>());
 		navigator.selfTransform = car;
 		mapController.target = car;
+		if ((bool)inputManager)
+		{
+			inputManager.Apply();
+		}
 		carBehaviour.onBehaviourEvent -= CarBehaviour_onBehaviourEvent;
 		carBehaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
 		pickupHolder = car.GetComponent<PickupHolder>();

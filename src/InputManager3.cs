@@ -60,16 +60,6 @@ public class InputManager3 : MonoBehaviour
         }
     }
 
-    // The player may change car: the touch controls follow.
-    void Update()
-    {
-        Transform car = PlayerCar();
-        if (mobileInput && car && mobileInput.target != car.GetComponent<VehicleController>())
-        {
-            Apply();
-        }
-    }
-
     void InputContainer_onMobileInputCreated(VehicleMobileInput input)
     {
         if (mobileInput)
@@ -99,15 +89,11 @@ public class InputManager3 : MonoBehaviour
         }
     }
 
-    Transform PlayerCar()
+    // Also called by GameController3 when it hands the player a car: the touch controls follow.
+    public void Apply()
     {
         GameController3 game = GetComponent<GameController3>();
-        return game ? game.GetPlayerCar() : null;
-    }
-
-    void Apply()
-    {
-        Transform car = PlayerCar();
+        Transform car = game ? game.GetPlayerCar() : null;
         if (car)
         {
             car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = !ManualTransmission;
