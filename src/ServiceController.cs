@@ -356,7 +356,7 @@ public class ServiceController : MonoBehaviour
         // car has a CarDataHolder.
         Analytics.AnalyticsEventTracker.Track(Analytics.FlurryEvent.CAR_SERVICE, true);
 
-        CarDataHolder dataHolder = tuningController.GetComponent<CarDataHolder>();
+        CarDataHolder dataHolder = tuningController ? tuningController.GetComponent<CarDataHolder>() : null;
 
         if (dataHolder)
         {

@@ -198,6 +198,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheServiceOpensWithoutAGameControllerOrCar()
+        {
+            ServiceController service = Make<ServiceController>(null, s => s.door = Make<InteractiveTransform>(s.transform));
+            UnityHost.Frame();
+            service.OnServiceEnter();
+            Assert.True(service.camera.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
         public void TheAtmRewardIsTakenOnceAndComesBackAfterTenDays()
         {
             int available = 0, notAvailable = 0;
