@@ -76,9 +76,9 @@ public class GarageController : MonoBehaviour
 
     private void ShowDialog(int place)
     {
-        bool isFree = true;
-
         GarageHolder gh = GetCarInPlace(place);
+
+        bool isFree = gh == null;
 
         dialogHolder.clearButton.gameObject.SetActive(!isFree);
         dialogHolder.saveButton.gameObject.SetActive(isFree);
@@ -115,7 +115,7 @@ public class GarageController : MonoBehaviour
         }
         else
         {
-            if (gh.Position == GarageHolder.POSITION_NONE && cdh.ID > 0 && place > 0)
+            if (gh.Position != GarageHolder.POSITION_NONE && cdh.ID > 0 && place > 0)
             {
                 dialogHolder.clearButton.onClick.RemoveAllListeners();
 

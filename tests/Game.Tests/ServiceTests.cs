@@ -82,6 +82,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCarsOwnOccupiedPlaceOffersClearingAndThenSaving()
+        {
+            PlayerInfo.CurrentCarID = 1;
+            Scenes.Car(0, "Sedan");
+            Scenes.Car(1, "Pickup");
+            GarageController garage = Scenes.Level1().garageController;
+            UnityHost.Frame();
+            GarageDialogHolder dialog = garage.dialogHolder;
+            garage.OnCarEnterPlace(1);
+            Assert.True(dialog.gameObject.activeSelf && dialog.clearButton.gameObject.activeSelf && !dialog.saveButton.gameObject.activeSelf);
+            dialog.clearButton.onClick.Invoke();
+            Assert.Equal(new[] { true, false }, Places(garage));
+            Assert.True(dialog.gameObject.activeSelf && dialog.saveButton.gameObject.activeSelf && !dialog.clearButton.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
         public void ServiceTuningIsPreviewedAppliedResetAndLoadedAtTheNextStart()
         {
             Scenes.Car(0, "Sedan");
