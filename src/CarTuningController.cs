@@ -257,7 +257,7 @@ public class CarTuningController : MonoBehaviour
 	private void Awake()
 	{
 		OptionalObjects = new bool[optionalObjects.Length];
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
     }
 
     private void Start()
@@ -293,7 +293,7 @@ public class CarTuningController : MonoBehaviour
 		lastToneValue = ToneValue;
 		lastColorIndex = ColorIndex;
         lastNumber = Number;
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
         lastSpoilerIndex = SpoilerIndex;
         lastHoodIndex = HoodIndex;
         lastEngine = Engine;
@@ -346,7 +346,7 @@ public class CarTuningController : MonoBehaviour
         lastToneValue = ToneValue;
         lastColorIndex = ColorIndex;
         lastNumber = Number;
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
         lastSpoilerIndex = SpoilerIndex;
         lastHoodIndex = HoodIndex;
         lastEngine = Engine;
@@ -562,7 +562,7 @@ public class CarTuningController : MonoBehaviour
         {
             vehicleController.antiRoll = tear.antirollValue;
             vehicleController.driveBalance = tear.driveBalance;
-            vehicleController.brakeBalance = Mathf.Max(vehicleController.brakeBalance, tear.breakBalance);
+            vehicleController.brakeBalance = tear.breakBalance;
         }
     }
     
@@ -577,7 +577,7 @@ public class CarTuningController : MonoBehaviour
         if (vehicleController)
         {
             vehicleController.maxBrakeForce = tear.breakForce;
-            vehicleController.brakeBalance = Mathf.Max(vehicleController.brakeBalance, tear.brakeBalance);
+            vehicleController.brakeBalance = tear.brakeBalance;
         }
     }
     

@@ -215,6 +215,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LowerTiersAndResetBringBackTheBrakeBalanceAndTheOptionalObjects()
+        {
+            Scenes.Car(0, "Sedan");
+            Scenes.Car(1, "Pickup");
+            GameController3 gc = Scenes.Level1();
+            CarTuningController tuning = Tuning(gc.interactiveCars[0]);
+            ServiceController service = Service(gc);
+            tuning.brakeTears[0].brakeBalance = 0.4f;
+            tuning.brakeTears[1].brakeBalance = 0.7f;
+            tuning.suspensionTears[1].breakBalance = 0.6f;
+            UnityHost.Frame();
+            service.OnServiceEnter();
+            service.OnBrakesChanged(1);
+            service.OnBrakesChanged(0);
+            Assert.Equal(0.4f, tuning.vehicleController.brakeBalance);
+            service.OnSuspensionChanged(1);
+            service.OnSuspensionChanged(0);
+            Assert.Equal(0f, tuning.vehicleController.brakeBalance);
+            service.OnBrakesChanged(1);
+            tuning.SetOptionalObjectEnabled(0, true);
+            service.Reset();
+            Assert.Equal(0.4f, tuning.vehicleController.brakeBalance);
+            Assert.False(tuning.optionalObjects[0].optionalObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
         public void TheServiceOpensWithoutAGameControllerOrCar()
         {
             ServiceController service = Make<ServiceController>(null, s => s.door = Make<InteractiveTransform>(s.transform));
