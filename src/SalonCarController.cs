@@ -48,6 +48,7 @@ public class SalonCarController : MonoBehaviour
         if (garageHolder.Position == -1)
         {
             pendingHolder.image.sprite = carIcon;
+            pendingHolder.button.onClick.RemoveAllListeners();
             pendingHolder.button.onClick.AddListener(delegate
             {
                 OnEnter(true);

@@ -83,6 +83,19 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        [Fact]
+        public void ThePendingButtonOpensTheSalonOnceAfterTheSalonWasShownAgain()
+        {
+            PlayerPrefs.SetInt("money", 15000);
+            SalonCarController salon = Salon();
+            salon.gameObject.SetActive(false);
+            salon.gameObject.SetActive(true);
+            salon.pendingHolder.button.onClick.Invoke();
+            salon.carInfoHolder.paymentButton.OnClick();
+            Assert.Single(log.ToString().Split('\n'), l => l.Contains("Car bought"));
+            NoExceptions();
+        }
+
         // Level 1 with a salon selling a car that is delivered into garage place 1.
         SalonCarController Salon()
         {
