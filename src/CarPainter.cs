@@ -6,6 +6,8 @@ public class CarPainter : MonoBehaviour
     [Space]
     public Renderer[] renderers = new Renderer[0];
 
+    private Material clone;
+
     public void SetColor(AvailableColors.ColorState c)
 	{
 		foreach (Renderer rend in renderers)
@@ -22,6 +24,11 @@ public class CarPainter : MonoBehaviour
     public void SetColor(CarTuningController.ColorState c)
 	{
 		Material mat = useClone ? Instantiate(c.material) : c.material;
+		if (useClone)
+		{
+			Destroy(clone);
+			clone = mat;
+		}
 		if (mat.shader.name.Contains("ColorMask/Standard"))
 		{
 			mat.SetColor("_RedColor", c.color);

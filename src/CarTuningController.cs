@@ -53,6 +53,7 @@ public class CarTuningController : MonoBehaviour
     private int lastSuspension = 0;
     private int lastTires = 0;
     private bool loaded;
+    private Material toneClone;
 
 	[System.Serializable]
 	public class WheelTransform
@@ -448,6 +449,11 @@ public class CarTuningController : MonoBehaviour
 		this.ToneValue = Mathf.Clamp01(value);
 		
 		Material mat = this.toner.useClose ? Material.Instantiate(this.toner.material) : this.toner.material;
+		if (this.toner.useClose)
+		{
+			Destroy(this.toneClone);
+			this.toneClone = mat;
+		}
 		Color thisColor = mat.color;
 		thisColor.a = this.ToneValue;
 		mat.color = thisColor;
