@@ -23,6 +23,8 @@ public class GarageGUIController : MonoBehaviour
     public UnityEngine.UI.Text message;
     public UnityEngine.UI.Text moneyTxt;
     private string prefacePrice = "price : ";
+    private UnityEngine.Color tmpColor;
+    private bool colorChanged;
     public GarageGUIController() {
     }
     public void CarLocked(bool locked) {
@@ -53,10 +55,13 @@ public class GarageGUIController : MonoBehaviour
         base.StartCoroutine("ChangeColor", clr);
     }
     private System.Collections.IEnumerator ChangeColor(UnityEngine.Color clr) {
-        UnityEngine.Color tmpColor = this.moneyTxt.color;
+        if (!this.colorChanged)
+            this.tmpColor = this.moneyTxt.color;
+        this.colorChanged = true;
         this.moneyTxt.color = clr;
         yield return new UnityEngine.WaitForSeconds(1);
-        this.moneyTxt.color = tmpColor;
+        this.moneyTxt.color = this.tmpColor;
+        this.colorChanged = false;
         yield break;
     }
     public void DisabledAll() {
