@@ -53,6 +53,7 @@ public class CarTuningController : MonoBehaviour
     private int lastSuspension = 0;
     private int lastTires = 0;
     private bool loaded;
+    private Material toneClone;
 
 	[System.Serializable]
 	public class WheelTransform
@@ -257,7 +258,7 @@ public class CarTuningController : MonoBehaviour
 	private void Awake()
 	{
 		OptionalObjects = new bool[optionalObjects.Length];
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
     }
 
     private void Start()
@@ -293,7 +294,7 @@ public class CarTuningController : MonoBehaviour
 		lastToneValue = ToneValue;
 		lastColorIndex = ColorIndex;
         lastNumber = Number;
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
         lastSpoilerIndex = SpoilerIndex;
         lastHoodIndex = HoodIndex;
         lastEngine = Engine;
@@ -346,7 +347,7 @@ public class CarTuningController : MonoBehaviour
         lastToneValue = ToneValue;
         lastColorIndex = ColorIndex;
         lastNumber = Number;
-        lastOptionalObjects = OptionalObjects;
+        lastOptionalObjects = (bool[])OptionalObjects.Clone();
         lastSpoilerIndex = SpoilerIndex;
         lastHoodIndex = HoodIndex;
         lastEngine = Engine;
@@ -448,6 +449,11 @@ public class CarTuningController : MonoBehaviour
 		this.ToneValue = Mathf.Clamp01(value);
 		
 		Material mat = this.toner.useClose ? Material.Instantiate(this.toner.material) : this.toner.material;
+		if (this.toner.useClose)
+		{
+			Destroy(this.toneClone);
+			this.toneClone = mat;
+		}
 		Color thisColor = mat.color;
 		thisColor.a = this.ToneValue;
 		mat.color = thisColor;
@@ -562,7 +568,7 @@ public class CarTuningController : MonoBehaviour
         {
             vehicleController.antiRoll = tear.antirollValue;
             vehicleController.driveBalance = tear.driveBalance;
-            vehicleController.brakeBalance = Mathf.Max(vehicleController.brakeBalance, tear.breakBalance);
+            vehicleController.brakeBalance = tear.breakBalance;
         }
     }
     
@@ -577,7 +583,7 @@ public class CarTuningController : MonoBehaviour
         if (vehicleController)
         {
             vehicleController.maxBrakeForce = tear.breakForce;
-            vehicleController.brakeBalance = Mathf.Max(vehicleController.brakeBalance, tear.brakeBalance);
+            vehicleController.brakeBalance = tear.brakeBalance;
         }
     }
     

@@ -82,6 +82,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCarsOwnOccupiedPlaceOffersClearingAndThenSaving()
+        {
+            PlayerInfo.CurrentCarID = 1;
+            Scenes.Car(0, "Sedan");
+            Scenes.Car(1, "Pickup");
+            GarageController garage = Scenes.Level1().garageController;
+            UnityHost.Frame();
+            GarageDialogHolder dialog = garage.dialogHolder;
+            garage.OnCarEnterPlace(1);
+            Assert.True(dialog.gameObject.activeSelf && dialog.clearButton.gameObject.activeSelf && !dialog.saveButton.gameObject.activeSelf);
+            dialog.clearButton.onClick.Invoke();
+            Assert.Equal(new[] { true, false }, Places(garage));
+            Assert.True(dialog.gameObject.activeSelf && dialog.saveButton.gameObject.activeSelf && !dialog.clearButton.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
         public void ServiceTuningIsPreviewedAppliedResetAndLoadedAtTheNextStart()
         {
             Scenes.Car(0, "Sedan");
@@ -194,6 +211,43 @@ namespace Game.Tests
             other.DeserrializeTuningState("0|0|0");
             Assert.Equal(state, other.SerrializeTuningState());
             Assert.Contains("Cannot deserrialize tuning state (Expected 11 params, but count is 3", log.ToString());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void LowerTiersAndResetBringBackTheBrakeBalanceAndTheOptionalObjects()
+        {
+            Scenes.Car(0, "Sedan");
+            Scenes.Car(1, "Pickup");
+            GameController3 gc = Scenes.Level1();
+            CarTuningController tuning = Tuning(gc.interactiveCars[0]);
+            ServiceController service = Service(gc);
+            tuning.brakeTears[0].brakeBalance = 0.4f;
+            tuning.brakeTears[1].brakeBalance = 0.7f;
+            tuning.suspensionTears[1].breakBalance = 0.6f;
+            UnityHost.Frame();
+            service.OnServiceEnter();
+            service.OnBrakesChanged(1);
+            service.OnBrakesChanged(0);
+            Assert.Equal(0.4f, tuning.vehicleController.brakeBalance);
+            service.OnSuspensionChanged(1);
+            service.OnSuspensionChanged(0);
+            Assert.Equal(0f, tuning.vehicleController.brakeBalance);
+            service.OnBrakesChanged(1);
+            tuning.SetOptionalObjectEnabled(0, true);
+            service.Reset();
+            Assert.Equal(0.4f, tuning.vehicleController.brakeBalance);
+            Assert.False(tuning.optionalObjects[0].optionalObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheServiceOpensWithoutAGameControllerOrCar()
+        {
+            ServiceController service = Make<ServiceController>(null, s => s.door = Make<InteractiveTransform>(s.transform));
+            UnityHost.Frame();
+            service.OnServiceEnter();
+            Assert.True(service.camera.gameObject.activeSelf);
             NoExceptions();
         }
 
