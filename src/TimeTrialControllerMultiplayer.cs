@@ -441,7 +441,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                         {
                             randomPos = UnityEngine.Random.Range(0, this.coinsSpawnPoints.childCount);
                         }
-                        while (positions.Contains(randomPos));
+                        while (positions.Take(i).Contains(randomPos));
 
                         positions[i] = randomPos;
                     }

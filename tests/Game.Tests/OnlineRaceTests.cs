@@ -83,7 +83,8 @@ namespace Game.Tests
         public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp()
         {
             TimeTrialControllerMultiplayer race = BuildRacePoint<TimeTrialControllerMultiplayer>();
-            race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20), new Vector3(0, 0, 30));
+            // As many places as coins: each coin takes one.
+            race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20));
             race.coinsContainer = Points("Coins", null, Vector3.zero, Vector3.zero);
             foreach (Transform coin in race.coinsContainer)
                 coin.gameObject.SetActive(false);
@@ -97,7 +98,7 @@ namespace Game.Tests
             Transform coin0 = race.coinsContainer.GetChild(0), coin1 = race.coinsContainer.GetChild(1);
             Assert.True(coin0.gameObject.activeSelf && coin1.gameObject.activeSelf && race.staticCoin.activeSelf);
             Assert.NotEqual(coin0.position, coin1.position);
-            Assert.Contains(coin0.position.z, new[] { 10f, 20f, 30f });
+            Assert.Equal(30f, coin0.position.z + coin1.position.z);
             Assert.Equal("SpeedyRival", Place(race.raceUI, 0).nameText.text + Place(race.raceUI, 1).nameText.text);
 
             race.OnCoinCapture(1);
