@@ -240,7 +240,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         h.aiController.Reset();
         h.aiController.controller.Reset();
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
 	private GameObject InstantiateOpponent(GameObject [] cars)

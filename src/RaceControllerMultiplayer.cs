@@ -324,7 +324,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         h.aiController.controller.Reset();
 
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void FixedUpdate()

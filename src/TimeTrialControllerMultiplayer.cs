@@ -247,7 +247,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         h.aiController.controller.Reset();
 
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void Start()

@@ -65,6 +65,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnlineRaceWithoutASunStarts()
+        {
+            RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>(false);
+            race.waypoints = Route(null);
+            Join(race);
+            NoExceptions();
+        }
+
+        [Fact]
         public void RivalLeavingIsMarkedOnTheLeaderboard()
         {
             RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>();

@@ -126,7 +126,7 @@ namespace Game.Tests
 
         // A level's race point (RaceController, RaceControllerMultiplayer or TimeTrialControllerMultiplayer: same fields) and the
         // world's GameController3 holding the player's car (inactive: its own Start belongs to the world job).
-        protected T BuildRacePoint<T>() where T : PhotonMatchmakerBehaviour
+        protected T BuildRacePoint<T>(bool sun = true) where T : PhotonMatchmakerBehaviour
         {
             Car("Car0", 0);
             Car("Car1", 1);
@@ -153,8 +153,11 @@ namespace Game.Tests
             race.raceType = RoomType.RACE;
             race.gameController = world;
             race.money = Go("Money", level.transform).AddComponent<PlayerMoney>();
-            race.sunTransform = Go("Sun", level.transform).transform;
-            race.sunTransform.gameObject.AddComponent<DayTimeCycle>().enabled = false;
+            if (sun)
+            {
+                race.sunTransform = Go("Sun", level.transform).transform;
+                race.sunTransform.gameObject.AddComponent<DayTimeCycle>().enabled = false;
+            }
             race.freezeSunPosition = false;
             race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
             race.cameraController = world.cameraController;
@@ -242,6 +245,18 @@ namespace Game.Tests
             race.holder.paymentButton.OnClick();
             Assert.True(playerCar.GetComponent<VehicleStandardInput>().enabled);
             Assert.Single(Object.FindObjectsOfType<EVPSmartAICarController>());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RaceWithoutASunStarts()
+        {
+            race = BuildRacePoint<RaceController>(false);
+            race.waypoints = Route(null);
+            race.OnCarEnter();
+            race.holder.paymentButton.OnClick();
+            Seconds(3);
+            Assert.True(Opponent().enabled);
             NoExceptions();
         }
 
