@@ -112,6 +112,7 @@ public class EVPSmartAICarController : SAICSmartAICar
 		reversing = false;
 		totalWaypointPassed = 0;
 		waypointDistancePassed = 0f;
+		waypointDistance = 0f;
 		maxDistancePassed = float.NegativeInfinity;
 		lap = 0;
 		currentWaypoint = 0;

@@ -213,6 +213,7 @@ namespace Game.Tests
             Seconds(2);
             Assert.Equal("GO", race.raceUI.countDownText.text);
             Assert.True(input.enabled);
+            float atStart = playerCar.GetComponent<EVPSmartAICarController>().totalDistancePassed;
             Assert.Equal(2, Object.FindObjectsOfType<EVPSmartAICarController>().Length);
             EVPSmartAICarController opponent = Opponent();
             Assert.True(opponent.enabled && !opponent.controlledByUser && opponent.GetComponent<VehicleStandardInput>() == null);
@@ -233,6 +234,10 @@ namespace Game.Tests
             Assert.Equal("00:05", holder.lockTimerText.text);
             Seconds(6);
             Assert.True(holder.startButton.activeSelf && !holder.lockedObject.activeSelf);
+            // The next race counts the player's distance afresh.
+            holder.paymentButton.OnClick();
+            Seconds(3);
+            Assert.Equal(atStart, playerCar.GetComponent<EVPSmartAICarController>().totalDistancePassed);
             NoExceptions();
         }
 
