@@ -141,7 +141,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         holder.lapsText.text                = info.laps.ToString();
         holder.rateCostText.text            = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
-        holder.paymentButton.cost           = info.rateCost;
+        holder.paymentButton.cost           = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);

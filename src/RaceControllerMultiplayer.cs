@@ -268,7 +268,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.rateCostText.text = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
 
-        holder.paymentButton.cost = info.rateCost;
+        holder.paymentButton.cost = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);
@@ -503,7 +503,10 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
             case GameState.READY:
 
-                money.GetMoney(info.rateCost);
+                if (!info.free)
+                {
+                    money.GetMoney(info.rateCost);
+                }
 
                 multiplayerEvents.onRoomReady.Invoke();
 

@@ -195,7 +195,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.lapsText.text = info.laps.ToString();
         holder.rateCostText.text = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
-        holder.paymentButton.cost = info.rateCost;
+        holder.paymentButton.cost = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);
@@ -423,7 +423,8 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 this.reward = 0;
                 this.coinsCount = this.coinsContainer.childCount + 1;
 
-                this.money.GetMoney(this.info.rateCost);
+                if (!this.info.free)
+                    this.money.GetMoney(this.info.rateCost);
 
                 this.raceUI.lapsUI.SetActive(false);
                 this.raceUI.lapsText.text = string.Empty;

@@ -25,7 +25,7 @@ namespace Game.Tests
                 { "tuning_state", "0|0|0|0|0|0.5|0.5|1|RIVAL|0|0" } };
             rival = PhotonStandIn.AddRemotePlayer("Rival", props);
             UnityHost.Frame();
-            Assert.Equal(750, Money);
+            Assert.Equal(race.info.free ? 1000 : 750, Money);
             Assert.False(PhotonNetwork.room.open);
             GameObject rivalCar = PhotonStandIn.InstantiateRemote(rival, "Cars/Car1", new Vector3(4, 0, 0), Quaternion.identity);
             UnityHost.Frame();
@@ -88,10 +88,15 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        [Fact]
-        public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp()
+        // A free race takes no fee.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp(bool free)
         {
             TimeTrialControllerMultiplayer race = BuildRacePoint<TimeTrialControllerMultiplayer>();
+            race.info.free = free;
+            int fee = free ? 0 : 250;
             // As many places as coins: each coin takes one.
             race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20));
             race.coinsContainer = Points("Coins", null, Vector3.zero, Vector3.zero);
@@ -117,10 +122,10 @@ namespace Game.Tests
             Assert.True(coin0.gameObject.activeSelf);
             Assert.StartsWith("00:0", race.raceUI.timerText.text);
             Seconds(4.5f);
-            Assert.Equal(750, Money);
+            Assert.Equal(1000 - fee, Money);
             Seconds(1);
             Assert.Equal("1500", race.raceUI.rewardCostText.text);
-            Assert.Equal(2250, Money);
+            Assert.Equal(2500 - fee, Money);
             NoExceptions();
         }
 

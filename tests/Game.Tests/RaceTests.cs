@@ -242,7 +242,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RaceNeedsTheFee()
+        public void RaceNeedsTheFeeUnlessFree()
         {
             BuildRace();
             PlayerPrefs.SetInt("money", 100);
@@ -250,6 +250,11 @@ namespace Game.Tests
             race.holder.paymentButton.OnClick();
             Assert.True(playerCar.GetComponent<VehicleStandardInput>().enabled);
             Assert.Single(Object.FindObjectsOfType<EVPSmartAICarController>());
+            race.info.free = true;
+            race.OnCarEnter();
+            race.holder.paymentButton.OnClick();
+            Assert.False(playerCar.GetComponent<VehicleStandardInput>().enabled);
+            Assert.Equal(100, Money);
             NoExceptions();
         }
 
