@@ -129,6 +129,24 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        class FreeRide : PhotonMatchmakerBehaviour
+        {
+            protected override void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
+            {
+                if (e == MatchmakerEventType.CONNECTED)
+                    JoinFreeRide(PhotonMatchmaker.FREE_RIDE_MAP);
+            }
+        }
+
+        [Fact]
+        public void FreeRideJoinsARoomOfItsMap()
+        {
+            Go("FreeRide").AddComponent<FreeRide>();
+            PhotonNetwork.ConnectUsingSettings("1.0");
+            UnityHost.Frames(3);
+            Assert.Equal(PhotonMatchmaker.FREE_RIDE_MAP, PhotonNetwork.room.customProperties["room_map"]);
+        }
+
         // Lost while waiting for the room: the race resets at once. Lost after the start: locked for its reset time.
         [Theory]
         [InlineData(false)]
