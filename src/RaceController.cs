@@ -106,6 +106,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
 	};
 
 	IEnumerator					updateLeaderboardCoroutine;
+	IEnumerator					lockTimerCoroutine;
 
 	// Use this for initialization
 	void Awake () 
@@ -125,6 +126,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
 		}
 
 		updateLeaderboardCoroutine = UpdateLeaderboard ();
+		lockTimerCoroutine = UpdateLockTimer ();
 	}
 
 	void Start()
@@ -158,13 +160,13 @@ public class RaceController : PhotonMatchmakerBehaviour {
         {
             holder.startButton.SetActive(false);
             holder.lockedObject.SetActive(true);
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(lockTimerCoroutine);
     }
 
     IEnumerator UpdateLockTimer()

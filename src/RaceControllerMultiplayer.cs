@@ -221,6 +221,10 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
     private IEnumerator updateLeaderboardCoroutine;
 
+    private IEnumerator lockTimerCoroutine;
+
+    private IEnumerator countDownCoroutine;
+
     public class PlayerHolder
     {
         public string name;
@@ -251,6 +255,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         }
 
         updateLeaderboardCoroutine = UpdateLeaderboard();
+        lockTimerCoroutine = UpdateLockTimer();
     }
 
     private void Start()
@@ -286,13 +291,13 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
             holder.startButton.SetActive(false);
             holder.lockedObject.SetActive(true);
 
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(lockTimerCoroutine);
     }
 
     private IEnumerator UpdateLockTimer()
@@ -468,7 +473,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 raceUI.nicknameField.text = PlayerInfo.Nickname;
 
-                StopCoroutine(UpdateLockTimer());
+                StopCoroutine(lockTimerCoroutine);
 
                 break;
 
@@ -541,7 +546,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 countDown = countDownSeconds;
 
-                StartCoroutine(UpdateCountDown());
+                StartCoroutine(countDownCoroutine = UpdateCountDown());
 
                 raceUI.countDownUI.SetActive(true);
 
@@ -562,7 +567,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
                 // For sound
                 multiplayerEvents.onRaceStart.Invoke();
 
-                StopCoroutine(UpdateCountDown());
+                StopCoroutine(countDownCoroutine);
                 StartCoroutine(HideCountDown());
 
                 if (raceUI.countDownText)

@@ -213,15 +213,16 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
             holder.startButton.SetActive(false);
 
             holder.lockedObject.SetActive(true);
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(this.lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(this.lockTimerCoroutine);
     }
 
+    private IEnumerator lockTimerCoroutine;
     private IEnumerator UpdateLockTimer()
     {
         float lockTimer = 0f;
@@ -274,6 +275,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         }
 
         this.updateLeaderboardCoroutine = UpdateLeaderboard();
+        this.lockTimerCoroutine = UpdateLockTimer();
     }
     private void FixedUpdate()
     {
@@ -451,10 +453,10 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 }
                 break;
             case GameState.COUNTDOWN:
-                StopCoroutine(UpdateLockTimer());
+                StopCoroutine(this.lockTimerCoroutine);
 
                 this.countDown = this.countDownSeconds;
-                StartCoroutine(UpdateCountDown());
+                StartCoroutine(this.countDownCoroutine = UpdateCountDown());
                 this.raceUI.countDownUI.SetActive(true);
 
                 MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
@@ -468,7 +470,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 this.multiplayerEvents.onRaceStart.Invoke();
                 
-                StopCoroutine(UpdateCountDown());
+                StopCoroutine(this.countDownCoroutine);
                 StartCoroutine(HideCountDown());
 
                 if (this.raceUI.countDownText)
@@ -633,6 +635,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         yield return new WaitForSeconds(this.preloaderSeconds);
         this.OnGameStateChanged(GameState.COUNTDOWN);
     }
+    private IEnumerator countDownCoroutine;
     private IEnumerator UpdateCountDown()
     {
         for (int i = this.countDownSeconds; i >= 1; i--)
