@@ -178,7 +178,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         {
             
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int)(lockTimer / 60.0f), (lockTimer % 60.0f));
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             Debug.Log("Seconds " + Time.unscaledTime + " unlock " + unlockTime + " timer " + lockTimer);
             yield return new WaitForSeconds(1);
         }

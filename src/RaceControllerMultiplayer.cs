@@ -308,7 +308,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         while (unlockTime >= Time.unscaledTime)
         {
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int)(lockTimer / 60), lockTimer % 60);
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             yield return new WaitForSeconds(1);
         }
 

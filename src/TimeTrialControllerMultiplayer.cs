@@ -231,7 +231,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         while (unlockTime >= Time.unscaledTime)
         {
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int) (lockTimer / 60f), (lockTimer % 60f));
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             yield return new WaitForSeconds(1f);
         }
 
@@ -654,7 +654,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
         while (timer >= 0f)
         {
-            this.raceUI.timerText.text = string.Format("{0:00}:{1:00}", (int) (timer / 60f), (timer % 60f));
+            this.raceUI.timerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(timer) / 60, Mathf.RoundToInt(timer) % 60);
             this.raceUI.timerText.color = this.timerColorGradient.Evaluate(timer / this.raceTime);
 
             yield return new WaitForSeconds(0.5f);
