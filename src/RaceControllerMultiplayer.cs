@@ -646,6 +646,8 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
                     timeCycle.onDayStateChanged -= TimeCycle_onDayStateChanged;
                 }
 
+                MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
+
                 int carID = PlayerInfo.CurrentCarID;
                 Transform playerTransform = null;
                 for (int i = 0; i < gameController.interactiveCars.Length; i++)

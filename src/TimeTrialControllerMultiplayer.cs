@@ -519,6 +519,8 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                     this.timeCycle.onDayStateChanged -= TimeCycle_onDayStateChanged;
                 }
 
+                MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
+
                 int tempCarID = PlayerInfo.CurrentCarID;
                 Transform tempPl = null;
 
