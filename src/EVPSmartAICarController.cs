@@ -87,7 +87,7 @@ public class EVPSmartAICarController : SAICSmartAICar
 
 		base.UpdateDirection();
 		navigator.destination += new Vector3(
-			Random.Range(0, maxDestinationDeviation), Random.Range(0, maxDestinationDeviation));
+			Random.Range(-maxDestinationDeviation, maxDestinationDeviation), 0, Random.Range(-maxDestinationDeviation, maxDestinationDeviation));
 	}
 
 	
