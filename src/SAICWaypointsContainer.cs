@@ -14,11 +14,13 @@ public class SAICWaypointsContainer : MonoBehaviour
 	{
 		for (int i = 0; i < waypoints.Count; i++)
 		{
+			if (!waypoints[i])
+				continue;
 			Gizmos.color = new Color(0, 1, 1, 0.3f);
 			Gizmos.DrawSphere(waypoints[i].transform.position, 2);
 			Gizmos.DrawWireSphere(waypoints[i].transform.position, 20);
 			// The count check is needed because the forward line reads the next element. A
-			// destroyed or empty entry skips the lines but not the spheres above.
+			// destroyed or empty entry gets no spheres and no lines to or from it.
 			if (i < waypoints.Count - 1 && waypoints[i] && waypoints[i + 1] && waypoints.Count > 0)
 			{
 				Gizmos.color = Color.green;
@@ -26,7 +28,7 @@ public class SAICWaypointsContainer : MonoBehaviour
 				{
 					Gizmos.DrawLine(waypoints[i].position, waypoints[i + 1].position);
 				}
-				if (i < waypoints.Count - 2)
+				if (i < waypoints.Count - 2 && waypoints[0] && waypoints[waypoints.Count - 1])
 				{
 					// This closing segment is drawn once for each index below Count - 2, so a
 					// route with 4 points draws it twice.
