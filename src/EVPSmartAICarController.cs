@@ -87,7 +87,7 @@ public class EVPSmartAICarController : SAICSmartAICar
 
 		base.UpdateDirection();
 		navigator.destination += new Vector3(
-			Random.Range(0, maxDestinationDeviation), Random.Range(0, maxDestinationDeviation));
+			Random.Range(-maxDestinationDeviation, maxDestinationDeviation), 0, Random.Range(-maxDestinationDeviation, maxDestinationDeviation));
 	}
 
 	
@@ -112,6 +112,7 @@ public class EVPSmartAICarController : SAICSmartAICar
 		reversing = false;
 		totalWaypointPassed = 0;
 		waypointDistancePassed = 0f;
+		waypointDistance = 0f;
 		maxDistancePassed = float.NegativeInfinity;
 		lap = 0;
 		currentWaypoint = 0;

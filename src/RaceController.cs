@@ -106,6 +106,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
 	};
 
 	IEnumerator					updateLeaderboardCoroutine;
+	IEnumerator					lockTimerCoroutine;
 
 	// Use this for initialization
 	void Awake () 
@@ -125,6 +126,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
 		}
 
 		updateLeaderboardCoroutine = UpdateLeaderboard ();
+		lockTimerCoroutine = UpdateLockTimer ();
 	}
 
 	void Start()
@@ -141,7 +143,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         holder.lapsText.text                = info.laps.ToString();
         holder.rateCostText.text            = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
-        holder.paymentButton.cost           = info.rateCost;
+        holder.paymentButton.cost           = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);
@@ -158,13 +160,13 @@ public class RaceController : PhotonMatchmakerBehaviour {
         {
             holder.startButton.SetActive(false);
             holder.lockedObject.SetActive(true);
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(lockTimerCoroutine);
     }
 
     IEnumerator UpdateLockTimer()
@@ -176,7 +178,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         {
             
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int)(lockTimer / 60.0f), (lockTimer % 60.0f));
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             Debug.Log("Seconds " + Time.unscaledTime + " unlock " + unlockTime + " timer " + lockTimer);
             yield return new WaitForSeconds(1);
         }
@@ -240,7 +242,7 @@ public class RaceController : PhotonMatchmakerBehaviour {
         h.aiController.Reset();
         h.aiController.controller.Reset();
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
 	private GameObject InstantiateOpponent(GameObject [] cars)

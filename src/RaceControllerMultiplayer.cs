@@ -221,6 +221,10 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
     private IEnumerator updateLeaderboardCoroutine;
 
+    private IEnumerator lockTimerCoroutine;
+
+    private IEnumerator countDownCoroutine;
+
     public class PlayerHolder
     {
         public string name;
@@ -251,6 +255,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         }
 
         updateLeaderboardCoroutine = UpdateLeaderboard();
+        lockTimerCoroutine = UpdateLockTimer();
     }
 
     private void Start()
@@ -268,7 +273,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.rateCostText.text = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
 
-        holder.paymentButton.cost = info.rateCost;
+        holder.paymentButton.cost = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);
@@ -286,13 +291,13 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
             holder.startButton.SetActive(false);
             holder.lockedObject.SetActive(true);
 
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(lockTimerCoroutine);
     }
 
     private IEnumerator UpdateLockTimer()
@@ -303,7 +308,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         while (unlockTime >= Time.unscaledTime)
         {
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int)(lockTimer / 60), lockTimer % 60);
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             yield return new WaitForSeconds(1);
         }
 
@@ -324,7 +329,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         h.aiController.controller.Reset();
 
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void FixedUpdate()
@@ -468,7 +473,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 raceUI.nicknameField.text = PlayerInfo.Nickname;
 
-                StopCoroutine(UpdateLockTimer());
+                StopCoroutine(lockTimerCoroutine);
 
                 break;
 
@@ -503,7 +508,10 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
             case GameState.READY:
 
-                money.GetMoney(info.rateCost);
+                if (!info.free)
+                {
+                    money.GetMoney(info.rateCost);
+                }
 
                 multiplayerEvents.onRoomReady.Invoke();
 
@@ -538,7 +546,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 countDown = countDownSeconds;
 
-                StartCoroutine(UpdateCountDown());
+                StartCoroutine(countDownCoroutine = UpdateCountDown());
 
                 raceUI.countDownUI.SetActive(true);
 
@@ -559,7 +567,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
                 // For sound
                 multiplayerEvents.onRaceStart.Invoke();
 
-                StopCoroutine(UpdateCountDown());
+                StopCoroutine(countDownCoroutine);
                 StartCoroutine(HideCountDown());
 
                 if (raceUI.countDownText)
@@ -637,6 +645,8 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
 
                     timeCycle.onDayStateChanged -= TimeCycle_onDayStateChanged;
                 }
+
+                MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
 
                 int carID = PlayerInfo.CurrentCarID;
                 Transform playerTransform = null;

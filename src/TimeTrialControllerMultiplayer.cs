@@ -195,7 +195,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.lapsText.text = info.laps.ToString();
         holder.rateCostText.text = info.rateCost.ToString();
         holder.rateCostObject.SetActive(!info.free);
-        holder.paymentButton.cost = info.rateCost;
+        holder.paymentButton.cost = info.free ? 0 : info.rateCost;
 
         holder.onStartButtonClick.RemoveAllListeners();
         holder.onStartButtonClick.AddListener(EnterRace);
@@ -213,15 +213,16 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
             holder.startButton.SetActive(false);
 
             holder.lockedObject.SetActive(true);
-            StartCoroutine(UpdateLockTimer());
+            StartCoroutine(this.lockTimerCoroutine = UpdateLockTimer());
         }
     }
 
     public void OnCarExit()
     {
-        StopCoroutine(UpdateLockTimer());
+        StopCoroutine(this.lockTimerCoroutine);
     }
 
+    private IEnumerator lockTimerCoroutine;
     private IEnumerator UpdateLockTimer()
     {
         float lockTimer = 0f;
@@ -230,7 +231,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         while (unlockTime >= Time.unscaledTime)
         {
             lockTimer = unlockTime - Time.unscaledTime;
-            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", (int) (lockTimer / 60f), (lockTimer % 60f));
+            holder.lockTimerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(lockTimer) / 60, Mathf.RoundToInt(lockTimer) % 60);
             yield return new WaitForSeconds(1f);
         }
 
@@ -247,7 +248,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         h.aiController.controller.Reset();
 
         h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void Start()
@@ -274,6 +275,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         }
 
         this.updateLeaderboardCoroutine = UpdateLeaderboard();
+        this.lockTimerCoroutine = UpdateLockTimer();
     }
     private void FixedUpdate()
     {
@@ -423,7 +425,8 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 this.reward = 0;
                 this.coinsCount = this.coinsContainer.childCount + 1;
 
-                this.money.GetMoney(this.info.rateCost);
+                if (!this.info.free)
+                    this.money.GetMoney(this.info.rateCost);
 
                 this.raceUI.lapsUI.SetActive(false);
                 this.raceUI.lapsText.text = string.Empty;
@@ -441,7 +444,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                         {
                             randomPos = UnityEngine.Random.Range(0, this.coinsSpawnPoints.childCount);
                         }
-                        while (positions.Contains(randomPos));
+                        while (positions.Take(i).Contains(randomPos));
 
                         positions[i] = randomPos;
                     }
@@ -450,10 +453,10 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 }
                 break;
             case GameState.COUNTDOWN:
-                StopCoroutine(UpdateLockTimer());
+                StopCoroutine(this.lockTimerCoroutine);
 
                 this.countDown = this.countDownSeconds;
-                StartCoroutine(UpdateCountDown());
+                StartCoroutine(this.countDownCoroutine = UpdateCountDown());
                 this.raceUI.countDownUI.SetActive(true);
 
                 MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
@@ -467,7 +470,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 this.multiplayerEvents.onRaceStart.Invoke();
                 
-                StopCoroutine(UpdateCountDown());
+                StopCoroutine(this.countDownCoroutine);
                 StartCoroutine(HideCountDown());
 
                 if (this.raceUI.countDownText)
@@ -515,6 +518,8 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                     this.timeCycle.onDayStateChanged -= TimeCycle_onDayStateChanged;
                 }
+
+                MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
 
                 int tempCarID = PlayerInfo.CurrentCarID;
                 Transform tempPl = null;
@@ -632,6 +637,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         yield return new WaitForSeconds(this.preloaderSeconds);
         this.OnGameStateChanged(GameState.COUNTDOWN);
     }
+    private IEnumerator countDownCoroutine;
     private IEnumerator UpdateCountDown()
     {
         for (int i = this.countDownSeconds; i >= 1; i--)
@@ -650,7 +656,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
         while (timer >= 0f)
         {
-            this.raceUI.timerText.text = string.Format("{0:00}:{1:00}", (int) (timer / 60f), (timer % 60f));
+            this.raceUI.timerText.text = string.Format("{0:00}:{1:00}", Mathf.RoundToInt(timer) / 60, Mathf.RoundToInt(timer) % 60);
             this.raceUI.timerText.color = this.timerColorGradient.Evaluate(timer / this.raceTime);
 
             yield return new WaitForSeconds(0.5f);

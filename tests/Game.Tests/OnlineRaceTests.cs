@@ -25,7 +25,7 @@ namespace Game.Tests
                 { "tuning_state", "0|0|0|0|0|0.5|0.5|1|RIVAL|0|0" } };
             rival = PhotonStandIn.AddRemotePlayer("Rival", props);
             UnityHost.Frame();
-            Assert.Equal(750, Money);
+            Assert.Equal(race.info.free ? 1000 : 750, Money);
             Assert.False(PhotonNetwork.room.open);
             GameObject rivalCar = PhotonStandIn.InstantiateRemote(rival, "Cars/Car1", new Vector3(4, 0, 0), Quaternion.identity);
             UnityHost.Frame();
@@ -65,6 +65,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnlineRaceWithoutASunStarts()
+        {
+            RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>(false);
+            race.waypoints = Route(null);
+            Join(race);
+            NoExceptions();
+        }
+
+        [Fact]
         public void RivalLeavingIsMarkedOnTheLeaderboard()
         {
             RaceControllerMultiplayer race = BuildRacePoint<RaceControllerMultiplayer>();
@@ -79,11 +88,17 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        [Fact]
-        public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp()
+        // A free race takes no fee.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CoinRaceCollectsCoinsAndPaysWhenTheTimeIsUp(bool free)
         {
             TimeTrialControllerMultiplayer race = BuildRacePoint<TimeTrialControllerMultiplayer>();
-            race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20), new Vector3(0, 0, 30));
+            race.info.free = free;
+            int fee = free ? 0 : 250;
+            // As many places as coins: each coin takes one.
+            race.coinsSpawnPoints = Points("CoinPlaces", null, new Vector3(0, 0, 10), new Vector3(0, 0, 20));
             race.coinsContainer = Points("Coins", null, Vector3.zero, Vector3.zero);
             foreach (Transform coin in race.coinsContainer)
                 coin.gameObject.SetActive(false);
@@ -97,7 +112,7 @@ namespace Game.Tests
             Transform coin0 = race.coinsContainer.GetChild(0), coin1 = race.coinsContainer.GetChild(1);
             Assert.True(coin0.gameObject.activeSelf && coin1.gameObject.activeSelf && race.staticCoin.activeSelf);
             Assert.NotEqual(coin0.position, coin1.position);
-            Assert.Contains(coin0.position.z, new[] { 10f, 20f, 30f });
+            Assert.Equal(30f, coin0.position.z + coin1.position.z);
             Assert.Equal("SpeedyRival", Place(race.raceUI, 0).nameText.text + Place(race.raceUI, 1).nameText.text);
 
             race.OnCoinCapture(1);
@@ -107,11 +122,29 @@ namespace Game.Tests
             Assert.True(coin0.gameObject.activeSelf);
             Assert.StartsWith("00:0", race.raceUI.timerText.text);
             Seconds(4.5f);
-            Assert.Equal(750, Money);
+            Assert.Equal(1000 - fee, Money);
             Seconds(1);
             Assert.Equal("1500", race.raceUI.rewardCostText.text);
-            Assert.Equal(2250, Money);
+            Assert.Equal(2500 - fee, Money);
             NoExceptions();
+        }
+
+        class FreeRide : PhotonMatchmakerBehaviour
+        {
+            protected override void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
+            {
+                if (e == MatchmakerEventType.CONNECTED)
+                    JoinFreeRide(PhotonMatchmaker.FREE_RIDE_MAP);
+            }
+        }
+
+        [Fact]
+        public void FreeRideJoinsARoomOfItsMap()
+        {
+            Go("FreeRide").AddComponent<FreeRide>();
+            PhotonNetwork.ConnectUsingSettings("1.0");
+            UnityHost.Frames(3);
+            Assert.Equal(PhotonMatchmaker.FREE_RIDE_MAP, PhotonNetwork.room.customProperties["room_map"]);
         }
 
         // Lost while waiting for the room: the race resets at once. Lost after the start: locked for its reset time.

@@ -126,7 +126,7 @@ namespace Game.Tests
 
         // A level's race point (RaceController, RaceControllerMultiplayer or TimeTrialControllerMultiplayer: same fields) and the
         // world's GameController3 holding the player's car (inactive: its own Start belongs to the world job).
-        protected T BuildRacePoint<T>() where T : PhotonMatchmakerBehaviour
+        protected T BuildRacePoint<T>(bool sun = true) where T : PhotonMatchmakerBehaviour
         {
             Car("Car0", 0);
             Car("Car1", 1);
@@ -153,8 +153,11 @@ namespace Game.Tests
             race.raceType = RoomType.RACE;
             race.gameController = world;
             race.money = Go("Money", level.transform).AddComponent<PlayerMoney>();
-            race.sunTransform = Go("Sun", level.transform).transform;
-            race.sunTransform.gameObject.AddComponent<DayTimeCycle>().enabled = false;
+            if (sun)
+            {
+                race.sunTransform = Go("Sun", level.transform).transform;
+                race.sunTransform.gameObject.AddComponent<DayTimeCycle>().enabled = false;
+            }
             race.freezeSunPosition = false;
             race.spawnPoints = Points("Spawns", level.transform, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
             race.cameraController = world.cameraController;
@@ -210,6 +213,7 @@ namespace Game.Tests
             Seconds(2);
             Assert.Equal("GO", race.raceUI.countDownText.text);
             Assert.True(input.enabled);
+            float atStart = playerCar.GetComponent<EVPSmartAICarController>().totalDistancePassed;
             Assert.Equal(2, Object.FindObjectsOfType<EVPSmartAICarController>().Length);
             EVPSmartAICarController opponent = Opponent();
             Assert.True(opponent.enabled && !opponent.controlledByUser && opponent.GetComponent<VehicleStandardInput>() == null);
@@ -230,11 +234,15 @@ namespace Game.Tests
             Assert.Equal("00:05", holder.lockTimerText.text);
             Seconds(6);
             Assert.True(holder.startButton.activeSelf && !holder.lockedObject.activeSelf);
+            // The next race counts the player's distance afresh.
+            holder.paymentButton.OnClick();
+            Seconds(3);
+            Assert.Equal(atStart, playerCar.GetComponent<EVPSmartAICarController>().totalDistancePassed);
             NoExceptions();
         }
 
         [Fact]
-        public void RaceNeedsTheFee()
+        public void RaceNeedsTheFeeUnlessFree()
         {
             BuildRace();
             PlayerPrefs.SetInt("money", 100);
@@ -242,6 +250,23 @@ namespace Game.Tests
             race.holder.paymentButton.OnClick();
             Assert.True(playerCar.GetComponent<VehicleStandardInput>().enabled);
             Assert.Single(Object.FindObjectsOfType<EVPSmartAICarController>());
+            race.info.free = true;
+            race.OnCarEnter();
+            race.holder.paymentButton.OnClick();
+            Assert.False(playerCar.GetComponent<VehicleStandardInput>().enabled);
+            Assert.Equal(100, Money);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RaceWithoutASunStarts()
+        {
+            race = BuildRacePoint<RaceController>(false);
+            race.waypoints = Route(null);
+            race.OnCarEnter();
+            race.holder.paymentButton.OnClick();
+            Seconds(3);
+            Assert.True(Opponent().enabled);
             NoExceptions();
         }
 
