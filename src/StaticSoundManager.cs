@@ -38,6 +38,7 @@ public class StaticSoundManager : MonoBehaviour {
                 Instance.musicLoop = musicLoop;
                 Instance.playOnAwake = playOnAwake;
                 Instance.Reset();
+                if (Instance.Audio && playOnAwake && !stopSound) Instance.PlayCurrent();
             }
 
             Destroy(gameObject);
@@ -61,7 +62,8 @@ public class StaticSoundManager : MonoBehaviour {
     void Start()
     {
         Audio = GetComponent<AudioSource>();
-        Audio.bypassReverbZones = Audio.bypassListenerEffects = Audio.bypassEffects = Audio.loop = true;
+        Audio.bypassReverbZones = Audio.bypassListenerEffects = Audio.bypassEffects = true;
+        Audio.loop = false;
 
         if (Audio.clip == null && musicLoop.Length == 0)
         {
@@ -81,7 +83,7 @@ public class StaticSoundManager : MonoBehaviour {
 
     void Update()
     {
-        if (!Audio.isPlaying && Audio.clip != null)
+        if (!stopSound && !Audio.isPlaying && Audio.clip != null)
         {
             PlayNext();
         }
@@ -89,11 +91,12 @@ public class StaticSoundManager : MonoBehaviour {
 
     public void PlayCurrent()
     {
-        if (currentSoundIndex != -1)
+        if (currentSoundIndex != -1 && musicLoop.Length > 0)
         {
             Audio.clip = musicLoop[currentSoundIndex];
-            Audio.Play();
         }
+        stopSound = false;
+        Audio.Play();
     }
 
     public void PlayNext()
@@ -104,16 +107,19 @@ public class StaticSoundManager : MonoBehaviour {
 
     public void Stop()
     {
+        stopSound = true;
         Audio.Stop();
     }
 
     public void Pause()
     {
+        stopSound = true;
         Audio.Pause();
     }
 
     public void Play()
     {
+        stopSound = false;
         Audio.Play();
     }
 }

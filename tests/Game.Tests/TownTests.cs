@@ -207,7 +207,8 @@ public class TownTests : HostTest
 
     static AudioClip Clip(string name) { return AudioClip.Create(name, 60, 1, 60, false); }
 
-    // Job 6: the car radio plays its playlist track after track and its button switches it; the music manager goes on to its next track.
+    // Job 6: the car radio plays its playlist track after track and its button switches it; the music manager goes on to its next track
+    // when one ends, and stays stopped when stopped until played again.
     [Fact]
     public void MusicPlaysThroughItsPlaylistAndTheRadioSwitches()
     {
@@ -236,9 +237,32 @@ public class TownTests : HostTest
         music.gameObject.SetActive(true);
         UnityHost.Frame();
         Assert.True(StaticSoundManager.Instance == music && music.Audio.isPlaying && music.Audio.clip.name == "M1");
+        UnityHost.Frames(65);
+        Assert.True(music.Audio.isPlaying && music.Audio.clip.name == "M2");
         music.Stop();
+        UnityHost.Frames(2);
+        Assert.True(!music.Audio.isPlaying && music.Audio.clip.name == "M2");
+        music.Play();
+        UnityHost.Frames(65);
+        Assert.Equal("M1", music.Audio.clip.name);
+        NoExceptions();
+    }
+
+    // Job 6: the music manager plays the lone clip its source holds; a new scene's manager that overrides the music plays its list at once.
+    [Fact]
+    public void MusicManagerPlaysItsClipAndANewScenesList()
+    {
+        var music = Off("Music").AddComponent<StaticSoundManager>();
+        music.GetComponent<AudioSource>().clip = Clip("Solo");
+        music.gameObject.SetActive(true);
         UnityHost.Frame();
-        Assert.Equal("M2", music.Audio.clip.name);
+        Assert.True(music.Audio.isPlaying && music.Audio.clip.name == "Solo");
+        var next = Off("NextMusic").AddComponent<StaticSoundManager>();
+        next.overrideLoop = true;
+        next.musicLoop = new[] { Clip("N1") };
+        next.gameObject.SetActive(true);
+        UnityHost.Frame();
+        Assert.True(StaticSoundManager.Instance == music && music.Audio.isPlaying && music.Audio.clip.name == "N1");
         NoExceptions();
     }
 
