@@ -25,8 +25,8 @@ public class TimeScaleFader : MonoBehaviour
 	IEnumerator UpdateFade()
 	{
 		// The step is proportional to the total gap. Going from 1 to 0.2 subtracts 0.8 × deltaTime
-		// each time, so the fade takes about one second.
-		Time.timeScale += (targetValue - startValue) * Time.deltaTime;
+		// each time, so the fade takes about one second; the last step stops on the target.
+		Time.timeScale = Mathf.MoveTowards(Time.timeScale, targetValue, Mathf.Abs(targetValue - startValue) * Time.deltaTime);
 		yield return new WaitForSeconds(Time.deltaTime);
 
 		// Within 0.001 of the target, the scale snaps to it exactly.

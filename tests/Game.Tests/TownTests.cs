@@ -268,7 +268,8 @@ public class TownTests : HostTest
 
     static CanvasGroup Group<T>(GameObject ui) where T : Component { return DrivingTests.Add<T>(typeof(T).Name, ui).GetComponent<CanvasGroup>(); }
 
-    // Job 6: faders, pop-ups and sliding panels reach their targets; the time-scale fader slows time and resets it; lit materials revert.
+    // Job 6: faders, pop-ups and sliding panels reach their targets; the time-scale fader slows time (at 30 frames a second) and resets it;
+    // lit materials revert.
     [Fact]
     public void FadersAndPanelsReachTheirTargets()
     {
@@ -299,8 +300,11 @@ public class TownTests : HostTest
         Assert.Equal(new Vector3(0f, 60f, 0f), panel.transform.localPosition);
         ui.GetComponent<DynamicMaterials>().enabled = shower.GetComponent<CanvasGroupShower>().enabled = false;
         Assert.True(shower.alpha == 0f && neon.GetColor("_EmissionColor") == Color.black);
+        UnityHost.FrameTime = 1f / 30f;
+        UnityHost.Frame();
         slowMotion.Fade(0.2f);
         for (int i = 0; i < 600 && Time.timeScale != 0.2f; i++) UnityHost.Frame();
+        UnityHost.FrameTime = 1f / 60f;
         Assert.Equal(0.2f, Time.timeScale);
         slowMotion.Reset();
         Assert.Equal(1f, Time.timeScale);
