@@ -22,9 +22,9 @@ public class CanvasBillboard : MonoBehaviour {
     void Update()
     {
         Vector3 dif = lookTransform.position - mainTransform.position;
-        Quaternion key = Quaternion.Euler(dif);
+        Quaternion key = Quaternion.LookRotation(dif);
         Debug.DrawRay(mainTransform.position, dif, Color.red);
 
-        selfTransform.localRotation = key;
+        selfTransform.rotation = key;
     }
 }

@@ -2,7 +2,7 @@
  * Cycles a set of screens through fade-in, hold and fade-out. All screens show the same sprite.
  * Update moves each group's alpha according to the current stage. A self-restarting coroutine
  * advances the stage after each fade or hold period and picks a new random sprite whenever a
- * fade-in begins.
+ * fade-in begins (a lone sprite stays).
  */
 using System.Collections;
 using UnityEngine;
@@ -102,7 +102,7 @@ public class TVImageChanger : MonoBehaviour
 				break;
 		}
 
-		if (stage == TVStage.FADE_IN && sprites.Length > 0)
+		if (stage == TVStage.FADE_IN && sprites.Length > 1)
 		{
 			int currentIndex = spriteNumber;
 			// Draws again until the index differs from the current one.

@@ -313,6 +313,32 @@ public class TownTests : HostTest
 
     static Sprite Picture() { return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero); }
 
+    // Job 6: a TV with a single picture goes on to fade it in.
+    [Fact]
+    public void TVWithOnePictureFadesItIn()
+    {
+        var tv = Off("TV").AddComponent<TVImageChanger>();
+        tv.sprites = new[] { Picture() };
+        tv.stage = TVImageChanger.TVStage.FADE_OUT;
+        tv.gameObject.SetActive(true);
+        UnityHost.Frame();
+        Assert.Equal(TVImageChanger.TVStage.FADE_IN, tv.stage);
+        NoExceptions();
+    }
+
+    // Job 6: a canvas billboard on a turned car faces its look target.
+    [Fact]
+    public void CanvasBillboardFacesItsTarget()
+    {
+        var car = new GameObject("Car");
+        car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        var board = DrivingTests.Add<RectTransform>("Label", car).gameObject.AddComponent<CanvasBillboard>();
+        board.lookTransform = new GameObject("Eye").transform;
+        board.lookTransform.position = new Vector3(0f, 0f, 10f);
+        UnityHost.Frame();
+        Assert.InRange(Vector3.Angle(Vector3.forward, board.transform.forward), 0f, 0.1f);
+    }
+
     // Job 6: the TV screens fade in a new picture (never the one shown), hold it and fade out; the help glow rises and falls, goes dark
     // when off and starts from dark again; a lit sign swaps its material when switched; a broken lamp flickers twice, rests and flickers on.
     [Fact]
