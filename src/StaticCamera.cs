@@ -59,7 +59,7 @@ public abstract class StaticCamera : MonoBehaviour
     {
         if (camObject == null || !camObject.activeSelf || !camObject.activeInHierarchy)
         {
-            cam = UnityEngine.Camera.current;
+            cam = UnityEngine.Camera.main;
             if (cam)
             {
                 camObject = cam.gameObject;

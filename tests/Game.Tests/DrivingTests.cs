@@ -333,7 +333,7 @@ public class DrivingTests : HostTest
 
     // Job 4: the camera sits at the car's anchor of its mode and turns with the car;
     // a drag turns the view within its limits until the car has moved on for a while or the mode changes; the mirror flips the
-    // picture; StaticCamera keeps the camera it found while that one is active.
+    // picture; StaticCamera keeps the main camera it found while that one is active, whatever other camera draws.
     [Fact]
     public void CameraFollowsTheCarInItsModes()
     {
@@ -373,8 +373,10 @@ public class DrivingTests : HostTest
         Assert.True(cam.projectionMatrix.m00 == -m00 && GL.invertCulling);
         rig.SendMessage("OnPostRender");
         Assert.False(GL.invertCulling);
+        new GameObject("Overlay", typeof(Camera));
+        rig.tag = "MainCamera";
         Assert.Equal(rig.transform.position, StaticCamera.Position);
-        new GameObject("Other", typeof(Camera)).transform.position = Vector3.one;
+        new GameObject("Other", typeof(Camera)) { tag = "MainCamera" }.transform.position = Vector3.one;
         Assert.Equal(rig.transform.position, StaticCamera.Position);
         rig.gameObject.SetActive(false);
         Assert.Equal(Vector3.one, StaticCamera.Position);

@@ -120,7 +120,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
         float[] cullDistances = new float[32];
         Matrix4x4? customProjection;
 
@@ -128,14 +128,12 @@ namespace UnityEngine
         {
             get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled); }
         }
-        // Nothing renders here: "current" is the camera that would render last in a frame (the enabled one with the greatest depth).
-        public static Camera current
+        public static Camera main
         {
             get
             {
-                Camera best = null;
-                foreach (Camera c in allCameras) if (best == null || c.depth >= best.depth) best = c;
-                return best;
+                foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
+                return null;
             }
         }
 
