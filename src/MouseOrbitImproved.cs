@@ -100,7 +100,8 @@ public class MouseOrbitImproved : MonoBehaviour {
 						
 						curDist = Vector2.Distance(touchZero.position, touchOne.position);
 						// Fingers moving apart add the size of their combined movement times
-						// pinchSpeed / 10 to the distance; fingers moving together subtract it.
+						// pinchSpeed / 10 to the distance; fingers moving together subtract it. The
+						// distance stays within minDistance..maxDistance.
 						if (curDist > lastDist)
 						{
 							distance += Vector2.Distance(touchZero.deltaPosition,
@@ -113,6 +114,7 @@ public class MouseOrbitImproved : MonoBehaviour {
 							                             touchOne.deltaPosition) * pinchSpeed / 10;
 							
 						}
+						distance = Mathf.Clamp(distance, minDistance, maxDistance);
 						// Kept so the next frame can tell whether the fingers spread or closed.
 						lastDist = curDist;
 						ManualRotate();

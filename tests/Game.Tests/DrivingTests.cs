@@ -385,7 +385,7 @@ public class DrivingTests : HostTest
         NoExceptions();
     }
 
-    // The orbit camera spins round its target by itself; a touch drag turns it and a pinch moves it out.
+    // The orbit camera spins round its target by itself; a touch drag turns it and a pinch moves it out or in, within its limits.
     [Fact]
     public void OrbitCameraSpinsAndZooms()
     {
@@ -395,6 +395,7 @@ public class DrivingTests : HostTest
         orbit.target = target;
         orbit.useTouch = true;
         orbit.pinchSpeed = 1f;
+        orbit.maxDistance = 2f;
         orbit.gameObject.SetActive(true);
         var cam = orbit.transform;
         UnityHost.Frames(10);
@@ -406,7 +407,9 @@ public class DrivingTests : HostTest
         Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(-3f, 0f) },
             new Touch { phase = TouchPhase.Moved, position = new Vector2(300f, 0f), deltaPosition = new Vector2(3f, 0f) });
         UnityHost.Frame();
-        Assert.Equal(2.1f, Vector3.Distance(cam.position, target.position), 3);
+        Assert.Equal(2f, Vector3.Distance(cam.position, target.position), 3);
+        UnityHost.Frames(4);
+        Assert.Equal(0.5f, Vector3.Distance(cam.position, target.position), 3);
     }
 
     // WallClip pulls the camera in front of the nearest solid wall, but not for triggers or the player's own body.
