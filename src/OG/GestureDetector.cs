@@ -31,7 +31,7 @@ namespace OG
 
         void Awake()
         {
-            canvas = GetComponent<Canvas>();
+            canvas = GetComponentInParent<Canvas>();
             if (canvas == null && touchOverlay != null)
             {
                 Debug.Log ("GestureDetector have to be a child of Canvas for access to extended touch functionality.");

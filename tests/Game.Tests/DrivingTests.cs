@@ -526,6 +526,23 @@ public class DrivingTests : HostTest
         NoExceptions();
     }
 
+    // Job 5: the gesture detector under a canvas takes only the presses inside its overlay.
+    [Fact]
+    public void GesturesOutsideTheOverlayAreIgnored()
+    {
+        var canvas = Add<Canvas>("Canvas");
+        var gesture = Add<GestureDetector>("Gestures", canvas.gameObject);
+        gesture.touchOverlay = Add<RectTransform>("Overlay", canvas.gameObject);
+        gesture.touchOverlay.position = new Vector3(0f, 100f);
+        int events = 0;
+        gesture.onMouseEvent += (e, at) => events++;
+        canvas.gameObject.SetActive(true);
+        Drag(new Vector3(300f, 300f), new Vector3(300f, 300f));
+        Assert.Equal(0, events);
+        Drag(new Vector3(50f, 50f), new Vector3(50f, 50f));
+        Assert.Equal(2, events);
+    }
+
     // Job 5: the minimap follows its target, moving the map or the marker by its type.
     [Fact]
     public void MinimapFollowsTheTarget()
