@@ -36,7 +36,7 @@ namespace OG.Locale
 
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
-			doc.Load(string.Format(FILENAME_PATH_FORMAT, fileName));
+			doc.LoadXml(asset.text);
 			Resources.UnloadAsset(asset);
 			return doc;
 		}
