@@ -43,6 +43,7 @@ public class CountDownText : MonoBehaviour
         if (reset)
             Reset();
 
+        PauseTimer();
         timerRoutine = StartCoroutine(UpdateTimer());
     }
 

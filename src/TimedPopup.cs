@@ -21,6 +21,7 @@ public class TimedPopup : MonoBehaviour
     private void OnEnable()
     {
         group = GetComponent<CanvasGroup>();
+        group.alpha = 0;
 
         StartCoroutine(ProcessPopup());
     }
