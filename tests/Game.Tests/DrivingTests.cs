@@ -333,7 +333,7 @@ public class DrivingTests : HostTest
 
     // Job 4: the camera sits at the car's anchor of its mode and turns with the car;
     // a drag turns the view within its limits until the car has moved on for a while or the mode changes; the mirror flips the
-    // picture; StaticCamera keeps the camera it found while that one is active.
+    // picture; StaticCamera keeps the main camera it found while that one is active, whatever other camera draws.
     [Fact]
     public void CameraFollowsTheCarInItsModes()
     {
@@ -373,8 +373,10 @@ public class DrivingTests : HostTest
         Assert.True(cam.projectionMatrix.m00 == -m00 && GL.invertCulling);
         rig.SendMessage("OnPostRender");
         Assert.False(GL.invertCulling);
+        new GameObject("Overlay", typeof(Camera));
+        rig.tag = "MainCamera";
         Assert.Equal(rig.transform.position, StaticCamera.Position);
-        new GameObject("Other", typeof(Camera)).transform.position = Vector3.one;
+        new GameObject("Other", typeof(Camera)) { tag = "MainCamera" }.transform.position = Vector3.one;
         Assert.Equal(rig.transform.position, StaticCamera.Position);
         rig.gameObject.SetActive(false);
         Assert.Equal(Vector3.one, StaticCamera.Position);
@@ -383,7 +385,7 @@ public class DrivingTests : HostTest
         NoExceptions();
     }
 
-    // The orbit camera spins round its target by itself; a touch drag turns it and a pinch moves it out.
+    // The orbit camera spins round its target by itself; a touch drag turns it and a pinch moves it out or in, within its limits.
     [Fact]
     public void OrbitCameraSpinsAndZooms()
     {
@@ -393,6 +395,7 @@ public class DrivingTests : HostTest
         orbit.target = target;
         orbit.useTouch = true;
         orbit.pinchSpeed = 1f;
+        orbit.maxDistance = 2f;
         orbit.gameObject.SetActive(true);
         var cam = orbit.transform;
         UnityHost.Frames(10);
@@ -404,7 +407,9 @@ public class DrivingTests : HostTest
         Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(-3f, 0f) },
             new Touch { phase = TouchPhase.Moved, position = new Vector2(300f, 0f), deltaPosition = new Vector2(3f, 0f) });
         UnityHost.Frame();
-        Assert.Equal(2.1f, Vector3.Distance(cam.position, target.position), 3);
+        Assert.Equal(2f, Vector3.Distance(cam.position, target.position), 3);
+        UnityHost.Frames(4);
+        Assert.Equal(0.5f, Vector3.Distance(cam.position, target.position), 3);
     }
 
     // WallClip pulls the camera in front of the nearest solid wall, but not for triggers or the player's own body.
@@ -519,6 +524,23 @@ public class DrivingTests : HostTest
         Input.SetTouches();
         Assert.Equal(2f, map.ZoomFactor, 3);
         NoExceptions();
+    }
+
+    // Job 5: the gesture detector under a canvas takes only the presses inside its overlay.
+    [Fact]
+    public void GesturesOutsideTheOverlayAreIgnored()
+    {
+        var canvas = Add<Canvas>("Canvas");
+        var gesture = Add<GestureDetector>("Gestures", canvas.gameObject);
+        gesture.touchOverlay = Add<RectTransform>("Overlay", canvas.gameObject);
+        gesture.touchOverlay.position = new Vector3(0f, 100f);
+        int events = 0;
+        gesture.onMouseEvent += (e, at) => events++;
+        canvas.gameObject.SetActive(true);
+        Drag(new Vector3(300f, 300f), new Vector3(300f, 300f));
+        Assert.Equal(0, events);
+        Drag(new Vector3(50f, 50f), new Vector3(50f, 50f));
+        Assert.Equal(2, events);
     }
 
     // Job 5: the minimap follows its target, moving the map or the marker by its type.

@@ -207,7 +207,8 @@ public class TownTests : HostTest
 
     static AudioClip Clip(string name) { return AudioClip.Create(name, 60, 1, 60, false); }
 
-    // Job 6: the car radio plays its playlist track after track and its button switches it; the music manager goes on to its next track.
+    // Job 6: the car radio plays its playlist track after track and its button switches it; the music manager goes on to its next track
+    // when one ends, and stays stopped when stopped until played again.
     [Fact]
     public void MusicPlaysThroughItsPlaylistAndTheRadioSwitches()
     {
@@ -236,15 +237,39 @@ public class TownTests : HostTest
         music.gameObject.SetActive(true);
         UnityHost.Frame();
         Assert.True(StaticSoundManager.Instance == music && music.Audio.isPlaying && music.Audio.clip.name == "M1");
+        UnityHost.Frames(65);
+        Assert.True(music.Audio.isPlaying && music.Audio.clip.name == "M2");
         music.Stop();
+        UnityHost.Frames(2);
+        Assert.True(!music.Audio.isPlaying && music.Audio.clip.name == "M2");
+        music.Play();
+        UnityHost.Frames(65);
+        Assert.Equal("M1", music.Audio.clip.name);
+        NoExceptions();
+    }
+
+    // Job 6: the music manager plays the lone clip its source holds; a new scene's manager that overrides the music plays its list at once.
+    [Fact]
+    public void MusicManagerPlaysItsClipAndANewScenesList()
+    {
+        var music = Off("Music").AddComponent<StaticSoundManager>();
+        music.GetComponent<AudioSource>().clip = Clip("Solo");
+        music.gameObject.SetActive(true);
         UnityHost.Frame();
-        Assert.Equal("M2", music.Audio.clip.name);
+        Assert.True(music.Audio.isPlaying && music.Audio.clip.name == "Solo");
+        var next = Off("NextMusic").AddComponent<StaticSoundManager>();
+        next.overrideLoop = true;
+        next.musicLoop = new[] { Clip("N1") };
+        next.gameObject.SetActive(true);
+        UnityHost.Frame();
+        Assert.True(StaticSoundManager.Instance == music && music.Audio.isPlaying && music.Audio.clip.name == "N1");
         NoExceptions();
     }
 
     static CanvasGroup Group<T>(GameObject ui) where T : Component { return DrivingTests.Add<T>(typeof(T).Name, ui).GetComponent<CanvasGroup>(); }
 
-    // Job 6: faders, pop-ups and sliding panels reach their targets; the time-scale fader slows time and resets it; lit materials revert.
+    // Job 6: faders, pop-ups and sliding panels reach their targets; the time-scale fader slows time (at 30 frames a second) and resets it;
+    // lit materials revert.
     [Fact]
     public void FadersAndPanelsReachTheirTargets()
     {
@@ -275,8 +300,11 @@ public class TownTests : HostTest
         Assert.Equal(new Vector3(0f, 60f, 0f), panel.transform.localPosition);
         ui.GetComponent<DynamicMaterials>().enabled = shower.GetComponent<CanvasGroupShower>().enabled = false;
         Assert.True(shower.alpha == 0f && neon.GetColor("_EmissionColor") == Color.black);
+        UnityHost.FrameTime = 1f / 30f;
+        UnityHost.Frame();
         slowMotion.Fade(0.2f);
         for (int i = 0; i < 600 && Time.timeScale != 0.2f; i++) UnityHost.Frame();
+        UnityHost.FrameTime = 1f / 60f;
         Assert.Equal(0.2f, Time.timeScale);
         slowMotion.Reset();
         Assert.Equal(1f, Time.timeScale);
@@ -284,6 +312,32 @@ public class TownTests : HostTest
     }
 
     static Sprite Picture() { return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero); }
+
+    // Job 6: a TV with a single picture goes on to fade it in.
+    [Fact]
+    public void TVWithOnePictureFadesItIn()
+    {
+        var tv = Off("TV").AddComponent<TVImageChanger>();
+        tv.sprites = new[] { Picture() };
+        tv.stage = TVImageChanger.TVStage.FADE_OUT;
+        tv.gameObject.SetActive(true);
+        UnityHost.Frame();
+        Assert.Equal(TVImageChanger.TVStage.FADE_IN, tv.stage);
+        NoExceptions();
+    }
+
+    // Job 6: a canvas billboard on a turned car faces its look target.
+    [Fact]
+    public void CanvasBillboardFacesItsTarget()
+    {
+        var car = new GameObject("Car");
+        car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        var board = DrivingTests.Add<RectTransform>("Label", car).gameObject.AddComponent<CanvasBillboard>();
+        board.lookTransform = new GameObject("Eye").transform;
+        board.lookTransform.position = new Vector3(0f, 0f, 10f);
+        UnityHost.Frame();
+        Assert.InRange(Vector3.Angle(Vector3.forward, board.transform.forward), 0f, 0.1f);
+    }
 
     // Job 6: the TV screens fade in a new picture (never the one shown), hold it and fade out; the help glow rises and falls, goes dark
     // when off and starts from dark again; a lit sign swaps its material when switched; a broken lamp flickers twice, rests and flickers on.
