@@ -546,6 +546,9 @@ public class GameController3 : MonoBehaviour
 	{
 		if ((bool)AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
 		{
+			tempSalonCar = null;
+			tempRefuelValue = -1;
+			tempCost = -1;
 			StartCoroutine(CheckInternetConnection());
 		}
 	}

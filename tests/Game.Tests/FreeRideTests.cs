@@ -424,7 +424,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(false, true)]
         [InlineData(true, false)]
-        public void WithoutAVideoTheConnectionCheckOpensTheNoConnectionOrNoVideoDialog(bool online, bool refuelButton)
+        public void WithoutAVideoTheConnectionCheckOpensTheNoConnectionOrNoVideoDialogAndNoRewardIsLeftPending(bool online, bool refuelButton)
         {
             Ads();
             GameController3 gc = FuelLevel(10f);
@@ -447,6 +447,9 @@ namespace Game.Tests
             Assert.False(gui.freeCoinsDialog.activeSelf);
             Assert.Equal(0, gc.GetComponent<PlayerMoney>().Money);
             Assert.Equal(10f, gc.gasoline.gasoline, 0);
+            AdsStandIn.available = true;
+            gc.WatchVideoAndRefuel(25);
+            Assert.Equal(0, gc.GetComponent<PlayerMoney>().Money);
             NoExceptions();
         }
 
