@@ -84,6 +84,7 @@ namespace EVP
 
         protected void OnDisable()
         {
+            m_vehicle.onImpact -= DoImpactAudio;
             SetAudioEnabled(false);
             StopAudio(engine.idleSource);
         }

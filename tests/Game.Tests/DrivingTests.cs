@@ -219,7 +219,8 @@ public class DrivingTests : HostTest
         NoExceptions();
     }
 
-    // Job 3: engine pitch and volume follow the rpm and gear; stop and reverse lights follow the pedals; wind, skids and impacts sound.
+    // Job 3: engine pitch and volume follow the rpm and gear; stop and reverse lights follow the pedals; wind, skids and impacts sound
+    // (an impact once, and none while the car's sound is off).
     [Fact]
     public void EngineSoundsAndRearLightsFollowTheCar()
     {
@@ -260,6 +261,13 @@ public class DrivingTests : HostTest
         Assert.True(shot.isPlaying && shot.clip == audio.impacts.hardImpactAudioClip);
         UnityHost.Frames(330);
         Assert.Null(go.transform.Find("One shot audio"));
+        audio.enabled = false;
+        go.SendMessage("OnCollisionEnter", new Collision(new GameObject("Wall").AddComponent<BoxCollider>()));
+        Assert.Null(go.transform.Find("One shot audio"));
+        audio.enabled = true;
+        UnityHost.Frames(60);
+        go.SendMessage("OnCollisionEnter", new Collision(new GameObject("Wall").AddComponent<BoxCollider>()));
+        Assert.Single(go.GetComponentsInChildren<AudioSource>(), s => s.name == "One shot audio");
         NoExceptions();
     }
 
