@@ -22,6 +22,14 @@ public class InteractiveObjectsActivator : MonoBehaviour
         cam = GetComponent<Camera>();
     }
 
+    private void OnDisable()
+    {
+        if (GestureDetector.Instance)
+        {
+            GestureDetector.Instance.onMouseEvent -= OG_GestureDetector_Instance_onMouseEvent;
+        }
+    }
+
     private void OG_GestureDetector_Instance_onMouseEvent(GestureDetector.MouseEvent e, Vector2 arg)
     {
         switch (e)

@@ -161,7 +161,8 @@ public class TownTests : HostTest
         NoExceptions();
     }
 
-    // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open and the next closes it;
+    // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open, once even after the
+    // camera's activator was switched off and on, and the next closes it;
     // a locked car hides its doors from taps.
     [Fact]
     public void DoorsOpenAndCloseOnInteraction()
@@ -169,8 +170,10 @@ public class TownTests : HostTest
         new GameObject("UI", typeof(OG.GestureDetector));
         var cam = Off("Camera");
         cam.transform.position = new Vector3(0f, 1f, -1.5f);
-        cam.AddComponent<InteractiveObjectsActivator>();
+        var activator = cam.AddComponent<InteractiveObjectsActivator>();
         cam.SetActive(true);
+        activator.enabled = false;
+        activator.enabled = true;
         var car = Off("Car");
         var door = Off("Door", car);
         door.transform.localPosition = new Vector3(0f, 1f, 0f);
@@ -182,13 +185,15 @@ public class TownTests : HostTest
         var handle = door.AddComponent<InteractiveObject>();
         handle.interaction = new InteractiveObject.Interaction();
         handle.interaction.AddListener(hinge.Interact);
+        int taps = 0;
+        handle.interaction.AddListener(() => taps++);
         var locker = car.AddComponent<DoorLocker>();
         locker.interactiveObjects = new[] { door };
         car.SetActive(true);
         var centre = new Vector3(Screen.width / 2f, Screen.height / 2f);
         DrivingTests.Drag(centre, centre);
         UnityHost.Frames(60);
-        Assert.True(Mathf.Round(door.transform.localEulerAngles.y) == 90f && !hinge.IsInDefaultPosition);
+        Assert.True(Mathf.Round(door.transform.localEulerAngles.y) == 90f && !hinge.IsInDefaultPosition && taps == 1);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(centre.x, 100f) });
         UnityHost.Frames(2);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = centre });
