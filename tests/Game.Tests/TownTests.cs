@@ -162,8 +162,8 @@ public class TownTests : HostTest
     }
 
     // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open, once even after the
-    // camera's activator was switched off and on, and the next closes it;
-    // a locked car hides its doors from taps.
+    // camera's activator was switched off and on, and the next closes it; a touch is taken once, however many physics steps
+    // its frame runs; a locked car hides its doors from taps.
     [Fact]
     public void DoorsOpenAndCloseOnInteraction()
     {
@@ -207,6 +207,11 @@ public class TownTests : HostTest
         locker.enabled = true;
         UnityHost.Frames(60);
         Assert.Equal(0f, Mathf.Round(door.transform.localEulerAngles.y));
+        taps = 0;
+        Time.fixedDeltaTime = 0.005f;
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = centre });
+        UnityHost.Frame();
+        Assert.Equal(1, taps);
         NoExceptions();
     }
 
