@@ -8,7 +8,7 @@ public class InteractiveTransformHolder : MonoBehaviour
 
     public Vector3 rotation = Vector3.zero;
 
-    private void OnStart()
+    private void Start()
     {
         if (parentTransform)
         {

@@ -163,7 +163,7 @@ public class TownTests : HostTest
 
     // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open, once even after the
     // camera's activator was switched off and on, and the next closes it; a touch is taken once, however many physics steps
-    // its frame runs; a locked car hides its doors from taps.
+    // its frame runs; a locked car hides its doors from taps; a transform holder takes its parent transform's target.
     [Fact]
     public void DoorsOpenAndCloseOnInteraction()
     {
@@ -187,6 +187,8 @@ public class TownTests : HostTest
         handle.interaction.AddListener(hinge.Interact);
         int taps = 0;
         handle.interaction.AddListener(() => taps++);
+        var holder = Off("Holder", car).AddComponent<InteractiveTransformHolder>();
+        holder.parentTransform = hinge;
         var locker = car.AddComponent<DoorLocker>();
         locker.interactiveObjects = new[] { door };
         car.SetActive(true);
@@ -194,6 +196,7 @@ public class TownTests : HostTest
         DrivingTests.Drag(centre, centre);
         UnityHost.Frames(60);
         Assert.True(Mathf.Round(door.transform.localEulerAngles.y) == 90f && !hinge.IsInDefaultPosition && taps == 1);
+        Assert.Equal(hinge.targetRotation, holder.rotation);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(centre.x, 100f) });
         UnityHost.Frames(2);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = centre });
