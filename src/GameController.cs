@@ -279,17 +279,21 @@ public class GameController : MonoBehaviour
 
     public void OnRestartButtonClick()
     {
+        AudioListener.pause = false;
         SceneLoader.LoadScene(selfScene);
     }
 
     public void OnGarageButtonClick()
     {
         Time.timeScale = 1f;
+        AudioListener.pause = false;
         SceneLoader.LoadScene(OGScene.MENU);
     }
 
     public void OnExitButtonClick()
     {
+        Time.timeScale = 1f;
+        AudioListener.pause = false;
         SceneLoader.LoadScene(parentScene);
     }
 

@@ -309,9 +309,11 @@ namespace Game.Tests
 
             foreach (var (press, scene) in new (Action, int)[] { (aiRace.OnRestartButtonClick, 5), (() => aiRace.OnExitButtonClick(), 4), (() => aiRace.OnGarageButtonClick(), 1) })
             {
+                if (aiRace) aiRace.Pause();
                 press();
                 UnityHost.Frames(3);
                 Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+                Assert.True(Time.timeScale == 1f && !AudioListener.pause);
                 Assert.Equal(scene == 5 ? 3 : 0, Object.FindObjectsOfType<CarDataHolder>().Length);
             }
             NoExceptions();
