@@ -136,7 +136,7 @@ public class GasStation : MonoBehaviour
 
         if (onRefuel != null)
         {
-            onRefuel(this, gasoline.gasoline, 1f);
+            onRefuel(this, gasoline.gasoline, 100f);
         }
 
         onGasolineBought.Invoke();
