@@ -161,6 +161,7 @@ public class VehicleMobileInput : MonoBehaviour
             {
                 Vector3 eulerRotation = mainCamera.transform.rotation.eulerAngles;
                 eulerRotation.z = -value * maxCameraRotation;
+                mainCamera.transform.rotation = Quaternion.Euler(eulerRotation);
             }
 
             return value;
