@@ -135,6 +135,7 @@ public class TupleMissionController : MonoBehaviour
             {
                 // A hit reported by any convoy car's detector can fail the mission, but
                 // OnCortegeCarCollided ignores it unless a mission is running.
+                carCollisionDetector.onCollide -= OnCortegeCarCollided;
                 carCollisionDetector.onCollide += OnCortegeCarCollided;
             }
         }
