@@ -40,7 +40,8 @@ public class DailyBonus : MonoBehaviour {
 
 	void BonusReached() {
 
-		ExtendedPrefs.SetLong(PREFS_TAG, DateTime.Now.Ticks);
+		lastBonusReached = DateTime.Now.Ticks;
+		ExtendedPrefs.SetLong(PREFS_TAG, lastBonusReached);
 
 		this.onBonusReached.Invoke();
 	}
