@@ -40,6 +40,10 @@ public class TrafficCollision : MonoBehaviour
         if (Utilities.IsMaskContainsLayer(collisionMask, c.gameObject.layer))  //Check if the triger is your car taht has physics
         {
             isCollided = false;
+            if (goFurther != null)
+            {
+                StopCoroutine(goFurther);
+            }
             goFurther = StartCoroutine(GoFurther());
         }
     }
