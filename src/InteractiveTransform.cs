@@ -38,6 +38,11 @@ public class InteractiveTransform : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        inProgress = false;
+    }
+
     public void Interact()
     {
         if (inProgress) return;
