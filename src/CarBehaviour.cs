@@ -61,6 +61,10 @@ public class CarBehaviour : MonoBehaviour {
             steeringWheelIndicator.SetActive(false);
     }
 
+    void OnDestroy() {
+        ToggleHands.OnHandsVisibilityChanged -= ToggleHands_OnHandsVisibilityChanged;
+    }
+
     void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour car) {
         Debug.Log(car.gameObject.name + ": Behaviour event : " + e.ToString());
         switch (e) {
