@@ -727,6 +727,7 @@ public class GameController3 : MonoBehaviour
 		{
 			guiCtrl.noVideoDialog.SetActive(true);
 		}
+		www.Dispose();
 	}
 
 	public void RefuelCar()

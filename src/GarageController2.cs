@@ -368,6 +368,8 @@ public class GarageController2 : MonoBehaviour
         {
             dialogNoVideo.SetActive(true);
         }
+
+        www.Dispose();
     }
 
     private IEnumerator UpdateTimers()

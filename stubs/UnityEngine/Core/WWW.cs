@@ -32,5 +32,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !finished; } }
+        public void Dispose() { }
     }
 }
