@@ -546,6 +546,9 @@ public class GameController3 : MonoBehaviour
 	{
 		if ((bool)AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
 		{
+			tempSalonCar = null;
+			tempRefuelValue = -1;
+			tempCost = -1;
 			StartCoroutine(CheckInternetConnection());
 		}
 	}
@@ -724,6 +727,7 @@ public class GameController3 : MonoBehaviour
 		{
 			guiCtrl.noVideoDialog.SetActive(true);
 		}
+		www.Dispose();
 	}
 
 	public void RefuelCar()

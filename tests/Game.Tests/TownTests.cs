@@ -161,16 +161,19 @@ public class TownTests : HostTest
         NoExceptions();
     }
 
-    // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open and the next closes it;
-    // a locked car hides its doors from taps.
+    // Job 6: a tap on a door (a click through the gesture detector, or a touch ending high enough) swings it open, once even after the
+    // camera's activator was switched off and on, and the next closes it; a touch is taken once, however many physics steps
+    // its frame runs; a locked car hides its doors from taps; a transform holder takes its parent transform's target.
     [Fact]
     public void DoorsOpenAndCloseOnInteraction()
     {
         new GameObject("UI", typeof(OG.GestureDetector));
         var cam = Off("Camera");
         cam.transform.position = new Vector3(0f, 1f, -1.5f);
-        cam.AddComponent<InteractiveObjectsActivator>();
+        var activator = cam.AddComponent<InteractiveObjectsActivator>();
         cam.SetActive(true);
+        activator.enabled = false;
+        activator.enabled = true;
         var car = Off("Car");
         var door = Off("Door", car);
         door.transform.localPosition = new Vector3(0f, 1f, 0f);
@@ -182,13 +185,18 @@ public class TownTests : HostTest
         var handle = door.AddComponent<InteractiveObject>();
         handle.interaction = new InteractiveObject.Interaction();
         handle.interaction.AddListener(hinge.Interact);
+        int taps = 0;
+        handle.interaction.AddListener(() => taps++);
+        var holder = Off("Holder", car).AddComponent<InteractiveTransformHolder>();
+        holder.parentTransform = hinge;
         var locker = car.AddComponent<DoorLocker>();
         locker.interactiveObjects = new[] { door };
         car.SetActive(true);
         var centre = new Vector3(Screen.width / 2f, Screen.height / 2f);
         DrivingTests.Drag(centre, centre);
         UnityHost.Frames(60);
-        Assert.True(Mathf.Round(door.transform.localEulerAngles.y) == 90f && !hinge.IsInDefaultPosition);
+        Assert.True(Mathf.Round(door.transform.localEulerAngles.y) == 90f && !hinge.IsInDefaultPosition && taps == 1);
+        Assert.Equal(hinge.targetRotation, holder.rotation);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(centre.x, 100f) });
         UnityHost.Frames(2);
         Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = centre });
@@ -202,6 +210,11 @@ public class TownTests : HostTest
         locker.enabled = true;
         UnityHost.Frames(60);
         Assert.Equal(0f, Mathf.Round(door.transform.localEulerAngles.y));
+        taps = 0;
+        Time.fixedDeltaTime = 0.005f;
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = centre });
+        UnityHost.Frame();
+        Assert.Equal(1, taps);
         NoExceptions();
     }
 
