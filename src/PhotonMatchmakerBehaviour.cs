@@ -37,11 +37,11 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 	/// <summary>
 	/// Joins a free-ride room sized for FREE_RIDE_PLAYERS_COUNT players, 20 by default.
 	/// </summary>
-	protected virtual void JoinFreeRide(string mapId = "map_undefined"){
+	protected virtual void JoinFreeRide(string mapId = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED){
 		JoinRace (RoomType.FREE_RIDE, mapId, PhotonMatchmaker.FREE_RIDE_PLAYERS_COUNT);
 	}
 
-	protected virtual void JoinRace(RoomType type, string mapId = "map_undefined", byte maxPlayers = 0){
+	protected virtual void JoinRace(RoomType type, string mapId = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED, byte maxPlayers = PhotonMatchmaker.MAX_PLAYERS_NO_LIMIT){
 		Debug.Log ("Joining race " + type + " map " + mapId);
 		tempRoomType = type;
 		tempRoomMap = mapId;
@@ -58,7 +58,7 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 		}
 	}
 
-	protected virtual void CreateRace(RoomType type, string mapId = "map_undefined", byte maxPlayers = 0){
+	protected virtual void CreateRace(RoomType type, string mapId = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED, byte maxPlayers = PhotonMatchmaker.MAX_PLAYERS_NO_LIMIT){
 		Debug.Log ("Creating race " + type + " map " + mapId);
 		tempRoomType = type;
 		tempRoomMap = mapId;
@@ -70,7 +70,7 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 	public override void OnJoinedRoom(){
 		Debug.Log ("Room joined");
 		tempRoomType = RoomType.UNDEFINED;
-		tempRoomMap = "map_undefined";
+		tempRoomMap = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED;
 		tempMaxPlayers = 0;
 		OnMatchmakerEvent (MatchmakerEventType.ROOM_JOINED);
 	}
@@ -94,7 +94,7 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 		}else{
 			Debug.Log ("Failed to join room. Empty temp state! Exit matchmaker.");
 			tempRoomType = RoomType.UNDEFINED;
-			tempRoomMap = "map_undefined";
+			tempRoomMap = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED;
 			tempMaxPlayers = 0;
 			OnMatchmakerEvent (MatchmakerEventType.FAIL_TO_JOIN_ROOM);
 		}
@@ -128,7 +128,7 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour {
 		// Cleared after CreateRace has read the values, so a later reconnect does not replay this
 		// request.
 		tempRoomType = RoomType.UNDEFINED;
-		tempRoomMap = "map_undefined";
+		tempRoomMap = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED;
 		tempMaxPlayers = 0;
 	}
 

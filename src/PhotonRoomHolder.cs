@@ -32,7 +32,7 @@ public class PhotonRoomHolder  {
 
 	public string Map{
 		get {
-			return PhotonRoom.customProperties.ContainsKey(PhotonMatchmaker.ROOM_MAP_PROPERTY) ? (string)PhotonRoom.customProperties [PhotonMatchmaker.ROOM_MAP_PROPERTY] : "map_undefined";
+			return PhotonRoom.customProperties.ContainsKey(PhotonMatchmaker.ROOM_MAP_PROPERTY) ? (string)PhotonRoom.customProperties [PhotonMatchmaker.ROOM_MAP_PROPERTY] : PhotonMatchmaker.MAP_PROPERTY_UNDEFINED;
 		}
 		set {
 			map = value;
