@@ -7,7 +7,7 @@ public class Checkpoint : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-        if (other.gameObject.tag == "Player")
+        if (other.gameObject.tag == Constants.PLAYER_TAG)
         {
             isTriggered = true;
             gameObject.SetActive(false);

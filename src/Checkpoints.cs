@@ -11,7 +11,7 @@ public class Checkpoints : MonoBehaviour
 
 	void Start()
 	{
-		main = GameObject.FindGameObjectWithTag("MAIN");
+		main = GameObject.FindGameObjectWithTag(Constants.MAIN_TAG);
 		checkpoints[0].gameObject.SetActive(true);
 
 	}

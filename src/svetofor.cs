@@ -11,7 +11,7 @@ public class svetofor : MonoBehaviour
 
     void OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.tag == "Player" && !triggered)
+        if (other.gameObject.tag == Constants.PLAYER_TAG && !triggered)
         {
             triggered = true;
             this.gameObject.AddComponent<Rigidbody>();
