@@ -14,8 +14,8 @@ public class SelectLevelController : MonoBehaviour
     void Start()
     {
         SceneTransaction sceneData = SceneTransaction.Instance;
-        GameType gameType1 = sceneData.Get<GameType>("game_type", GameType.FREE_RIDE);
-        switch (gameType1)
+        GameType gameType = sceneData.Get<GameType>(SceneTransaction.GAME_TYPE_TAG, GameType.FREE_RIDE);
+        switch (gameType)
         {
             case GameType.FREE_RIDE:
             case GameType.MULTIPLAYER_FREE_RIDE:
