@@ -47,11 +47,11 @@ public class EVPSmartAICarController : SAICSmartAICar
 
 	protected override void Navigation()
 	{
-		var t = totalWaypointPassed;
+		var waypointsPassedBefore = totalWaypointPassed;
 
 		base.Navigation();
 
-		if (t != totalWaypointPassed)
+		if (waypointsPassedBefore != totalWaypointPassed)
 		{
 			lastWaypointPassTime = Time.realtimeSinceStartup;
 			var prevWpIndex = currentWaypoint == 0
