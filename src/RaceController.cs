@@ -222,27 +222,27 @@ public class RaceController : PhotonMatchmakerBehaviour {
                 controller.Randomize();
             }
 
-            Transform   trans = spawnPoints.GetChild(i);
-            instanceTransform.position = trans.position;
-            instanceTransform.rotation = trans.rotation;
+            Transform   spawnPoint = spawnPoints.GetChild(i);
+            instanceTransform.position = spawnPoint.position;
+            instanceTransform.rotation = spawnPoint.rotation;
         }
         playerRacer         = players[0];
     }
 
-    private void InitializePlayerHolder(ref PlayerHolder h, GameObject car, bool isRealPlayer)
+    private void InitializePlayerHolder(ref PlayerHolder racer, GameObject car, bool isRealPlayer)
     {
-        h.aiController          = car.GetComponent<EVPSmartAICarController>();
-        h.behaviour             = car.GetComponent<CarBehaviour >();
+        racer.aiController          = car.GetComponent<EVPSmartAICarController>();
+        racer.behaviour             = car.GetComponent<CarBehaviour >();
 
-        h.aiController.accelerationMod = accelerationMod;
-        h.aiController.brakeMod = brakeMod;
-        h.aiController.waypointsContainer = waypoints;
-        h.aiController.controlledByUser = isRealPlayer;
-        h.aiController.nextWaypointPassRadius = isRealPlayer ? waypointPassRangePlayer : waypointPassRangeOpponent;
-        h.aiController.Reset();
-        h.aiController.controller.Reset();
-        h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        racer.aiController.accelerationMod = accelerationMod;
+        racer.aiController.brakeMod = brakeMod;
+        racer.aiController.waypointsContainer = waypoints;
+        racer.aiController.controlledByUser = isRealPlayer;
+        racer.aiController.nextWaypointPassRadius = isRealPlayer ? waypointPassRangePlayer : waypointPassRangeOpponent;
+        racer.aiController.Reset();
+        racer.aiController.controller.Reset();
+        racer.behaviour.musicPlayer.gameObject.SetActive(false);
+        racer.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
 	private GameObject InstantiateOpponent(GameObject [] cars)
