@@ -316,20 +316,20 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.startButton.SetActive(true);
     }
 
-    private void InitializePlayerHolder(ref PlayerHolder h, GameObject car, bool isRealPlayer)
+    private void InitializePlayerHolder(ref PlayerHolder racer, GameObject car, bool isRealPlayer)
     {
-        h.aiController = car.GetComponent<EVPSmartAICarController>();
-        h.behaviour = car.GetComponent<CarBehaviour>();
-        h.aiController.accelerationMod = accelerationMod;
-        h.aiController.brakeMod = brakeMod;
-        h.aiController.waypointsContainer = waypoints;
-        h.aiController.controlledByUser = isRealPlayer;
-        h.aiController.nextWaypointPassRadius = isRealPlayer ? waypointPassRangePlayer : waypointPassRangeOpponent;
-        h.aiController.Reset();
-        h.aiController.controller.Reset();
+        racer.aiController = car.GetComponent<EVPSmartAICarController>();
+        racer.behaviour = car.GetComponent<CarBehaviour>();
+        racer.aiController.accelerationMod = accelerationMod;
+        racer.aiController.brakeMod = brakeMod;
+        racer.aiController.waypointsContainer = waypoints;
+        racer.aiController.controlledByUser = isRealPlayer;
+        racer.aiController.nextWaypointPassRadius = isRealPlayer ? waypointPassRangePlayer : waypointPassRangeOpponent;
+        racer.aiController.Reset();
+        racer.aiController.controller.Reset();
 
-        h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        racer.behaviour.musicPlayer.gameObject.SetActive(false);
+        racer.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void FixedUpdate()
@@ -652,8 +652,8 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
                 Transform playerTransform = null;
                 for (int i = 0; i < gameController.interactiveCars.Length; i++)
                 {
-                    var holder = gameController.interactiveCars[i].GetComponent<CarDataHolder>();
-                    if (holder.ID == carID)
+                    var carData = gameController.interactiveCars[i].GetComponent<CarDataHolder>();
+                    if (carData.ID == carID)
                     {
                         playerTransform = gameController.interactiveCars[i].transform;
                         break;
@@ -724,14 +724,14 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
         }
     }
 
-    private void InitializePlayer(ref PlayerHolder h, GameObject car, PhotonPlayer player)
+    private void InitializePlayer(ref PlayerHolder racer, GameObject car, PhotonPlayer player)
     {
-        InitializePlayerHolder(ref h, car, true);
+        InitializePlayerHolder(ref racer, car, true);
 
-        h.connected = true;
+        racer.connected = true;
 
-        h.player = PhotonPlayerHolder.With(player);
-        h.name = h.player.Nickname;
+        racer.player = PhotonPlayerHolder.With(player);
+        racer.name = racer.player.Nickname;
     }
 
     public void ExitRace(bool reset)

@@ -174,16 +174,16 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
     {
         playerRacer.aiController.controller.Reset();
 
-        var transform = playerRacer.aiController.transform;
-        var section = transform;
+        var carTransform = playerRacer.aiController.transform;
+        var section = carTransform;
 
         if (sectionIndex >= 0 && sectionIndex < respawnSections.childCount)
         {
             section = respawnSections.GetChild(sectionIndex);
         }
 
-        transform.position = section.position;
-        transform.rotation = section.rotation;
+        carTransform.position = section.position;
+        carTransform.rotation = section.rotation;
     }
 
     public void OnCarEnter()
@@ -239,16 +239,16 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         holder.startButton.SetActive(true);
     }
 
-    private void InitializePlayerHolder(ref PlayerHolder h, GameObject car, bool isRealPlayer)
+    private void InitializePlayerHolder(ref PlayerHolder racer, GameObject car, bool isRealPlayer)
     {
-        h.aiController = car.GetComponent<EVPSmartAICarController>();
-        h.behaviour = car.GetComponent<CarBehaviour>();
+        racer.aiController = car.GetComponent<EVPSmartAICarController>();
+        racer.behaviour = car.GetComponent<CarBehaviour>();
 
-        h.aiController.Reset();
-        h.aiController.controller.Reset();
+        racer.aiController.Reset();
+        racer.aiController.controller.Reset();
 
-        h.behaviour.musicPlayer.gameObject.SetActive(false);
-        h.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
+        racer.behaviour.musicPlayer.gameObject.SetActive(false);
+        racer.behaviour.FrontLight(timeCycle && timeCycle.currentState == DayTimeCycle.DayState.NIGHT);
     }
 
     private void Start()
@@ -399,17 +399,17 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
             case GameState.READY:
                 this.multiplayerEvents.onRoomReady.Invoke();
                 
-                var ID = gameController.GetPlayerCar().GetComponent<CarDataHolder>().ID;
-                var sp = spawnPoints.GetChild(this.spawnPosition);
+                var carIndex = gameController.GetPlayerCar().GetComponent<CarDataHolder>().ID;
+                var spawnPoint = spawnPoints.GetChild(this.spawnPosition);
 
-                var pc = PhotonNetwork.Instantiate("Cars/" + Cars.GetAll()[ID].name, sp.position, sp.rotation, 0);
-                this.gameController.SetPlayerCar(pc, true);
+                var newCar = PhotonNetwork.Instantiate("Cars/" + Cars.GetAll()[carIndex].name, spawnPoint.position, spawnPoint.rotation, 0);
+                this.gameController.SetPlayerCar(newCar, true);
 
                 this.playerCar = this.gameController.GetPlayerCar();
                 this.finishCamera.target = this.cameraController.target;
 
                 var player = new PlayerHolder();
-                this.InitializePlayer(ref player, pc, PhotonNetwork.player);
+                this.InitializePlayer(ref player, newCar, PhotonNetwork.player);
                 this.players.Add(player);
                 this.playerRacer = player;
                 this.mobileInput = this.playerCar.GetComponent<VehicleStandardInput>();
@@ -521,27 +521,27 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
 
-                int tempCarID = PlayerInfo.CurrentCarID;
-                Transform tempPl = null;
+                int carID = PlayerInfo.CurrentCarID;
+                Transform playerTransform = null;
 
                 for (int i = 0; i < gameController.interactiveCars.Length; i++)
                 {
-                    var c = gameController.interactiveCars[i].GetComponent<CarDataHolder>();
-                    if (c.ID == tempCarID)
+                    var carData = gameController.interactiveCars[i].GetComponent<CarDataHolder>();
+                    if (carData.ID == carID)
                     {
-                        tempPl = gameController.interactiveCars[i].transform;
+                        playerTransform = gameController.interactiveCars[i].transform;
                         break;
                     }
                 }
 
-                if (tempPl && playerCar)
+                if (playerTransform && playerCar)
                 {
-                    tempPl.position = playerCar.position;
-                    tempPl.rotation = playerCar.rotation;
+                    playerTransform.position = playerCar.position;
+                    playerTransform.rotation = playerCar.rotation;
                     Destroy(playerCar.gameObject);
                 }
 
-                this.gameController.SetPlayerCar(tempPl.gameObject, false);
+                this.gameController.SetPlayerCar(playerTransform.gameObject, false);
                 this.players.Clear();
 
                 if (arg is GameState)
@@ -572,7 +572,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
     {
         if (!info.sender.isLocal)
         {
-            var problem = false;
+            var playerExists = false;
 
             foreach (var p in this.players)
             {
@@ -580,12 +580,12 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 {
                     if (p.player.Player.ID == info.sender.ID)
                     {
-                        problem = true;
+                        playerExists = true;
                     }
                 }
             }
 
-            if (!problem)
+            if (!playerExists)
             {
                 var player = new PlayerHolder();
                 this.InitializePlayer(ref player, gameObject, info.sender);
@@ -594,12 +594,12 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
         }
     }
 
-    private void InitializePlayer(ref PlayerHolder h, GameObject car, PhotonPlayer player)
+    private void InitializePlayer(ref PlayerHolder racer, GameObject car, PhotonPlayer player)
     {
-        this.InitializePlayerHolder(ref h, car, true);
-        h.connected = true;
-        h.player = PhotonPlayerHolder.With(player);
-        h.name = h.player.Nickname;
+        this.InitializePlayerHolder(ref racer, car, true);
+        racer.connected = true;
+        racer.player = PhotonPlayerHolder.With(player);
+        racer.name = racer.player.Nickname;
     }
 
     public void ExitRace(bool reset)
@@ -622,11 +622,11 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
         PlayerInfo.Nickname = this.raceUI.nicknameField.text;
 
-        var holder = PhotonPlayerHolder.With(PhotonNetwork.player);
-        holder.Nickname = PlayerInfo.Nickname;
-        holder.Car = PlayerInfo.CurrentCarID;
-        holder.TuningState = gameController.GetPlayerCar().GetComponent<CarTuningController>().SerrializeTuningState();
-        holder.Save();
+        var playerHolder = PhotonPlayerHolder.With(PhotonNetwork.player);
+        playerHolder.Nickname = PlayerInfo.Nickname;
+        playerHolder.Car = PlayerInfo.CurrentCarID;
+        playerHolder.TuningState = gameController.GetPlayerCar().GetComponent<CarTuningController>().SerrializeTuningState();
+        playerHolder.Save();
 
         Connect(Build.MultiplayerVersion);
 
