@@ -432,9 +432,7 @@ public class RaceControllerMultiplayer : PhotonMatchmakerBehaviour
                     {
                         if (players[i].player.Player.ID == player.ID)
                         {
-                            var h = players[i];
-                            h.connected = false;
-                            players[i] = h;
+                            players[i].connected = false;
                         }
                     }
                 }

@@ -332,9 +332,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                     {
                         if (this.players[i].player.Player.ID == player.ID)
                         {
-                            var holder = this.players[i];
-                            holder.connected = false;
-                            this.players[i] = holder;
+                            this.players[i].connected = false;
                         }
                     }
                 }
