@@ -294,7 +294,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
     private bool IsRacerFinished(EVPSmartAICarController racer)
     {
-        return ((this.info.laps > 0 && racer.lap >= this.info.laps) || (this.info.laps == 0 && racer.lap > this.info.laps));
+        return (this.info.laps > 0 && racer.lap >= this.info.laps) || (this.info.laps == 0 && racer.lap > this.info.laps);
     }
     protected override void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
     {
@@ -459,7 +459,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
                 MultiplayerSpawnController.onPlayerInstantiated -= MultiplayerSpawnController_onPlayerInstantiated;
 
-			    AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_START, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("name", info.raceName), new KeyValuePair<string, string>("win", playerPosition == 0 ? "yes" : "no") });
+			    AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_START, new KeyValuePair<string, string>("name", info.raceName), new KeyValuePair<string, string>("win", playerPosition == 0 ? "yes" : "no"));
 
                 break;
             case GameState.STARTED:
@@ -495,7 +495,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
                 this.money.AddMoney(this.reward);
                 StopCoroutine(this.updateLeaderboardCoroutine);
 
-			    AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_FINISH, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("name", info.raceName), new KeyValuePair<string, string>("win", playerPosition == 0 ? "yes" : "no") });
+			    AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_FINISH, new KeyValuePair<string, string>("name", info.raceName), new KeyValuePair<string, string>("win", playerPosition == 0 ? "yes" : "no"));
 
                 break;
             case GameState.NONE:
@@ -628,7 +628,7 @@ public class TimeTrialControllerMultiplayer : PhotonMatchmakerBehaviour
 
         Connect(Build.MultiplayerVersion);
 
-		AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_ENTER, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>("name", info.raceName) });
+		AnalyticsEventTracker.Track(FlurryEvent.MULTIPLAYER_RACE_ENTER, new KeyValuePair<string, string>("name", info.raceName));
     }
     private IEnumerator StartCountDownDelayed()
     {
