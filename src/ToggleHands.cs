@@ -17,13 +17,13 @@ public class ToggleHands : MonoBehaviour
 
     private void Start()
     {
-        bool isShadowsDiabled = ExtendedPrefs.GetBool("HandsVisible", true);
-        toggle.isOn = isShadowsDiabled;
+        bool isHandsVisible = ExtendedPrefs.GetBool(Constants.HANDS_PREF, true);
+        toggle.isOn = isHandsVisible;
     }
 
     public void OnTggleStateChanged(bool value)
     {
-        ExtendedPrefs.SetBool("HandsVisible", value);
+        ExtendedPrefs.SetBool(Constants.HANDS_PREF, value);
 
         if (OnHandsVisibilityChanged != null)
         {
@@ -33,6 +33,6 @@ public class ToggleHands : MonoBehaviour
 
     public static bool IsHandsVisible()
     {
-        return ExtendedPrefs.GetBool("HandsVisible", true);
+        return ExtendedPrefs.GetBool(Constants.HANDS_PREF, true);
     }
 }

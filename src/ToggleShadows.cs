@@ -22,12 +22,12 @@ public class ToggleShadows : MonoBehaviour
             light.shadows = value ? LightShadows.Soft : LightShadows.None;
         }
 
-        ExtendedPrefs.SetBool("Shadows", value);
+        ExtendedPrefs.SetBool(Constants.SHADOWS_PREF, value);
     }
 
     private void Start()
     {
-        bool isShadowsEnabled = ExtendedPrefs.GetBool("Shadows", true);
+        bool isShadowsEnabled = ExtendedPrefs.GetBool(Constants.SHADOWS_PREF, true);
         toggle.isOn = isShadowsEnabled;
 
         Light[] lights = FindObjectsOfType<Light>();
