@@ -16,7 +16,7 @@ public class Tachometr : MonoBehaviour
     {
         image = GetComponent<SpriteRenderer>();
 
-        car = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GameController3>().GetPlayerCar();
+        car = GameObject.FindGameObjectWithTag(Constants.MAIN_TAG).GetComponent<GameController3>().GetPlayerCar();
     }
 
     void Update()
