@@ -30,7 +30,7 @@ namespace OG
                 storage.sceneIndex = buildSceneIndex;
                 storage.loadScene = true;
 
-                SceneManager.LoadSceneAsync(3);
+                SceneManager.LoadSceneAsync((int)OGScene.PRELOADER);
             }
         }
 
