@@ -60,7 +60,7 @@ public class MouseOrbitImproved : MonoBehaviour {
 
 			// With the default xSpeed, auto-spin adds 175 * 0.002 = 0.35 degrees of yaw per frame.
 			if(isManualRotate == false)
-				x += (float)xSpeed * 0.002f;
+				x += xSpeed * 0.002f;
 			else{
 				// ManualRotate sets startTime to the level time, and it then climbs by frame time,
 				// so manual mode ends about delay (5) seconds after the last touch.
