@@ -43,11 +43,9 @@ namespace OG.Locale
 
 		public static XmlDocument LoadFile(TextAsset asset)
 		{
-			TextAsset a = asset;
-
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
-			doc.LoadXml(a.text);
+			doc.LoadXml(asset.text);
 
 			Resources.UnloadUnusedAssets();
 			return doc;
