@@ -51,7 +51,7 @@ namespace EVP
             base.OnDisable(self, target, targetOffset);
             // Finishes any running rotation tween so the camera stops turning once the mode is
             // off.
-            ShortcutExtensions.DOComplete(self, false);
+            self.DOComplete(false);
         }
 
         public override void OnEnable(Transform self, Transform target, Vector3 targetOffset)
