@@ -19,9 +19,9 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IDragHandler, I
 
     public void OnDrag(PointerEventData data)
     {
-        float a = PointerAngle(data.position);
-        angle = Mathf.Clamp(angle + Mathf.DeltaAngle(pointerAngle, a), -maxAngle, maxAngle);
-        pointerAngle = a;
+        float newPointerAngle = PointerAngle(data.position);
+        angle = Mathf.Clamp(angle + Mathf.DeltaAngle(pointerAngle, newPointerAngle), -maxAngle, maxAngle);
+        pointerAngle = newPointerAngle;
     }
 
     public void OnPointerUp(PointerEventData data)
@@ -41,8 +41,8 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     // Clockwise from up, in degrees.
     float PointerAngle(Vector2 position)
     {
-        Vector2 d = position - (Vector2)transform.position;
-        return Mathf.Atan2(d.x, d.y) * Mathf.Rad2Deg;
+        Vector2 fromCentre = position - (Vector2)transform.position;
+        return Mathf.Atan2(fromCentre.x, fromCentre.y) * Mathf.Rad2Deg;
     }
 
     public float GetInput()
