@@ -99,9 +99,9 @@ namespace OG
                 var prevMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
                 var currentMagnitude = (touchZero.position - touchOne.position).magnitude;
 
-                var diff1 = prevMagnitude - currentMagnitude;
+                var zoomDelta = prevMagnitude - currentMagnitude;
 
-                onZoom(diff1);
+                onZoom(zoomDelta);
             } else
             if (onMove != null)
             {
