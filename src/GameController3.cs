@@ -138,7 +138,7 @@ public class GameController3 : MonoBehaviour
 				}
 				SetCarControlsActive(true);
 			}
-			if ((bool)carGameObject.GetComponent<PhotonView>())
+			if (carGameObject.GetComponent<PhotonView>())
 			{
 				carGameObject.GetComponent<PhotonView>().enabled = false;
 				carGameObject.GetComponent<NetworkCar>().enabled = false;
@@ -149,16 +149,16 @@ public class GameController3 : MonoBehaviour
 		{
 			mission.SetPlayer(car);
 		}
-		if ((bool)dayTimeCycle)
+		if (dayTimeCycle)
 		{
 			dayTimeCycle.onDayStateChanged += DayTimeCycle_onDayStateChanged;
 		}
 		money = GetComponent<PlayerMoney>();
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.OnPlayerReward += OnPlayerWatchedVideo;
 		}
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.onFPSEvent += FpsPlayer_onFPSEvent;
 		}
@@ -173,7 +173,7 @@ public class GameController3 : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.OnPlayerReward -= OnPlayerWatchedVideo;
 		}
@@ -214,19 +214,19 @@ public class GameController3 : MonoBehaviour
 	{
 		VehicleStandardInput component = car.GetComponent<VehicleStandardInput>();
 		component.enabled = true;
-		component.continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		component.continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
 		AnalyticsEventTracker.Track(FlurryEvent.CONTROL_TYPE_SELECTED, new KeyValuePair<string, string>("name", inputManager.ControlType.ToString()));
 	}
 
 	public void SetPlayerCar(GameObject newCar, bool isMultiplayer = false)
 	{
-		pickupHolder = (car ? car.GetComponent<PickupHolder>() : null);
-		if ((bool)pickupHolder)
+		pickupHolder = car ? car.GetComponent<PickupHolder>() : null;
+		if (pickupHolder)
 		{
 			pickupHolder.onItemPickup -= OnItemPickedUp;
 			pickupHolder.onWeaponPickup -= OnWeaponPickedUp;
 		}
-		if ((bool)car)
+		if (car)
 		{
 			car.GetComponent<VehicleStandardInput>().enabled = false;
 			car.GetComponent<Gasoline>().enabled = false;
@@ -241,7 +241,7 @@ public class GameController3 : MonoBehaviour
 		carBehaviour = car.GetComponent<CarBehaviour>();
 		gasoline = car.GetComponent<Gasoline>();
 		gasoline.enabled = enableGasoline;
-		if ((bool)car.GetComponent<PhotonView>())
+		if (car.GetComponent<PhotonView>())
 		{
 			car.GetComponent<PhotonView>().enabled = isMultiplayer;
 			car.GetComponent<NetworkCar>().enabled = isMultiplayer;
@@ -250,20 +250,20 @@ public class GameController3 : MonoBehaviour
 		cameraController.SetViewConfig(car.GetComponent<VehicleViewConfig>());
 		navigator.selfTransform = car;
 		mapController.target = car;
-		if ((bool)inputManager)
+		if (inputManager)
 		{
 			inputManager.Apply();
 		}
 		carBehaviour.onBehaviourEvent -= CarBehaviour_onBehaviourEvent;
 		carBehaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
 		pickupHolder = car.GetComponent<PickupHolder>();
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
 			pickupHolder.onItemPickup += OnItemPickedUp;
 			pickupHolder.onWeaponPickup += OnWeaponPickedUp;
 		}
 		CarDataHolder component = car.GetComponent<CarDataHolder>();
-		if ((bool)component)
+		if (component)
 		{
 			PlayerInfo.CurrentCarID = component.ID;
 		}
@@ -271,11 +271,11 @@ public class GameController3 : MonoBehaviour
 
 	private void OnWeaponPickedUp(int id)
 	{
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.SelectWeapon(id);
 		}
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
 			for (int i = 0; i < pickupHolder.weapons.Length; i++)
 			{
@@ -290,11 +290,11 @@ public class GameController3 : MonoBehaviour
 
 	public void OnWeaponThrown()
 	{
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.OnWeaponThrown();
 		}
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
 			GameObject[] weapons = pickupHolder.weapons;
 			foreach (GameObject gameObject in weapons)
@@ -348,28 +348,28 @@ public class GameController3 : MonoBehaviour
 		switch (e)
 		{
 		case BehaviourEvent.DRIVER_DOOR:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.exitCarGUI.SetActive(true);
 				guiCtrl.controlsGUI.SetActive(false);
 			}
 			break;
 		case BehaviourEvent.DRIVER_DOOR_CLOSE:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.exitCarGUI.SetActive(false);
 				guiCtrl.controlsGUI.SetActive(true);
 			}
 			break;
 		case BehaviourEvent.CAN_ENTER:
-			if ((bool)guiCtrl && !playerInCar)
+			if (guiCtrl && !playerInCar)
 			{
 				guiCtrl.enterCarGUI.SetActive(true);
 				tempBehaviour = c;
 			}
 			break;
 		case BehaviourEvent.CANNOT_ENTER:
-			if ((bool)guiCtrl && !playerInCar)
+			if (guiCtrl && !playerInCar)
 			{
 				guiCtrl.enterCarGUI.SetActive(false);
 				tempBehaviour = null;
@@ -381,7 +381,7 @@ public class GameController3 : MonoBehaviour
 		case BehaviourEvent.RIGHT_BLINKER_OFF:
 		case BehaviourEvent.EMERGENCY:
 		case BehaviourEvent.EMERGENCY_OFF:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
 				guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
@@ -390,14 +390,14 @@ public class GameController3 : MonoBehaviour
 			break;
 		case BehaviourEvent.FRONT_LIGHT:
 		case BehaviourEvent.FRONT_LIGHT_OFF:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
 			}
 			break;
 		case BehaviourEvent.CAR_DOORS_LOCKED:
 		case BehaviourEvent.CAR_DOORS_UNLOCKED:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetLockButtonActive(carBehaviour.CarDoorsLocked);
 			}
@@ -423,7 +423,7 @@ public class GameController3 : MonoBehaviour
 		playerInCar = value;
 		SetFPSActive(!playerInCar);
 		SetCarControlsActive(playerInCar);
-		mapController.target = (value ? GetPlayerCar() : fpsPlayer.FPSmain.transform);
+		mapController.target = value ? GetPlayerCar() : fpsPlayer.FPSmain.transform;
 	}
 
 	private void SetFPSActive(bool value)
@@ -434,7 +434,7 @@ public class GameController3 : MonoBehaviour
 			SpawnPlacesHolder component = car.GetComponent<SpawnPlacesHolder>();
 			fpsPlayer.transform.position = component.playerFPSPlace.position;
 			Vector3 eulerAngles = component.playerFPSPlace.eulerAngles;
-			eulerAngles.x = (eulerAngles.z = 0f);
+			eulerAngles.x = eulerAngles.z = 0f;
 			fpsPlayer.transform.eulerAngles = eulerAngles;
 		}
 	}
@@ -444,14 +444,14 @@ public class GameController3 : MonoBehaviour
 		cameraController.gameObject.SetActive(value);
 		inputManager.enabled = value;
 		car.GetComponent<VehicleStandardInput>().enabled = value;
-		car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
 		guiCtrl.carControlsGUI.SetActive(value);
 		guiCtrl.mainControlsGUI.SetActive(value);
 		if (value)
 		{
 			guiCtrl.exitCarGUI.SetActive(true);
 		}
-		car.GetComponent<Gasoline>().enabled = (value && enableGasoline);
+		car.GetComponent<Gasoline>().enabled = value && enableGasoline;
 		guiCtrl.refuelByVideoButton.interactable = car.GetComponent<Gasoline>().CanRefuelByVideo;
 		guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
 		guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
@@ -480,7 +480,7 @@ public class GameController3 : MonoBehaviour
 		{
 			guiCtrl.enterServiceButton.onClick.Invoke();
 		}
-		float num = ((vehicleController != null) ? vehicleController.speed : 0f);
+		float num = (vehicleController != null) ? vehicleController.speed : 0f;
 		guiCtrl.resetBtn.SetActive(num < 1f);
 		guiCtrl.gearUpButton.interactable = num < 1f;
 		guiCtrl.gearDownButton.interactable = num < 1f;
@@ -497,7 +497,7 @@ public class GameController3 : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		if ((bool)cameraController && (bool)vehicleController && vehicleController.speed > 0f)
+		if (cameraController && vehicleController && vehicleController.speed > 0f)
 		{
 			cameraController.OnCarMoved();
 		}
@@ -518,7 +518,7 @@ public class GameController3 : MonoBehaviour
 		}
 		else
 		{
-			Time.timeScale = ((!paused) ? 1 : 0);
+			Time.timeScale = paused ? 0 : 1;
 			AudioListener.pause = paused;
 		}
 		guiCtrl.Pause(paused);
@@ -544,7 +544,7 @@ public class GameController3 : MonoBehaviour
 
 	private void WatchRewardVideo()
 	{
-		if ((bool)AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
+		if (AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
 		{
 			tempSalonCar = null;
 			tempRefuelValue = -1;
@@ -599,7 +599,7 @@ public class GameController3 : MonoBehaviour
 	{
 		SetTimePaused(false);
 		AnalyticsEventTracker.Track(FlurryEvent.RESTART_PRESSED);
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.ShowAds(Location.Pause);
 		}
@@ -635,7 +635,7 @@ public class GameController3 : MonoBehaviour
 	public void SetCarDamage(bool damage)
 	{
 		CarDamageEnabled = damage;
-		if ((bool)car)
+		if (car)
 		{
 			car.GetComponent<VehicleDamage>().enabled = CarDamageEnabled;
 		}
@@ -653,7 +653,7 @@ public class GameController3 : MonoBehaviour
 
 	public void OnBtnResetCar()
 	{
-		if ((double)(lastResetTime + resetCarDelaySeconds) < (double)Time.realtimeSinceStartup)
+		if (lastResetTime + resetCarDelaySeconds < Time.realtimeSinceStartup)
 		{
 			car.GetComponent<VehicleStandardInput>().ResetCar();
 			lastResetTime = Time.realtimeSinceStartup;
@@ -732,10 +732,10 @@ public class GameController3 : MonoBehaviour
 
 	public void RefuelCar()
 	{
-		if ((bool)car)
+		if (car)
 		{
 			Gasoline component = car.GetComponent<Gasoline>();
-			if ((bool)component)
+			if (component)
 			{
 				component.SetGasolineFull();
 			}
@@ -761,7 +761,7 @@ public class GameController3 : MonoBehaviour
 	{
 		guiCtrl.sirenBtn.SetActive(true);
 		carBehaviour.SetPoliceHorn(time);
-		if ((bool)carBehaviour.sirenGO)
+		if (carBehaviour.sirenGO)
 		{
 			carBehaviour.sirenGO.SetActive(true);
 		}
