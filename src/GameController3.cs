@@ -108,12 +108,11 @@ public class GameController3 : MonoBehaviour
 		CarDamageEnabled = PlayerPrefs.GetInt(Constants.CAR_DAMAGE_PREF, 0) == 1;
 		Vector3 startPosition = SceneTransaction.Instance.Pop("spawn_pos", Vector3.zero);
 		Quaternion spawnRotation = SceneTransaction.Instance.Pop("spawn_rotation", Quaternion.Euler(Vector3.zero));
-		GameObject[] array = interactiveCars;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject interactiveCar in interactiveCars)
 		{
-			CarBehaviour behaviour = gameObject.GetComponent<CarBehaviour>();
+			CarBehaviour behaviour = interactiveCar.GetComponent<CarBehaviour>();
 			behaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
-			gameObject.GetComponent<VehicleStandardInput>().enabled = false;
+			interactiveCar.GetComponent<VehicleStandardInput>().enabled = false;
 		}
 		int currentCarID = PlayerInfo.CurrentCarID;
 		for (int i = 0; i < interactiveCars.Length; i++)
@@ -144,8 +143,7 @@ public class GameController3 : MonoBehaviour
 				carGameObject.GetComponent<NetworkCar>().enabled = false;
 			}
 		}
-		Mission[] array3 = Object.FindObjectsOfType<Mission>();
-		foreach (Mission mission in array3)
+		foreach (Mission mission in Object.FindObjectsOfType<Mission>())
 		{
 			mission.SetPlayer(car);
 		}
@@ -163,11 +161,10 @@ public class GameController3 : MonoBehaviour
 			fpsPlayer.onFPSEvent += FpsPlayer_onFPSEvent;
 		}
 		quests = Object.FindObjectsOfType<Quest>();
-		QuestPart[] array4 = Object.FindObjectsOfType<QuestPart>();
-		foreach (QuestPart questPart in array4)
+		foreach (QuestPart questPart in Object.FindObjectsOfType<QuestPart>())
 		{
 			Debug.Log(questPart.gameObject.name);
-			questPart.onQuestPartComplete += Qp_onQuestPartComplete;
+			questPart.onQuestPartComplete += QuestPart_onQuestPartComplete;
 		}
 	}
 
@@ -197,12 +194,11 @@ public class GameController3 : MonoBehaviour
 		}
 	}
 
-	private void Qp_onQuestPartComplete(int id, int partId)
+	private void QuestPart_onQuestPartComplete(int questId, int partId)
 	{
-		Quest[] array = quests;
-		foreach (Quest quest in array)
+		foreach (Quest quest in quests)
 		{
-			if (quest.questId == id)
+			if (quest.questId == questId)
 			{
 				quest.OnQuestStageComplete(partId);
 				break;
@@ -212,9 +208,9 @@ public class GameController3 : MonoBehaviour
 
 	public void UpdatePlayerInput()
 	{
-		VehicleStandardInput component = car.GetComponent<VehicleStandardInput>();
-		component.enabled = true;
-		component.continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
+		VehicleStandardInput input = car.GetComponent<VehicleStandardInput>();
+		input.enabled = true;
+		input.continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
 		AnalyticsEventTracker.Track(FlurryEvent.CONTROL_TYPE_SELECTED, new KeyValuePair<string, string>("name", inputManager.ControlType.ToString()));
 	}
 
@@ -262,10 +258,10 @@ public class GameController3 : MonoBehaviour
 			pickupHolder.onItemPickup += OnItemPickedUp;
 			pickupHolder.onWeaponPickup += OnWeaponPickedUp;
 		}
-		CarDataHolder component = car.GetComponent<CarDataHolder>();
-		if (component)
+		CarDataHolder carDataHolder = car.GetComponent<CarDataHolder>();
+		if (carDataHolder)
 		{
-			PlayerInfo.CurrentCarID = component.ID;
+			PlayerInfo.CurrentCarID = carDataHolder.ID;
 		}
 	}
 
@@ -296,10 +292,9 @@ public class GameController3 : MonoBehaviour
 		}
 		if (pickupHolder)
 		{
-			GameObject[] weapons = pickupHolder.weapons;
-			foreach (GameObject gameObject in weapons)
+			foreach (GameObject weapon in pickupHolder.weapons)
 			{
-				gameObject.SetActive(true);
+				weapon.SetActive(true);
 			}
 		}
 	}
@@ -343,7 +338,7 @@ public class GameController3 : MonoBehaviour
 		tempCost = -1;
 	}
 
-	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour c)
+	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour behaviour)
 	{
 		switch (e)
 		{
@@ -365,7 +360,7 @@ public class GameController3 : MonoBehaviour
 			if (guiCtrl && !playerInCar)
 			{
 				guiCtrl.enterCarGUI.SetActive(true);
-				tempBehaviour = c;
+				tempBehaviour = behaviour;
 			}
 			break;
 		case BehaviourEvent.CANNOT_ENTER:
@@ -431,9 +426,9 @@ public class GameController3 : MonoBehaviour
 		fpsPlayer.gameObject.SetActive(value);
 		if (value)
 		{
-			SpawnPlacesHolder component = car.GetComponent<SpawnPlacesHolder>();
-			fpsPlayer.transform.position = component.playerFPSPlace.position;
-			Vector3 eulerAngles = component.playerFPSPlace.eulerAngles;
+			SpawnPlacesHolder spawnPlaces = car.GetComponent<SpawnPlacesHolder>();
+			fpsPlayer.transform.position = spawnPlaces.playerFPSPlace.position;
+			Vector3 eulerAngles = spawnPlaces.playerFPSPlace.eulerAngles;
 			eulerAngles.x = eulerAngles.z = 0f;
 			fpsPlayer.transform.eulerAngles = eulerAngles;
 		}
@@ -480,10 +475,10 @@ public class GameController3 : MonoBehaviour
 		{
 			guiCtrl.enterServiceButton.onClick.Invoke();
 		}
-		float num = (vehicleController != null) ? vehicleController.speed : 0f;
-		guiCtrl.resetBtn.SetActive(num < 1f);
-		guiCtrl.gearUpButton.interactable = num < 1f;
-		guiCtrl.gearDownButton.interactable = num < 1f;
+		float speed = (vehicleController != null) ? vehicleController.speed : 0f;
+		guiCtrl.resetBtn.SetActive(speed < 1f);
+		guiCtrl.gearUpButton.interactable = speed < 1f;
+		guiCtrl.gearDownButton.interactable = speed < 1f;
 		if (gasoline != null && gasoline.enabled)
 		{
 			Vector3 localScale = guiCtrl.gasIndicator.localScale;
@@ -501,10 +496,9 @@ public class GameController3 : MonoBehaviour
 		{
 			cameraController.OnCarMoved();
 		}
-		GameObject[] array = interactiveCars;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject interactiveCar in interactiveCars)
 		{
-			gameObject.SetActive((StaticCamera.Position - gameObject.transform.position).magnitude < 200f);
+			interactiveCar.SetActive((StaticCamera.Position - interactiveCar.transform.position).magnitude < 200f);
 		}
 	}
 
@@ -734,10 +728,10 @@ public class GameController3 : MonoBehaviour
 	{
 		if (car)
 		{
-			Gasoline component = car.GetComponent<Gasoline>();
-			if (component)
+			Gasoline carGasoline = car.GetComponent<Gasoline>();
+			if (carGasoline)
 			{
-				component.SetGasolineFull();
+				carGasoline.SetGasolineFull();
 			}
 		}
 	}
