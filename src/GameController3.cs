@@ -89,9 +89,9 @@ public class GameController3 : MonoBehaviour
 		internal set;
 	}
 
-	private int tempCost = -1;
+	private int tempCost = TEMP_UNDEFINED;
 
-	private int tempRefuelValue = -1;
+	private int tempRefuelValue = TEMP_UNDEFINED;
 
 	private float lastResetTime;
 
@@ -106,8 +106,8 @@ public class GameController3 : MonoBehaviour
 		guiCtrl = GetComponent<GuiController3>();
 		inputManager = GetComponent<InputManager3>();
 		CarDamageEnabled = PlayerPrefs.GetInt(Constants.CAR_DAMAGE_PREF, 0) == 1;
-		Vector3 startPosition = SceneTransaction.Instance.Pop("spawn_pos", Vector3.zero);
-		Quaternion spawnRotation = SceneTransaction.Instance.Pop("spawn_rotation", Quaternion.Euler(Vector3.zero));
+		Vector3 startPosition = SceneTransaction.Instance.Pop(SPAWN_POSITION_TAG, Vector3.zero);
+		Quaternion spawnRotation = SceneTransaction.Instance.Pop(SPAWN_ROTATION_TAG, Quaternion.Euler(Vector3.zero));
 		foreach (GameObject interactiveCar in interactiveCars)
 		{
 			CarBehaviour behaviour = interactiveCar.GetComponent<CarBehaviour>();
@@ -120,14 +120,14 @@ public class GameController3 : MonoBehaviour
 			GameObject carGameObject = interactiveCars[i];
 			GarageHolder garageHolder = carGameObject.GetComponent<GarageHolder>();
 			CarDataHolder carDataHolder = carGameObject.GetComponent<CarDataHolder>();
-			if (garageHolder.Position != -1 && garageHolder.Position != garageHolder.targetPosition)
+			if (garageHolder.Position != GarageHolder.POSITION_NONE && garageHolder.Position != garageHolder.targetPosition)
 			{
 				garageHolder.ApplyTargetPosition();
 			}
 			garageController.PlaceCarIntoGarage(garageHolder);
 			if (currentCarID == carDataHolder.ID)
 			{
-				if (garageHolder.Position != -1)
+				if (garageHolder.Position != GarageHolder.POSITION_NONE)
 				{
 					SetPlayerCar(carGameObject);
 				}
@@ -318,12 +318,12 @@ public class GameController3 : MonoBehaviour
 	private void OnPlayerWatchedVideo()
 	{
 		onRewardVideoWatched.Invoke();
-		if (tempCost != -1)
+		if (tempCost != TEMP_UNDEFINED)
 		{
 			AnalyticsEventTracker.Track(FlurryEvent.COIN_REWARD_WATCHED);
 			money.AddMoney(tempCost);
 		}
-		if (tempRefuelValue != -1 && gasoline != null && gasoline.enabled)
+		if (tempRefuelValue != TEMP_UNDEFINED && gasoline != null && gasoline.enabled)
 		{
 			AnalyticsEventTracker.Track(FlurryEvent.REFILL_REWARD_WATCHED);
 			gasoline.RefuelBy(tempRefuelValue);
@@ -334,8 +334,8 @@ public class GameController3 : MonoBehaviour
 			tempSalonCar.OnCarDelivered();
 		}
 		tempSalonCar = null;
-		tempRefuelValue = -1;
-		tempCost = -1;
+		tempRefuelValue = TEMP_UNDEFINED;
+		tempCost = TEMP_UNDEFINED;
 	}
 
 	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour behaviour)
@@ -541,8 +541,8 @@ public class GameController3 : MonoBehaviour
 		if (AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
 		{
 			tempSalonCar = null;
-			tempRefuelValue = -1;
-			tempCost = -1;
+			tempRefuelValue = TEMP_UNDEFINED;
+			tempCost = TEMP_UNDEFINED;
 			StartCoroutine(CheckInternetConnection());
 		}
 	}
