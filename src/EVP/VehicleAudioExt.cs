@@ -267,7 +267,7 @@ namespace EVP
 
             foreach (var wheelData in m_vehicle.wheelData)
             {
-                if (wheelData.groundMaterial == null || wheelData.groundMaterial.surfaceType == EVPSurfaceMaterial.SurfaceType.Concrete)
+                if (wheelData.groundMaterial == null || wheelData.groundMaterial.surfaceType == GroundMaterial.SurfaceType.Hard)
                     skidRatio += Mathf.InverseLerp(wheels.skidMinSlip, wheels.skidMaxSlip, wheelData.combinedTireSlip);
                 else if (wheelData.grounded)
                 {

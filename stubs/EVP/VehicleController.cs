@@ -1,4 +1,4 @@
-// Stand-in for Edy's Vehicle Physics (EVP.VehicleController, Wheel, WheelData): not the asset, a simple speed-integration car with the members the game's scripts use.
+// Stand-in for Edy's Vehicle Physics (EVP.VehicleController, Wheel, WheelData, GroundMaterial): not the asset, a simple speed-integration car with the members the game's scripts use.
 using System;
 using UnityEngine;
 
@@ -17,12 +17,9 @@ namespace EVP
 
     public class GroundMaterial
     {
-        public EVPSurfaceMaterial.SurfaceType surfaceType;
-    }
+        public enum SurfaceType { Hard, Soft }
 
-    public class EVPSurfaceMaterial
-    {
-        public enum SurfaceType { Concrete, Offroad }
+        public SurfaceType surfaceType;
     }
 
     public class WheelData
