@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public class TrafficWheel : MonoBehaviour
@@ -20,7 +21,7 @@ public class TrafficWheel : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (m_splineMove && !m_splineMove.Paused)
+        if (m_splineMove && m_splineMove.tween.IsPlaying())
         {
             m_transform.Rotate(wheelDirection, Time.fixedDeltaTime * speed * 50);
         }

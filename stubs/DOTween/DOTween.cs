@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening: Tween, Tweener, ShortcutExtensions): transform tweens that interpolate over time on the player loop.
+// Stand-in for DOTween (DG.Tweening: Tween, Tweener, ShortcutExtensions, TweenExtensions): transform tweens that interpolate over time on the player loop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +12,7 @@ namespace DG.Tweening
         internal float elapsed;
         internal Action<float> apply;
         internal bool active = true;
+        internal bool paused;
 
         public void Complete()
         {
@@ -25,6 +26,8 @@ namespace DG.Tweening
         {
             if (!active)
                 return false;
+            if (paused)
+                return true;
             if (!target)
             {
                 active = false;
@@ -62,6 +65,29 @@ namespace DG.Tweening
         public static int DOComplete(this Component target, bool withCallbacks = false)
         {
             return TweenRunner.CompleteAll(target);
+        }
+    }
+
+    // Pause, Play and IsPlaying of a tween; as in DOTween, a null tween is left alone and is not playing.
+    public static class TweenExtensions
+    {
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null)
+                t.paused = true;
+            return t;
+        }
+
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t != null)
+                t.paused = false;
+            return t;
+        }
+
+        public static bool IsPlaying(this Tween t)
+        {
+            return t != null && t.active && !t.paused;
         }
     }
 

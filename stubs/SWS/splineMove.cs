@@ -1,4 +1,5 @@
 // Stand-in for Simple Waypoint System (SWS.PathManager, SWS.splineMove): moves its object along a path of waypoints at a speed, on the player loop.
+using DG.Tweening;
 using UnityEngine;
 
 namespace SWS
@@ -20,10 +21,11 @@ namespace SWS
         public string animationTag = "Speed";
         public int currentPoint;
 
-        public bool Paused { get; private set; }
+        // The path tween, as SWS keeps it: Pause pauses it, Resume plays it, and it stops playing at the end of a path
+        // that does not loop. This stand-in makes the moves itself; the tween holds the state.
+        public Tweener tween;
 
         Vector3[] m_points = new Vector3[0];
-        bool m_moving;
         float m_resumeTime;
 
         protected virtual void Start()
@@ -37,10 +39,8 @@ namespace SWS
             if (pathContainer == null || pathContainer.waypoints.Length < 2)
                 return;
             currentPoint = 0;
-            Paused = false;
             CreateTween();
             transform.position = m_points[0];
-            m_moving = true;
         }
 
         protected virtual void CreateTween()
@@ -49,28 +49,29 @@ namespace SWS
             m_points = new Vector3[wps.Length];
             for (int i = 0; i < wps.Length; i++)
                 m_points[i] = wps[i].position;
+            tween = new Tweener();
         }
 
         public void Pause(float seconds = 0f)
         {
-            Paused = true;
+            tween.Pause();
             m_resumeTime = seconds > 0f ? Time.time + seconds : 0f;
         }
 
         public void Resume()
         {
-            Paused = false;
+            tween.Play();
         }
 
         void Update()
         {
-            if (!m_moving)
+            if (tween == null || !tween.active)
                 return;
-            if (Paused)
+            if (!tween.IsPlaying())
             {
                 if (m_resumeTime <= 0f || Time.time < m_resumeTime)
                     return;
-                Paused = false;
+                tween.Play();
             }
 
             float step = speed * Time.deltaTime;
@@ -82,7 +83,7 @@ namespace SWS
                 {
                     if (loopType == LoopType.none)
                     {
-                        m_moving = false;
+                        tween.active = false;
                         break;
                     }
                     next = 0;

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
@@ -41,10 +42,10 @@ public class TownTests : HostTest
         UnityHost.Frames(30);
         Assert.Equal(5f, car.transform.position.z, 1);
         Send(sensor, Body("Pedestrian", 0), "OnTriggerStay");
-        Assert.False(move.Paused);
+        Assert.True(move.tween.IsPlaying());
         Collider blocker = Body("Blocker", 8);
         Send(sensor, blocker, "OnTriggerStay");
-        Assert.True(move.Paused && wheel.Stoped);
+        Assert.True(!move.tween.IsPlaying() && wheel.Stoped);
         Vector3 stoppedAt = car.transform.position;
         Quaternion wheelAt = wheel.transform.localRotation;
         UnityHost.Frames(30);
@@ -52,7 +53,7 @@ public class TownTests : HostTest
         UnityHost.Frames(120);
         Assert.True(car.transform.position == stoppedAt && wheel.transform.localRotation == wheelAt);
         UnityHost.Frames(10);
-        Assert.False(move.Paused || wheel.Stoped);
+        Assert.False(!move.tween.IsPlaying() || wheel.Stoped);
         Assert.True(car.transform.position.z > stoppedAt.z && wheel.transform.localRotation != wheelAt);
         NoExceptions();
     }
