@@ -244,9 +244,9 @@ public class CarBehaviour : MonoBehaviour {
 
         
         if (stopLight) {
-            var a = stopLight.activeSelf;
+            var wasStopLightActive = stopLight.activeSelf;
             stopLight.SetActive(controller && (controller.brakeInput > 0 || Mathf.Abs(controller.speed) < stopSpeedTreshold));
-            if (!a && stopLight.activeSelf && onBehaviourEvent != null)
+            if (!wasStopLightActive && stopLight.activeSelf && onBehaviourEvent != null)
                 onBehaviourEvent(BehaviourEvent.STOP, this);
         }
     }

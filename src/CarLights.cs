@@ -241,21 +241,21 @@ public class CarLights : MonoBehaviour
         }
         if (on)
         {
-            foreach (GameObject stopLight in rearLightSprite)
+            foreach (GameObject sprite in rearLightSprite)
             {
-                if (stopLight)
+                if (sprite)
                 {
-                    stopLight.SetActive(true);
+                    sprite.SetActive(true);
                 }
             }
         }
         else
         {
-            foreach (GameObject stopLight in rearLightSprite)
+            foreach (GameObject sprite in rearLightSprite)
             {
-                if (stopLight)
+                if (sprite)
                 {
-                    stopLight.SetActive(false);
+                    sprite.SetActive(false);
                 }
             }
         }

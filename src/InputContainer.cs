@@ -14,11 +14,11 @@ public class InputContainer : MonoBehaviour
 
         Object targetPrefab = null;
 
-        foreach (TypedPrefab i in prefabs)
+        foreach (TypedPrefab typedPrefab in prefabs)
         {
-            if (i.type == type)
+            if (typedPrefab.type == type)
             {
-                targetPrefab = i.prefab;
+                targetPrefab = typedPrefab.prefab;
             }
         }
 
@@ -28,12 +28,12 @@ public class InputContainer : MonoBehaviour
             return;
         }
 
-        GameObject t = Instantiate (targetPrefab) as GameObject;
-        t.transform.SetParent(parent, false);
+        GameObject inputObject = Instantiate (targetPrefab) as GameObject;
+        inputObject.transform.SetParent(parent, false);
 
         if (onMobileInputCreated != null)
         {
-            onMobileInputCreated(t.GetComponent <VehicleMobileInput>());
+            onMobileInputCreated(inputObject.GetComponent <VehicleMobileInput>());
         }
     }
 

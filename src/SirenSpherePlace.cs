@@ -18,7 +18,7 @@ public class SirenSpherePlace : MonoBehaviour
     public Vector3 GetRandomPlace()
     {
         int placeIndex = Random.Range(0, places.Count);
-        var transform = places[placeIndex];
-        return transform.position;
+        var place = places[placeIndex];
+        return place.position;
     }
 }

@@ -78,8 +78,8 @@ public class StopIntruderMission : Mission {
 		StartCoroutine (UpdateTimers ());
 
 		captureTimer = captureTime;
-		GameController3 siren = FindObjectOfType<GameController3>();
-		siren.SirenTaked (availableMinutes*60);
+		GameController3 gameController = FindObjectOfType<GameController3>();
+		gameController.SirenTaked (availableMinutes*60);
 	}
 
 	protected override void OnMissionEnd (MissionResult result)
@@ -100,11 +100,11 @@ public class StopIntruderMission : Mission {
 	{
 		base.OnMissionUpdate ();
 		float dist =   Mathf.Abs((intruderTransform.position - playerTransform.position).magnitude);
-		bool pev = capturing;
+		bool wasCapturing = capturing;
 		capturing = Mathf.Abs(intruder.speed) < speedTreshold && dist < distanceToCapture;
 		// The countdown restarts from captureTime unless both this frame and the previous one were
 		// capturing, so even a one-frame break starts the capture over.
-		if (capturing == false || pev != true) {
+		if (capturing == false || wasCapturing != true) {
 			captureTimer = captureTime;
 		}
 		progressBar.SetActive (capturing);
