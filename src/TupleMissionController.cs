@@ -208,7 +208,7 @@ public class TupleMissionController : MonoBehaviour
     {
         if(isStarted)
         {
-            (playerCar.GetComponent<EVP.VehicleController>()).brakeInput = 1;
+            playerCar.GetComponent<EVP.VehicleController>().brakeInput = 1;
 
             OnMissionFail(FailReason.CRASHED);
         }

@@ -54,9 +54,8 @@ public class VehicleMobileInput : MonoBehaviour
 
         accelerometerInput.SetCamera(mainCamera);
 
-        var type = inputTupe;
         currentInput = editorInput;
-        switch (type)
+        switch (inputTupe)
         {
             case InputType.ACCELEROMETER:
                 currentInput = accelerometerInput;
