@@ -1,4 +1,4 @@
-// AdsManager steps through these by ++ and wraps past 2 back to UnityAds, the first.
+// AdsManager steps through these by ++ and wraps past Chartboost, the last, back to UnityAds, the first.
 public enum Ads
 {
     UnityAds,

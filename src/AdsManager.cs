@@ -374,7 +374,7 @@ public class AdsManager : MonoBehaviour
         }
 
         curAdsV4VCId++;
-        if ((int)curAdsV4VCId > 2)
+        if (curAdsV4VCId > Ads.Chartboost)
             curAdsV4VCId = Ads.UnityAds;
 
         return shown;
@@ -436,7 +436,7 @@ public class AdsManager : MonoBehaviour
             {
                 fail = 0;
                 curAdsId++;
-                if ((int)curAdsId > 2)
+                if (curAdsId > Ads.Chartboost)
                     curAdsId = Ads.UnityAds;
             }
         }
@@ -460,7 +460,7 @@ public class AdsManager : MonoBehaviour
     void ResetAdsTimer()
     {
         curAdsId++;
-        if ((int)curAdsId > 2)
+        if (curAdsId > Ads.Chartboost)
             curAdsId = Ads.UnityAds;
 
         itsTimeToShowAds = false;

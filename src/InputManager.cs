@@ -22,13 +22,13 @@ public class InputManager : MonoBehaviour
             var index = (int)CurrentInputType;
             if (index >= controlTypeRadioGroup.Count)
             {
-                if (index == 3)
+                if (index == (int)InputType.ARROWS_RIGHT)
                 {
-                    index = 0;
+                    index = (int)InputType.ARROWS_LEFT;
                 }
-                if (index == 4)
+                if (index == (int)InputType.VISUAL_WHEEL_RIGHT)
                 {
-                    index = 1;
+                    index = (int)InputType.VISUAL_WHEEL_LEFT;
                 }
             }
             controlTypeRadioGroup.SelectItem(index);
