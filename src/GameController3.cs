@@ -89,9 +89,9 @@ public class GameController3 : MonoBehaviour
 		internal set;
 	}
 
-	private int tempCost = -1;
+	private int tempCost = TEMP_UNDEFINED;
 
-	private int tempRefuelValue = -1;
+	private int tempRefuelValue = TEMP_UNDEFINED;
 
 	private float lastResetTime;
 
@@ -106,14 +106,13 @@ public class GameController3 : MonoBehaviour
 		guiCtrl = GetComponent<GuiController3>();
 		inputManager = GetComponent<InputManager3>();
 		CarDamageEnabled = PlayerPrefs.GetInt(Constants.CAR_DAMAGE_PREF, 0) == 1;
-		Vector3 startPosition = SceneTransaction.Instance.Pop("spawn_pos", Vector3.zero);
-		Quaternion spawnRotation = SceneTransaction.Instance.Pop("spawn_rotation", Quaternion.Euler(Vector3.zero));
-		GameObject[] array = interactiveCars;
-		foreach (GameObject gameObject in array)
+		Vector3 startPosition = SceneTransaction.Instance.Pop(SPAWN_POSITION_TAG, Vector3.zero);
+		Quaternion spawnRotation = SceneTransaction.Instance.Pop(SPAWN_ROTATION_TAG, Quaternion.Euler(Vector3.zero));
+		foreach (GameObject interactiveCar in interactiveCars)
 		{
-			CarBehaviour behaviour = gameObject.GetComponent<CarBehaviour>();
+			CarBehaviour behaviour = interactiveCar.GetComponent<CarBehaviour>();
 			behaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
-			gameObject.GetComponent<VehicleStandardInput>().enabled = false;
+			interactiveCar.GetComponent<VehicleStandardInput>().enabled = false;
 		}
 		int currentCarID = PlayerInfo.CurrentCarID;
 		for (int i = 0; i < interactiveCars.Length; i++)
@@ -121,14 +120,14 @@ public class GameController3 : MonoBehaviour
 			GameObject carGameObject = interactiveCars[i];
 			GarageHolder garageHolder = carGameObject.GetComponent<GarageHolder>();
 			CarDataHolder carDataHolder = carGameObject.GetComponent<CarDataHolder>();
-			if (garageHolder.Position != -1 && garageHolder.Position != garageHolder.targetPosition)
+			if (garageHolder.Position != GarageHolder.POSITION_NONE && garageHolder.Position != garageHolder.targetPosition)
 			{
 				garageHolder.ApplyTargetPosition();
 			}
 			garageController.PlaceCarIntoGarage(garageHolder);
 			if (currentCarID == carDataHolder.ID)
 			{
-				if (garageHolder.Position != -1)
+				if (garageHolder.Position != GarageHolder.POSITION_NONE)
 				{
 					SetPlayerCar(carGameObject);
 				}
@@ -138,42 +137,40 @@ public class GameController3 : MonoBehaviour
 				}
 				SetCarControlsActive(true);
 			}
-			if ((bool)carGameObject.GetComponent<PhotonView>())
+			if (carGameObject.GetComponent<PhotonView>())
 			{
 				carGameObject.GetComponent<PhotonView>().enabled = false;
 				carGameObject.GetComponent<NetworkCar>().enabled = false;
 			}
 		}
-		Mission[] array3 = Object.FindObjectsOfType<Mission>();
-		foreach (Mission mission in array3)
+		foreach (Mission mission in Object.FindObjectsOfType<Mission>())
 		{
 			mission.SetPlayer(car);
 		}
-		if ((bool)dayTimeCycle)
+		if (dayTimeCycle)
 		{
 			dayTimeCycle.onDayStateChanged += DayTimeCycle_onDayStateChanged;
 		}
 		money = GetComponent<PlayerMoney>();
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.OnPlayerReward += OnPlayerWatchedVideo;
 		}
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.onFPSEvent += FpsPlayer_onFPSEvent;
 		}
 		quests = Object.FindObjectsOfType<Quest>();
-		QuestPart[] array4 = Object.FindObjectsOfType<QuestPart>();
-		foreach (QuestPart questPart in array4)
+		foreach (QuestPart questPart in Object.FindObjectsOfType<QuestPart>())
 		{
 			Debug.Log(questPart.gameObject.name);
-			questPart.onQuestPartComplete += Qp_onQuestPartComplete;
+			questPart.onQuestPartComplete += QuestPart_onQuestPartComplete;
 		}
 	}
 
 	private void OnDestroy()
 	{
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.OnPlayerReward -= OnPlayerWatchedVideo;
 		}
@@ -197,12 +194,11 @@ public class GameController3 : MonoBehaviour
 		}
 	}
 
-	private void Qp_onQuestPartComplete(int id, int partId)
+	private void QuestPart_onQuestPartComplete(int questId, int partId)
 	{
-		Quest[] array = quests;
-		foreach (Quest quest in array)
+		foreach (Quest quest in quests)
 		{
-			if (quest.questId == id)
+			if (quest.questId == questId)
 			{
 				quest.OnQuestStageComplete(partId);
 				break;
@@ -212,21 +208,21 @@ public class GameController3 : MonoBehaviour
 
 	public void UpdatePlayerInput()
 	{
-		VehicleStandardInput component = car.GetComponent<VehicleStandardInput>();
-		component.enabled = true;
-		component.continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		VehicleStandardInput input = car.GetComponent<VehicleStandardInput>();
+		input.enabled = true;
+		input.continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
 		AnalyticsEventTracker.Track(FlurryEvent.CONTROL_TYPE_SELECTED, new KeyValuePair<string, string>("name", inputManager.ControlType.ToString()));
 	}
 
 	public void SetPlayerCar(GameObject newCar, bool isMultiplayer = false)
 	{
-		pickupHolder = (car ? car.GetComponent<PickupHolder>() : null);
-		if ((bool)pickupHolder)
+		pickupHolder = car ? car.GetComponent<PickupHolder>() : null;
+		if (pickupHolder)
 		{
 			pickupHolder.onItemPickup -= OnItemPickedUp;
 			pickupHolder.onWeaponPickup -= OnWeaponPickedUp;
 		}
-		if ((bool)car)
+		if (car)
 		{
 			car.GetComponent<VehicleStandardInput>().enabled = false;
 			car.GetComponent<Gasoline>().enabled = false;
@@ -241,7 +237,7 @@ public class GameController3 : MonoBehaviour
 		carBehaviour = car.GetComponent<CarBehaviour>();
 		gasoline = car.GetComponent<Gasoline>();
 		gasoline.enabled = enableGasoline;
-		if ((bool)car.GetComponent<PhotonView>())
+		if (car.GetComponent<PhotonView>())
 		{
 			car.GetComponent<PhotonView>().enabled = isMultiplayer;
 			car.GetComponent<NetworkCar>().enabled = isMultiplayer;
@@ -250,32 +246,32 @@ public class GameController3 : MonoBehaviour
 		cameraController.SetViewConfig(car.GetComponent<VehicleViewConfig>());
 		navigator.selfTransform = car;
 		mapController.target = car;
-		if ((bool)inputManager)
+		if (inputManager)
 		{
 			inputManager.Apply();
 		}
 		carBehaviour.onBehaviourEvent -= CarBehaviour_onBehaviourEvent;
 		carBehaviour.onBehaviourEvent += CarBehaviour_onBehaviourEvent;
 		pickupHolder = car.GetComponent<PickupHolder>();
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
 			pickupHolder.onItemPickup += OnItemPickedUp;
 			pickupHolder.onWeaponPickup += OnWeaponPickedUp;
 		}
-		CarDataHolder component = car.GetComponent<CarDataHolder>();
-		if ((bool)component)
+		CarDataHolder carDataHolder = car.GetComponent<CarDataHolder>();
+		if (carDataHolder)
 		{
-			PlayerInfo.CurrentCarID = component.ID;
+			PlayerInfo.CurrentCarID = carDataHolder.ID;
 		}
 	}
 
 	private void OnWeaponPickedUp(int id)
 	{
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.SelectWeapon(id);
 		}
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
 			for (int i = 0; i < pickupHolder.weapons.Length; i++)
 			{
@@ -290,16 +286,15 @@ public class GameController3 : MonoBehaviour
 
 	public void OnWeaponThrown()
 	{
-		if ((bool)fpsPlayer)
+		if (fpsPlayer)
 		{
 			fpsPlayer.OnWeaponThrown();
 		}
-		if ((bool)pickupHolder)
+		if (pickupHolder)
 		{
-			GameObject[] weapons = pickupHolder.weapons;
-			foreach (GameObject gameObject in weapons)
+			foreach (GameObject weapon in pickupHolder.weapons)
 			{
-				gameObject.SetActive(true);
+				weapon.SetActive(true);
 			}
 		}
 	}
@@ -323,12 +318,12 @@ public class GameController3 : MonoBehaviour
 	private void OnPlayerWatchedVideo()
 	{
 		onRewardVideoWatched.Invoke();
-		if (tempCost != -1)
+		if (tempCost != TEMP_UNDEFINED)
 		{
 			AnalyticsEventTracker.Track(FlurryEvent.COIN_REWARD_WATCHED);
 			money.AddMoney(tempCost);
 		}
-		if (tempRefuelValue != -1 && gasoline != null && gasoline.enabled)
+		if (tempRefuelValue != TEMP_UNDEFINED && gasoline != null && gasoline.enabled)
 		{
 			AnalyticsEventTracker.Track(FlurryEvent.REFILL_REWARD_WATCHED);
 			gasoline.RefuelBy(tempRefuelValue);
@@ -339,37 +334,37 @@ public class GameController3 : MonoBehaviour
 			tempSalonCar.OnCarDelivered();
 		}
 		tempSalonCar = null;
-		tempRefuelValue = -1;
-		tempCost = -1;
+		tempRefuelValue = TEMP_UNDEFINED;
+		tempCost = TEMP_UNDEFINED;
 	}
 
-	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour c)
+	private void CarBehaviour_onBehaviourEvent(BehaviourEvent e, CarBehaviour behaviour)
 	{
 		switch (e)
 		{
 		case BehaviourEvent.DRIVER_DOOR:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.exitCarGUI.SetActive(true);
 				guiCtrl.controlsGUI.SetActive(false);
 			}
 			break;
 		case BehaviourEvent.DRIVER_DOOR_CLOSE:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.exitCarGUI.SetActive(false);
 				guiCtrl.controlsGUI.SetActive(true);
 			}
 			break;
 		case BehaviourEvent.CAN_ENTER:
-			if ((bool)guiCtrl && !playerInCar)
+			if (guiCtrl && !playerInCar)
 			{
 				guiCtrl.enterCarGUI.SetActive(true);
-				tempBehaviour = c;
+				tempBehaviour = behaviour;
 			}
 			break;
 		case BehaviourEvent.CANNOT_ENTER:
-			if ((bool)guiCtrl && !playerInCar)
+			if (guiCtrl && !playerInCar)
 			{
 				guiCtrl.enterCarGUI.SetActive(false);
 				tempBehaviour = null;
@@ -381,7 +376,7 @@ public class GameController3 : MonoBehaviour
 		case BehaviourEvent.RIGHT_BLINKER_OFF:
 		case BehaviourEvent.EMERGENCY:
 		case BehaviourEvent.EMERGENCY_OFF:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetLeftLightActive(carBehaviour.LeftLightActive);
 				guiCtrl.SetRightLightActive(carBehaviour.RightLightActive);
@@ -390,14 +385,14 @@ public class GameController3 : MonoBehaviour
 			break;
 		case BehaviourEvent.FRONT_LIGHT:
 		case BehaviourEvent.FRONT_LIGHT_OFF:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
 			}
 			break;
 		case BehaviourEvent.CAR_DOORS_LOCKED:
 		case BehaviourEvent.CAR_DOORS_UNLOCKED:
-			if ((bool)guiCtrl && playerInCar)
+			if (guiCtrl && playerInCar)
 			{
 				guiCtrl.SetLockButtonActive(carBehaviour.CarDoorsLocked);
 			}
@@ -423,7 +418,7 @@ public class GameController3 : MonoBehaviour
 		playerInCar = value;
 		SetFPSActive(!playerInCar);
 		SetCarControlsActive(playerInCar);
-		mapController.target = (value ? GetPlayerCar() : fpsPlayer.FPSmain.transform);
+		mapController.target = value ? GetPlayerCar() : fpsPlayer.FPSmain.transform;
 	}
 
 	private void SetFPSActive(bool value)
@@ -431,10 +426,10 @@ public class GameController3 : MonoBehaviour
 		fpsPlayer.gameObject.SetActive(value);
 		if (value)
 		{
-			SpawnPlacesHolder component = car.GetComponent<SpawnPlacesHolder>();
-			fpsPlayer.transform.position = component.playerFPSPlace.position;
-			Vector3 eulerAngles = component.playerFPSPlace.eulerAngles;
-			eulerAngles.x = (eulerAngles.z = 0f);
+			SpawnPlacesHolder spawnPlaces = car.GetComponent<SpawnPlacesHolder>();
+			fpsPlayer.transform.position = spawnPlaces.playerFPSPlace.position;
+			Vector3 eulerAngles = spawnPlaces.playerFPSPlace.eulerAngles;
+			eulerAngles.x = eulerAngles.z = 0f;
 			fpsPlayer.transform.eulerAngles = eulerAngles;
 		}
 	}
@@ -444,14 +439,14 @@ public class GameController3 : MonoBehaviour
 		cameraController.gameObject.SetActive(value);
 		inputManager.enabled = value;
 		car.GetComponent<VehicleStandardInput>().enabled = value;
-		car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = ((inputManager != null) ? (!inputManager.ManualTransmission) : true);
+		car.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = (inputManager != null) ? !inputManager.ManualTransmission : true;
 		guiCtrl.carControlsGUI.SetActive(value);
 		guiCtrl.mainControlsGUI.SetActive(value);
 		if (value)
 		{
 			guiCtrl.exitCarGUI.SetActive(true);
 		}
-		car.GetComponent<Gasoline>().enabled = (value && enableGasoline);
+		car.GetComponent<Gasoline>().enabled = value && enableGasoline;
 		guiCtrl.refuelByVideoButton.interactable = car.GetComponent<Gasoline>().CanRefuelByVideo;
 		guiCtrl.SetEmergencyActive(carBehaviour.EmergencyActive);
 		guiCtrl.SetFrontLightActive(carBehaviour.FrontLightActive);
@@ -480,10 +475,10 @@ public class GameController3 : MonoBehaviour
 		{
 			guiCtrl.enterServiceButton.onClick.Invoke();
 		}
-		float num = ((vehicleController != null) ? vehicleController.speed : 0f);
-		guiCtrl.resetBtn.SetActive(num < 1f);
-		guiCtrl.gearUpButton.interactable = num < 1f;
-		guiCtrl.gearDownButton.interactable = num < 1f;
+		float speed = (vehicleController != null) ? vehicleController.speed : 0f;
+		guiCtrl.resetBtn.SetActive(speed < 1f);
+		guiCtrl.gearUpButton.interactable = speed < 1f;
+		guiCtrl.gearDownButton.interactable = speed < 1f;
 		if (gasoline != null && gasoline.enabled)
 		{
 			Vector3 localScale = guiCtrl.gasIndicator.localScale;
@@ -497,14 +492,13 @@ public class GameController3 : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		if ((bool)cameraController && (bool)vehicleController && vehicleController.speed > 0f)
+		if (cameraController && vehicleController && vehicleController.speed > 0f)
 		{
 			cameraController.OnCarMoved();
 		}
-		GameObject[] array = interactiveCars;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject interactiveCar in interactiveCars)
 		{
-			gameObject.SetActive((StaticCamera.Position - gameObject.transform.position).magnitude < 200f);
+			interactiveCar.SetActive((StaticCamera.Position - interactiveCar.transform.position).magnitude < 200f);
 		}
 	}
 
@@ -518,7 +512,7 @@ public class GameController3 : MonoBehaviour
 		}
 		else
 		{
-			Time.timeScale = ((!paused) ? 1 : 0);
+			Time.timeScale = paused ? 0 : 1;
 			AudioListener.pause = paused;
 		}
 		guiCtrl.Pause(paused);
@@ -544,11 +538,11 @@ public class GameController3 : MonoBehaviour
 
 	private void WatchRewardVideo()
 	{
-		if ((bool)AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
+		if (AdsManager.Instance && !AdsManager.Instance.ShowAdsReward())
 		{
 			tempSalonCar = null;
-			tempRefuelValue = -1;
-			tempCost = -1;
+			tempRefuelValue = TEMP_UNDEFINED;
+			tempCost = TEMP_UNDEFINED;
 			StartCoroutine(CheckInternetConnection());
 		}
 	}
@@ -599,7 +593,7 @@ public class GameController3 : MonoBehaviour
 	{
 		SetTimePaused(false);
 		AnalyticsEventTracker.Track(FlurryEvent.RESTART_PRESSED);
-		if ((bool)AdsManager.Instance)
+		if (AdsManager.Instance)
 		{
 			AdsManager.Instance.ShowAds(Location.Pause);
 		}
@@ -635,7 +629,7 @@ public class GameController3 : MonoBehaviour
 	public void SetCarDamage(bool damage)
 	{
 		CarDamageEnabled = damage;
-		if ((bool)car)
+		if (car)
 		{
 			car.GetComponent<VehicleDamage>().enabled = CarDamageEnabled;
 		}
@@ -653,7 +647,7 @@ public class GameController3 : MonoBehaviour
 
 	public void OnBtnResetCar()
 	{
-		if ((double)(lastResetTime + resetCarDelaySeconds) < (double)Time.realtimeSinceStartup)
+		if (lastResetTime + resetCarDelaySeconds < Time.realtimeSinceStartup)
 		{
 			car.GetComponent<VehicleStandardInput>().ResetCar();
 			lastResetTime = Time.realtimeSinceStartup;
@@ -732,12 +726,12 @@ public class GameController3 : MonoBehaviour
 
 	public void RefuelCar()
 	{
-		if ((bool)car)
+		if (car)
 		{
-			Gasoline component = car.GetComponent<Gasoline>();
-			if ((bool)component)
+			Gasoline carGasoline = car.GetComponent<Gasoline>();
+			if (carGasoline)
 			{
-				component.SetGasolineFull();
+				carGasoline.SetGasolineFull();
 			}
 		}
 	}
@@ -761,7 +755,7 @@ public class GameController3 : MonoBehaviour
 	{
 		guiCtrl.sirenBtn.SetActive(true);
 		carBehaviour.SetPoliceHorn(time);
-		if ((bool)carBehaviour.sirenGO)
+		if (carBehaviour.sirenGO)
 		{
 			carBehaviour.sirenGO.SetActive(true);
 		}
