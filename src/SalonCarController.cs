@@ -45,7 +45,7 @@ public class SalonCarController : MonoBehaviour
         DeliverCoroutine = UpdatePendingTimer();        
         initialize.Invoke();
 
-        if (garageHolder.Position == -1)
+        if (garageHolder.Position == GarageHolder.POSITION_NONE)
         {
             pendingHolder.image.sprite = carIcon;
             pendingHolder.button.onClick.RemoveAllListeners();
@@ -101,7 +101,7 @@ public class SalonCarController : MonoBehaviour
         carInfoHolder.previewImage.sprite = carIcon;
         carInfoHolder.closeButton.gameObject.SetActive(useDialog);
 
-        if (garageHolder.Position == -1 || showImmediately)
+        if (garageHolder.Position == GarageHolder.POSITION_NONE || showImmediately)
         {
             showImmediately = false;
             bool isBought = IsBought;
@@ -147,7 +147,7 @@ public class SalonCarController : MonoBehaviour
         carInfoHolder.onSkipButtonClick -= CarInfoHolder_onSkipButtonClick;
         StopCoroutine(TimerUpdateCoroutine);
 
-        if (IsBought && garageHolder.Position == -1)
+        if (IsBought && garageHolder.Position == GarageHolder.POSITION_NONE)
         {
             pendingHolder.gameObject.SetActive(true);
             StartCoroutine(DeliverCoroutine);
@@ -196,7 +196,7 @@ public class SalonCarController : MonoBehaviour
     {
         yield return null;
 
-        if (garageHolder.Position == -1)
+        if (garageHolder.Position == GarageHolder.POSITION_NONE)
         {
             UpdateUnlockTimer();
             while (timer >= 0)
