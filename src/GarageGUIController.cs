@@ -4,29 +4,27 @@ using System.Collections;
 
 public class GarageGUIController : MonoBehaviour
 {
-    public UnityEngine.GameObject selectBtn;
-    public UnityEngine.GameObject selectLbl;
-    public UnityEngine.GameObject priceLbl;
-    public UnityEngine.GameObject buyBtn;
-    public UnityEngine.GameObject lockIcon;
-    public UnityEngine.GameObject dialogBuying;
-    public UnityEngine.GameObject dialogBuyingPart;
-    public UnityEngine.GameObject dialogNoMoney;
-    public UnityEngine.GameObject dialogFreeCoins;
-    public UnityEngine.GameObject dialogShowVideo;
-    public UnityEngine.GameObject dialogTimeRemain;
-    public UnityEngine.GameObject dialogNoConnection;
-    public UnityEngine.GameObject dialogNoVideo;
-    public UnityEngine.GameObject partPriceLbl;
-    public UnityEngine.GameObject partBuyBtn;
-    public UnityEngine.GameObject partInstalledLbl;
-    public UnityEngine.UI.Text message;
-    public UnityEngine.UI.Text moneyTxt;
+    public GameObject selectBtn;
+    public GameObject selectLbl;
+    public GameObject priceLbl;
+    public GameObject buyBtn;
+    public GameObject lockIcon;
+    public GameObject dialogBuying;
+    public GameObject dialogBuyingPart;
+    public GameObject dialogNoMoney;
+    public GameObject dialogFreeCoins;
+    public GameObject dialogShowVideo;
+    public GameObject dialogTimeRemain;
+    public GameObject dialogNoConnection;
+    public GameObject dialogNoVideo;
+    public GameObject partPriceLbl;
+    public GameObject partBuyBtn;
+    public GameObject partInstalledLbl;
+    public Text message;
+    public Text moneyTxt;
     private string prefacePrice = "price : ";
-    private UnityEngine.Color tmpColor;
+    private Color tmpColor;
     private bool colorChanged;
-    public GarageGUIController() {
-    }
     public void CarLocked(bool locked) {
         this.selectBtn.SetActive(!locked);
         this.selectLbl.SetActive(false);
@@ -35,7 +33,7 @@ public class GarageGUIController : MonoBehaviour
         this.lockIcon.SetActive(locked);
     }
     public void SetPrice(int price) {
-        this.priceLbl.GetComponent<UnityEngine.UI.Text>().text = prefacePrice+price;
+        this.priceLbl.GetComponent<Text>().text = prefacePrice+price;
     }
     public void CarSelected(bool selected) {
         this.selectBtn.SetActive(!selected);
@@ -50,19 +48,18 @@ public class GarageGUIController : MonoBehaviour
     public void ShowMoney(string message) {
         this.moneyTxt.text = message;
     }
-    public void ShowMoney(string message, UnityEngine.Color clr) {
+    public void ShowMoney(string message, Color clr) {
         this.moneyTxt.text = message;
-        base.StartCoroutine("ChangeColor", clr);
+        StartCoroutine("ChangeColor", clr);
     }
-    private System.Collections.IEnumerator ChangeColor(UnityEngine.Color clr) {
+    private IEnumerator ChangeColor(Color clr) {
         if (!this.colorChanged)
             this.tmpColor = this.moneyTxt.color;
         this.colorChanged = true;
         this.moneyTxt.color = clr;
-        yield return new UnityEngine.WaitForSeconds(1);
+        yield return new WaitForSeconds(1);
         this.moneyTxt.color = this.tmpColor;
         this.colorChanged = false;
-        yield break;
     }
     public void DisabledAll() {
         this.selectBtn.SetActive(false);
@@ -73,7 +70,7 @@ public class GarageGUIController : MonoBehaviour
     }
     public void ShowPartPrice(string price) {
         this.partPriceLbl.SetActive(true);
-        this.partPriceLbl.GetComponent<UnityEngine.UI.Text>().text = prefacePrice+price;
+        this.partPriceLbl.GetComponent<Text>().text = prefacePrice+price;
         this.partBuyBtn.SetActive(true);
         this.partInstalledLbl.SetActive(false);
     }
