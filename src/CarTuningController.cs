@@ -264,8 +264,7 @@ public class CarTuningController : MonoBehaviour
     private void Start()
 	{
 		// Assign custom wheels to corresponding wheel IDs
-		global::CustomWheel[] wheels = GetComponentsInChildren<global::CustomWheel>(true);
-		foreach(global::CustomWheel customWheel in wheels)
+		foreach(global::CustomWheel customWheel in GetComponentsInChildren<global::CustomWheel>(true))
 		{
 			foreach(CustomWheel wheelID in customWheels)
 				if(customWheel.ID == wheelID.id)
