@@ -76,7 +76,6 @@ public class AvailableColors : MonoBehaviour
 	{
 		firstLaunchTime = PlayerInfo.FirstLaunchDate;
 		int i = 0;
-        int playerCarID = PlayerInfo.CurrentCarID;
         foreach (ColorState color in colors)
 		{
 			color.Init(i);
