@@ -271,23 +271,23 @@ public class GarageController2 : MonoBehaviour
 
             int i = index;
 
-            ColorButton c = colorButton.GetComponent<ColorButton>();
+            ColorButton button = colorButton.GetComponent<ColorButton>();
 
-            c.image.sprite = state.sprite;
-            c.image.color = state.color;
+            button.image.sprite = state.sprite;
+            button.image.color = state.color;
 
-            c.button.onClick.AddListener(() => OnColorButtonClick(i));
+            button.button.onClick.AddListener(() => OnColorButtonClick(i));
 
             if (state.lockType == AvailableColors.LockType.ByAd && PlayerInfo.IsRewardRecieved(currentCarIndex, index))
             {
                 state.lockType = AvailableColors.LockType.None;
             }
 
-            c.lockObject.SetActive(state.lockType != AvailableColors.LockType.None);
+            button.lockObject.SetActive(state.lockType != AvailableColors.LockType.None);
 
-            c.colorEntity = state;
+            button.colorEntity = state;
 
-            buttons[index] = c;
+            buttons[index] = button;
 
             index++;
         }
@@ -383,10 +383,10 @@ public class GarageController2 : MonoBehaviour
 
     public void OpenedTimeColor(int colorNum)
     {
-        ColorButton c = buttons[colorNum];
-        c.SetLocked(false);
+        ColorButton button = buttons[colorNum];
+        button.SetLocked(false);
 
-        c.colorEntity.lockType = AvailableColors.LockType.None;
+        button.colorEntity.lockType = AvailableColors.LockType.None;
 
         if (dialogTimeRemain.activeSelf) dialogTimeRemain.SetActive(false);
     }
