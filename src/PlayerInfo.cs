@@ -117,18 +117,18 @@ public static class PlayerInfo
     // Arrays are kept as one string, each item ending with '\n'; a key never set reads as an empty array.
     static string[] Load(string key)
     {
-        string s = PlayerPrefs.GetString(key, string.Empty);
-        return s.Length == 0 ? new string[0] : s.Substring(0, s.Length - 1).Split('\n');
+        string stored = PlayerPrefs.GetString(key, string.Empty);
+        return stored.Length == 0 ? new string[0] : stored.Substring(0, stored.Length - 1).Split('\n');
     }
 
     static void Save(string key, string[] items)
     {
-        string s = string.Empty;
+        string stored = string.Empty;
         foreach (string item in items)
         {
-            s += item + "\n";
+            stored += item + "\n";
         }
-        PlayerPrefs.SetString(key, s);
+        PlayerPrefs.SetString(key, stored);
     }
 
     static string FormatColor(Color c)
@@ -138,7 +138,7 @@ public static class PlayerInfo
 
     static Color ParseColor(string s)
     {
-        float[] v = Array.ConvertAll(s.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
-        return new Color(v[0], v[1], v[2], v[3]);
+        float[] channels = Array.ConvertAll(s.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+        return new Color(channels[0], channels[1], channels[2], channels[3]);
     }
 }
