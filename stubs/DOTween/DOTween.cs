@@ -26,8 +26,6 @@ namespace DG.Tweening
         {
             if (!active)
                 return false;
-            if (paused)
-                return true;
             if (!target)
             {
                 active = false;
